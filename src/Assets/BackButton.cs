@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class BackButton : MonoBehaviour {
+    private void Back()
+    {
+        SceneManager.LoadScene(Global.nPreviousScene);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EffectDestroyNoneInGame : MonoBehaviour {
+
+	void OnEnable ()
+    {
+        Destroy(gameObject, 5.0f);
+	}
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Assets.Scripts;
+
+public class ReviveStar : MonoBehaviour
+{
+    public GameObject reviveGetEffect;
+
+    List<string[]> objects = new List<string[]>();
+
+    private List<GameObject> linkedList = new List<GameObject>();
+    // Use this for initialization
+    void Start()
+    {
+        if (Global.nMode == Global.Mode.Play || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
+        {
+            Trigger cmain = GameEngine.triggerMap.getTriggerbyType(81);
+            if (cmain != null)
+            { linkedList = cmain.getList(); }
+        }
+    }
+
+    void FixedUpdate()
+    {
+    }
+
+    void OnTriggerEnter2D(Collider2D col)
+    {
+        string[] temp = col.gameObject.name.Split('_');
+        if (temp[0] == "Player(Clone)" || temp[0] == "PlayerClone")
+        {
+            foreach (GameObject go_temp in linkedList)
+            {
+                try
+                {
+                    go_temp.GetComponent<BlackStar>().setType(1);
+                }
+                catch
+                {
+
+                }
+            }
+            Instantiate(reviveGetEffect, gameObject.transform.position, Quaternion.identity);
+            Destroy(gameObject.transform.gameObject);
+
+        }
+    }
+}

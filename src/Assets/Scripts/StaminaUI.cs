@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class StaminaUI : MonoBehaviour {
+
+    public GameObject NormalUI;
+    public GameObject InfinityTimerUI;
+    public GameObject InfinityPermUI;
+    public UILabel InfinityTimer;
+
+    private void Start()
+    {
+        CheckInfinity();
+    }
+
+    void Update()
+    {
+        if (Data.pData.IsInfStamina() && !Data.pData.IsPermInfStamina())
+        {
+            System.TimeSpan time = System.TimeSpan.FromTicks(Data.InfStaminaRemain);
+            InfinityTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", time.Hours, time.Minutes, time.Seconds);
+        }
+    }
+
+    public void CheckInfinity()
+    {
+        if (Data.pData.IsPermInfStamina())
+        {
+            NormalUI.SetActive(false);
+            InfinityTimerUI.SetActive(false);
+            InfinityPermUI.SetActive(true);
+        }
+        else if (Data.pData.IsInfStamina())
+        {
+            NormalUI.SetActive(false);
+            InfinityTimerUI.SetActive(true);
+            InfinityPermUI.SetActive(false);
+            InfinityTimer.gameObject.SetActive(true);
+            InfinityTimer.bitmapFont = Global.Fonts[Global.Language - 1];
+        }
+        else
+        {
+            NormalUI.SetActive(true);
+            InfinityTimerUI.SetActive(false);
+            InfinityPermUI.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,74 @@
+using UnityEngine;
+
+
+public class StayObject_Sound : MonoBehaviour {
+
+	public AudioClip clip;
+	private static AudioSource audioSource;
+
+	void OnEnable(){
+		if(!Global.bPreviewMap)
+		{
+			if(Global.nMode == Global.Mode.Story || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play || Global.nMode == Global.Mode.CustomMap_Play)
+			{
+				audioSource = GameEngine.audiosource;
+				audioSource.Stop ();
+			}
+		}
+	}
+
+	void OnTriggerEnter2D(Collider2D col){
+		if(Global.isSFX && GameEngine.bGameStart)
+		{
+			string[] name;
+			name = col.gameObject.name.Split ('_');
+			if (name [0] == "Player(Clone)" || col.gameObject.layer == 8)
+			{
+				audioSource.clip = clip;
+				audioSource.loop = true;
+
+				audioSource.Play();
+			}
+		}
+	}
+
+	void OnCollisionEnter2D(Collision2D col){
+		if(Global.isSFX && GameEngine.bGameStart)
+		{
+		string[] name;
+		name = col.gameObject.name.Split('_');
+		if(name[0] == "Player(Clone)" || col.gameObject.layer == 8)
+		{
+			audioSource.clip = clip;
+			audioSource.loop = true;
+
+				audioSource.Play();
+		}
+		}
+	}
+
+	void OnCollisionExit2D(Collision2D col){
+		if(Global.isSFX && GameEngine.bGameStart)
+		{
+			string[] name;
+			name = col.gameObject.name.Split ('_');
+			if (name [0] == "Player(Clone)" || col.gameObject.layer == 8)
+			{
+				audioSource.loop = false;
+			}
+		}
+	}
+
+	void OnTriggerExit2D(Collider2D col){
+		if(Global.isSFX && GameEngine.bGameStart)
+		{
+			string[] name;
+			name = col.gameObject.name.Split ('_');
+			if (name [0] == "Player(Clone)" || col.gameObject.layer == 8)
+			{
+				audioSource.loop = false;
+			}
+		}
+	}
+
+}
