@@ -228,7 +228,11 @@ public class NMath_CR{
                 if (stroke.segment_1.Count() == 4)
                 {
                     stroke.segment_1.RemoveAt(0);
-                    GetCRDots_Uniform(stroke.segment_1, 300, 4, stroke.segment_final);
+                    var last                = GetCRDots_Uniform(stroke.segment_1, 300, 4, stroke.segment_final);
+                    var all                 = new double[Curve.GetLength(0) + last.GetLength(0), 4];
+                    Array.Copy(Curve, all, Curve.Length);
+                    Array.Copy(last, 0, all, Curve.Length, last.Length);
+                    Curve                   = all;
                 }
                 stroke.segment_1.Clear();
             }

@@ -8,8 +8,8 @@ namespace Assets.Scripts
     public class Level_EX
     {
         #region attributes
-        public int width { get; private set; }
-        public int height { get; private set; }
+        public int width { get; set; }
+        public int height { get; set; }
 
         public int nCloneCount;  //clone counter
         public int nWeather;     //weather type
