@@ -268,6 +268,7 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 anchoredPosition;
+        public Vector3 anchoredPosition3D { get => new Vector3(anchoredPosition.x, anchoredPosition.y, localPosition.z); set { anchoredPosition = value; localPosition.z = value.z; } }
         public Vector2 sizeDelta;
         public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
     }

@@ -126,6 +126,13 @@ namespace UnityEngine
             return cur.gameObject.activeInHierarchy ? cur.gameObject : null;
         }
 
+        /// <summary>An object of the scene being loaded, as its scene file would hold it: a placeholder (its unset parts are made blank on use).</summary>
+        public static GameObject SceneObject(string name)
+        {
+            goneNames.Add(name);
+            return new GameObject(name) { placeholder = true };
+        }
+
         internal static Transform BlankChild(Transform parent, string name)
         {
             var go = parent.gameObject;

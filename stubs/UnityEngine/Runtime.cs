@@ -196,10 +196,12 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
         public override string ToString() => text;
     }
+    public enum TextureWrapMode { Repeat, Clamp }
     public class Texture : Object
     {
         public virtual int width { get; set; } = 4;
         public virtual int height { get; set; } = 4;
+        public TextureWrapMode wrapMode;
     }
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, RGB = 3, RGBA = 4 }
     public class Texture2D : Texture
@@ -212,11 +214,19 @@ namespace UnityEngine
         public byte[] EncodeToPNG() => data.Length > 0 ? data : new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
         public bool LoadImage(byte[] bytes) { data = bytes ?? Array.Empty<byte>(); return true; }
     }
+    public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
     public class RenderTexture : Texture
     {
         public static RenderTexture active;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
+        public bool Create() => true;
     }
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture dest) { }
+    }
+    public class TouchScreenKeyboard { }
     public class Sprite : Object
     {
         public Texture2D texture;

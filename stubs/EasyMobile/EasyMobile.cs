@@ -1,0 +1,6 @@
+// Stand-in for the EasyMobile asset's namespace. GameEngine.4.cs imports it but uses none of its types, so only the
+// namespace is given.
+namespace EasyMobile
+{
+    internal static class NamespaceMarker { }
+}
