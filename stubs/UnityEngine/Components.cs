@@ -36,6 +36,7 @@ namespace UnityEngine
         public int numPositions { get => positionCount; set => positionCount = value; }
         public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position) => points[index] = position;
+        public void SetPositions(Vector3[] positions) { positionCount = positions.Length; for (int i = 0; i < positions.Length; i++) points[i] = positions[i]; }
         public Vector3 GetPosition(int index) => points[index];
         public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
         public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
@@ -71,7 +72,7 @@ namespace UnityEngine
         public void Pause() => playing = false;
         public void Clear() { }
         public void Emit(int count) { }
-        public void Simulate(float t) { }
+        public void Simulate(float t, bool withChildren, bool restart) { }
     }
 
     public class Animator : Behaviour

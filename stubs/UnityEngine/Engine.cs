@@ -66,6 +66,8 @@ namespace UnityEngine
             Resume(LoopPhase.Update);
             RunInvokes();
             ForEach("LateUpdate");
+            GUI.Labels.Clear();
+            ForEach("OnGUI");
             phase = LoopPhase.EndOfFrame;
             Resume(LoopPhase.EndOfFrame);
             phase = LoopPhase.Update;
@@ -112,7 +114,7 @@ namespace UnityEngine
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
             // a scene object that no code created: a blank placeholder, once
-            if (objects.Any(o => !o.destroyed && o.name == parts[parts.Length - 1]) || goneNames.Contains(name)) return null;
+            if (objects.Any(o => !o.destroyed && o.name == parts[parts.Length - 1]) || goneNames.Contains(name) || name.Contains("(Clone)")) return null;
             goneNames.Add(name);
             GameObject root = objects.FirstOrDefault(o => !o.destroyed && o.name == parts[0] && o.transform.parent == null);
             if (root == null) { root = new GameObject(parts[0]) { placeholder = true }; }
@@ -228,8 +230,15 @@ namespace UnityEngine
             for (var t = comp.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(f) || f.GetValue(comp) != null) continue;
+                    if (!IsSerialized(f)) continue;
                     var ft = f.FieldType;
+                    if (f.GetValue(comp) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()))
+                    {
+                        for (int i = 0; i < sized.Length; i++)
+                            if (sized.GetValue(i) == null) sized.SetValue(BlankReference(comp, f.Name + "_" + i, ft.GetElementType(), depth), i);
+                        continue;
+                    }
+                    if (f.GetValue(comp) != null) continue;
                     if (ft == typeof(string)) f.SetValue(comp, "");
                     else if (ft.IsArray) f.SetValue(comp, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(comp, Activator.CreateInstance(ft));
@@ -358,7 +367,7 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is Transform) { DestroyNow(c.gameObject); return; }
+                if (c is Transform) { Debug.LogError("Can't destroy Transform component of '" + c.name + "'."); return; }
                 if (c is MonoBehaviour mb && mb.awoken)
                 {
                     if (mb.enabled && mb.gameObject.activeInHierarchy) Call(mb, "OnDisable");
@@ -589,6 +598,7 @@ namespace UnityEngine
         bool done;
         public bool isDone => done;
         public float progress => done ? 1f : 0.9f;
+        public int priority;
         internal void Finish() { done = true; }
     }
 }
