@@ -191,7 +191,7 @@ public partial class PopupManager : MonoBehaviour
     /// 계정 변경
     /// </summary>
     /// <param name="info"></param>
-    private IEnumerator Change(UIButton button, PopupInformation info)
+    private IEnumerator ChangeClearID(UIButton button, PopupInformation info)
     {
         button.enabled = false;
         PlayerPrefs.SetString("ID", "");

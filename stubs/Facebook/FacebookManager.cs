@@ -1,5 +1,5 @@
 // Stand-in for the Facebook integration as the code reaches it: FacebookManager.instance.InvitedToFriend()
-// (PopupManager.2.cs). No Facebook SDK type is named anywhere in src/. Plain: an invite is recorded.
+// (PopupManager.2.cs) and Login(). No Facebook SDK type is named anywhere in src/. Plain: an invite is recorded.
 public class FacebookManager
 {
     public static FacebookManager instance = new FacebookManager();
@@ -8,4 +8,8 @@ public class FacebookManager
     public static int Invitations;
 
     public void InvitedToFriend() { Invitations++; UnityEngine.Engine.Write("FacebookManager.InvitedToFriend"); }
+
+    /// <summary>A plain sign-in: always signed in (stand-in record for tests).</summary>
+    public static bool LoggedIn;
+    public void Login() { LoggedIn = true; UnityEngine.Engine.Write("FacebookManager.Login"); }
 }

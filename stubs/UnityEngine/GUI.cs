@@ -18,6 +18,11 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
+    public static class GUIUtility
+    {
+        public static string systemCopyBuffer = "";
+    }
+
     public static class GUI
     {
         /// <summary>The labels drawn by this frame's OnGUI calls.</summary>

@@ -753,7 +753,7 @@ public partial class GameEngine : MonoBehaviour
     Vector3 pos = Fox.transform.position;
     Quaternion rot = Fox.transform.rotation;
     FoxFire.transform.position = pos;
-    GameObject NewFox = Instantiate(Fox, pos, rot) as GameObject;
+    GameObject NewFox = Instantiate(Fox.gameObject, pos, rot) as GameObject;
 
     Destroy(Fox);
 
@@ -761,7 +761,7 @@ public partial class GameEngine : MonoBehaviour
 
     eraser.isEnabled = true;
 
-    Fox = NewFox;
+    Fox = NewFox.transform;
   }
 
   public void Restart_Fresh()

@@ -619,5 +619,15 @@ public class Data
 
 
     }
+
+    public static string GetBase64Encode(string text)
+    {
+        return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(text));
+    }
+
+    public static string GetLocalTimeString(long ticks)
+    {
+        return new DateTime(ticks).ToString("yyyy-MM-dd HH:mm:ss");
+    }
     
 }

@@ -275,7 +275,7 @@ public partial class GameEngine : MonoBehaviour {
 	}
 
 
-	IEnumerator ResultStarAnimation()
+	IEnumerator ResultStarAnimation_Reload()
 	{
 		nStars = new List<int>();
 		nStars = Data.pData.GetClearStar(Global.LevelType, Global.selectedChapter - 1, Global.selectedLevel - 1);

@@ -260,7 +260,7 @@ public partial class GameEngine : MonoBehaviour
 	public Camera BackCam;
 	public Camera UICam;
 
-	private static List<LineRenderer> StrokeRenderers;
+	public static List<LineRenderer> StrokeRenderers;
 	private float fX_Reset;
 
 	public GameObject Stars;

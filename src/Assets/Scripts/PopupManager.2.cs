@@ -296,7 +296,7 @@ public partial class PopupManager : MonoBehaviour
     {
     }
 
-    public void Shop(int i)
+    public void ShopSceneTab(int i)
     {
         Shop_i = i;
 
@@ -398,7 +398,7 @@ public partial class PopupManager : MonoBehaviour
             StartCoroutine(Shop());
     }
 
-    public void LevelSolutionTab(PopupInformation Info)
+    public void LevelSolutionTabExit(PopupInformation Info)
     {
         Info.Shop_Exit.GetComponent<UIButton>().onClick.Add(new EventDelegate(() =>
         {
@@ -406,7 +406,7 @@ public partial class PopupManager : MonoBehaviour
         }));
     }
 
-    public void BuySolution(int goodsNum, PopupInformation info, UIButton button)
+    public void BuySolutionDiscount(int goodsNum, PopupInformation info, UIButton button)
     {
         List<ShopGoods> goodsList = info.LevelGoods;
         ShopGoods goodsInfo = goodsList[goodsNum];
@@ -414,7 +414,7 @@ public partial class PopupManager : MonoBehaviour
         DiscountPopup(goodsInfo, button);
     }
 
-    public void StaminaTab(PopupInformation Info)
+    public void StaminaTabTimer(PopupInformation Info)
     {
         if (Data.pData.LastStaminaTime > System.DateTime.Now.Ticks)
         {
@@ -432,7 +432,7 @@ public partial class PopupManager : MonoBehaviour
         }
     }
 
-    public void BuyStamina(int goodsNum, PopupInformation info, UIButton button)
+    public void BuyStaminaByGoods(int goodsNum, PopupInformation info, UIButton button)
     {
         List<ShopGoods> goodsList = info.StaminaGoods;
         ShopGoods goodsInfo = goodsList[goodsNum];
@@ -492,11 +492,7 @@ public partial class PopupManager : MonoBehaviour
         }
     }
 
-    public void GemTab(PopupInformation Info)
-    {
-    }
-
-    public void BuyGem(int goodsNum, PopupInformation info, UIButton button)
+    public void BuyGemByGoods(int goodsNum, PopupInformation info, UIButton button)
     {
         List<ShopGoods> goodsList = info.GemGoods;
         ShopGoods goodsInfo = goodsList[goodsNum];
@@ -518,7 +514,7 @@ public partial class PopupManager : MonoBehaviour
         }
     }
 
-    public void SpecialTab(PopupInformation Info)
+    public void SpecialTabDiscount(PopupInformation Info)
     {
         DiscountCheck();
 
@@ -679,7 +675,7 @@ public partial class PopupManager : MonoBehaviour
             }));
     }
 
-    public void DonationTab(PopupInformation info)
+    public void DonationTabReset(PopupInformation info)
     {
         info.Shop_Donation.bDonationWindow.SetActive(false);
         info.Shop_Donation.bDonationActionWindow.SetActive(false);
@@ -734,7 +730,7 @@ public partial class PopupManager : MonoBehaviour
         }
     }
 
-    public void Credit()
+    public void CreditClearPopups()
     {
         TweenVolume.Begin(MainSound.BGM.gameObject, 0.5f, 0);
         if (SceneManager.GetActiveScene().name != "PreLoad") TweenAlpha.Begin(fade.gameObject, 0.5f, 1);
@@ -1229,7 +1225,7 @@ public partial class PopupManager : MonoBehaviour
 
     }
 
-    IEnumerator ViewStory(int num)
+    IEnumerator ViewStoryRoutine(int num)
     {
         TweenVolume.Begin(MainSound.BGM.gameObject, 0.5f, 0f);
         TweenAlpha.Begin(fade.gameObject, 0.5f, 1f);
@@ -1319,7 +1315,7 @@ public partial class PopupManager : MonoBehaviour
 
     IEnumerator Shop()
     {
-        Shop_TopMenu.Shop_lb_PlayRemainTime.text = Settings.pSettings.Shop_RemainTimeZero;
+        Shop_TopMenu.Shop_lb_PlayRemainTime.text = global::Settings.pSettings.Shop_RemainTimeZero;
         if (GlobalEditor.pEditor.bGEStop != true) Destroy(GameObject.Find("GameEngine"));
 
         if (SceneManager.GetActiveScene().name != "PreLoad") TweenAlpha.Begin(fade.gameObject, 0.5f, 1f);
@@ -1348,7 +1344,7 @@ public partial class PopupManager : MonoBehaviour
 
             string email = account.Email;
 
-            string sURL = Global.GetServerURL() + "log_inout.php?key=" + Settings.pSSettings.Game_Api_Secret_Key + "&type=" + GlobalLinkLion.pLion.sLoginType + "&token=" + GlobalLinkLion.pLion.sCode + string.Format("&packagename={0}&lang={1}", "com.renrevia.lionsstar", Global.GameLanguageString[Global.Language]);
+            string sURL = Global.GetServerURL() + "log_inout.php?key=" + global::Settings.pSSettings.Game_Api_Secret_Key + "&type=" + GlobalLinkLion.pLion.sLoginType + "&token=" + GlobalLinkLion.pLion.sCode + string.Format("&packagename={0}&lang={1}", "com.renrevia.lionsstar", Global.GameLanguageString[Global.Language]);
 
             if (Global.bPlatformGooglePlay) GetPopupManager.Register(sURL);
 
@@ -1388,7 +1384,7 @@ public partial class PopupManager : MonoBehaviour
         if (Data.pData.DiscountTime[discountnum])
         {
             System.TimeSpan gap = new System.TimeSpan(Data.pData.Discount[discountnum] - System.DateTime.Now.Ticks);
-            label.text = gap.Hours.ToString("D2") + ":" + gap.Minutes.ToString("D2") + ":" + gap.Seconds.ToString("D2") + Settings.pSettings.Shop_SpecialMenu_Remain_Time;
+            label.text = gap.Hours.ToString("D2") + ":" + gap.Minutes.ToString("D2") + ":" + gap.Seconds.ToString("D2") + global::Settings.pSettings.Shop_SpecialMenu_Remain_Time;
         }
     }
     #region BillingCheck

@@ -4,6 +4,9 @@ using UnityEngine;
 
 public class SoundManager
 {
+    public enum AudioList { GomSound = 25 }
+    public enum SHList { LOGO = 66 }
+
     static public string[] audioName;
     static public int total;
 

@@ -4,6 +4,9 @@ public class ShopGoods : MonoBehaviour
 {
 	public int BuyType;
 	public int GoodsNum;
+	public int selectNum;
+	public int Goods_Price;
+	public int Goods_CashPlus;
 
 	public UISprite Goods_Img;
 	public UILabel txt_Goods_Name;

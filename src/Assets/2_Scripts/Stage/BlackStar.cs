@@ -2,6 +2,8 @@ using UnityEngine;
 
 public class BlackStar : MonoBehaviour
 {
+    public enum TYPE { STAR = 0, REVIVE = 1 }
+
     public int type;
     public GameObject reviveEffect;
 	// Use this for initialization

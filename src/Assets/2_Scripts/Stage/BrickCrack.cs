@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 public class BrickCrack : MonoBehaviour {
+    public enum BROKEN_BRICK_TYPE { BREAK_NORMAL = 0, BREAK_BURNING = 1 }
     public int type;
     Animator anim;
     List<string[]> objects = new List<string[]>();

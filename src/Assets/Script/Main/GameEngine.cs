@@ -522,7 +522,7 @@ public partial class GameEngine : MonoBehaviour
                 }
 
                 string stageName = Global.selectedChapter + "_" + Global.selectedLevel;
-                Global.activeLevel = Level_IO.LoadLevel_Game(stageName);
+                Global.activeLevel = (Assets.Scripts.Level_EX)Level_IO.LoadLevel_Game(stageName);
 
                 loadedObjects.Clear();
                 StartCoroutine(StartNextLevel());
@@ -568,7 +568,7 @@ public partial class GameEngine : MonoBehaviour
                     }
 
                     string stageName = Global.selectedChapter + "_" + Global.selectedLevel;
-                    Global.activeLevel = Level_IO.LoadLevel_Game(stageName);
+                    Global.activeLevel = (Assets.Scripts.Level_EX)Level_IO.LoadLevel_Game(stageName);
                     loadedObjects.Clear();
                     {
                         if (Global.bViewStories[Global.selectedChapter - 2] == 0 && Global.LevelType == 0)

@@ -83,6 +83,10 @@ public class Player : MonoBehaviour
     //Skill 
     public static bool bCrush = false, bShieldAlive = false;
 
+    //State
+    public int PlayState;
+    public static bool bDead = false, bfirstplay = false;
+
     //Skin
     private bool bStop = false, bStartPose = false, bTransform = false, bSit = false;
 

@@ -418,6 +418,13 @@ public class ChapterReward : MonoBehaviour
         reward.GetComponent<TweenScale>().enabled = true;
     }
 
+    public void ChangeToLockMent()
+    {
+        Reward_1.gameObject.SetActive(false);
+        Reward_2.gameObject.SetActive(false);
+        Reward_3.gameObject.SetActive(false);
+    }
+
     public void LackStars()
     {
         GameObject.Find("PopupManager").GetComponent<PopupManager>().LackStars();

@@ -1,0 +1,7 @@
+// Difficulty of a custom map in the Random list (Global.nMapEditorDifficulty 0/1/2).
+public enum GameDifficulty
+{
+    Easy,
+    Normal,
+    Hard
+}

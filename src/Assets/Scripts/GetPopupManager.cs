@@ -1,0 +1,19 @@
+using UnityEngine;
+
+// The sister project's login manager: the popup that asked for the login, and the login request to the game server
+// (a Global setting on this machine). The server answers the account's UUID, which the caller hands to the cloud save.
+public static class GetPopupManager
+{
+    public static PopupInformation Info;
+
+    public static void Register(string url)
+    {
+        WWW www = new WWW(url);
+        while (!www.isDone) { }
+
+        if (!string.IsNullOrEmpty(www.text))
+        {
+            Global.LionUUID = www.text.Trim();
+        }
+    }
+}

@@ -1,0 +1,5 @@
+// Item ids of PlayerData.AddItem/GetItemCount/UseItem.
+public enum Items
+{
+    Hint = 0,   // level solution
+}
