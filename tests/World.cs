@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +10,8 @@ using Xunit;
 
 namespace StellarFox.Tests
 {
-    /// <summary>A fresh engine world with its own data folder, for each test.</summary>
+    /// <summary>A fresh start for each test: its own data folder, an empty engine world and the game's static state as a
+    /// new process has it.</summary>
     public abstract class World : IDisposable
     {
         protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "stellarfox-tests", Guid.NewGuid().ToString("N"));
@@ -15,7 +19,52 @@ namespace StellarFox.Tests
         protected World()
         {
             Engine.Reset(dataPath);
+            ResetStatics();
         }
+
+        /// <summary>Quits and starts the game again on the same data folder (PlayerPrefs and saves are kept).</summary>
+        protected void Restart()
+        {
+            Engine.Reset(dataPath);
+            ResetStatics();
+        }
+
+        /// <summary>Every static field of the game's own classes back to its value in a new process.</summary>
+        static void ResetStatics()
+        {
+            if (initial == null)
+            {
+                initial = new List<(FieldInfo, object)>();
+                foreach (var type in typeof(Global).Assembly.GetTypes())
+                {
+                    if (type.IsGenericTypeDefinition) continue;
+                    RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+                    foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) initial.Add((f, Copy(f.GetValue(null), new Dictionary<object, object>())));
+                }
+            }
+            foreach (var (f, v) in initial) f.SetValue(null, Copy(v, new Dictionary<object, object>()));
+        }
+        static List<(FieldInfo, object)> initial;
+
+        static object Copy(object v, Dictionary<object, object> done)
+        {
+            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum || v is Delegate || v is Type) return v;
+            if (done.TryGetValue(v, out var d)) return d;
+            if (v is Array a)
+            {
+                var c = (Array)a.Clone(); done[v] = c;
+                for (int i = 0; i < a.Length; i++) c.SetValue(Copy(a.GetValue(i), done), i);
+                return c;
+            }
+            var copy = MemberwiseClone(v); done[v] = copy;
+            for (var t = v.GetType(); t != null; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.FieldType.IsPrimitive) f.SetValue(copy, Copy(f.GetValue(v), done));
+            return copy;
+        }
+        static readonly MethodInfo clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+        static object MemberwiseClone(object v) => clone.Invoke(v, null);
 
         public void Dispose()
         {

@@ -46,7 +46,7 @@ namespace UnityEngine
             if (dataPath != null) DataPath = dataPath;
             Directory.CreateDirectory(DataPath);
             objects.Clear(); goneNames.Clear(); coroutines.Clear(); invokes.Clear(); startQueue.Clear();
-            destroyQueue.Clear(); delayedDestroys.Clear(); pendingOps.Clear(); pendingScene = null;
+            destroyQueue.Clear(); delayedDestroys.Clear(); pendingOps.Clear(); pendingScene = null; later.Clear();
             LogLines.Clear(); Exceptions.Clear();
             ActiveScene = BuildScenes[0]; FrameCount = 0;
             Time.Reset(); Input.Reset(); Resources.Reset(); PlayerPrefs.Reload();
@@ -65,6 +65,7 @@ namespace UnityEngine
             ForEach("Update");
             Resume(LoopPhase.Update);
             RunInvokes();
+            RunLater();
             ForEach("LateUpdate");
             GUI.Labels.Clear();
             ForEach("OnGUI");
@@ -540,6 +541,16 @@ namespace UnityEngine
                 case Coroutine other: return p == LoopPhase.Update && other.done;
                 default: return p == LoopPhase.Update && later;
             }
+        }
+
+        static readonly List<Action> later = new List<Action>();
+        /// <summary>For the stand-ins: runs the action in the next frame's Update phase (an answer that arrives later).</summary>
+        internal static void Later(Action action) => later.Add(action);
+        static void RunLater()
+        {
+            var list = later.ToList(); later.Clear();
+            foreach (var a in list)
+                try { a(); } catch (Exception ex) { Report(ex, null); }
         }
 
         // ---- Invoke ----

@@ -81,7 +81,8 @@ namespace UnityEngine.SocialPlatforms
         {
             signedInGeneration = SocialStandIn.SignInFails ? -1 : generation;
             SocialStandIn.SignIns.Add(platform + (signedIn ? ": signed in " + SocialStandIn.UserId : ": sign-in failed"));
-            callback?.Invoke(signedIn);
+            bool result = signedIn;
+            Engine.Later(() => callback?.Invoke(result));   // a sign-in answers on a later frame
         }
         internal void SignOut() { signedInGeneration = -1; }
     }
