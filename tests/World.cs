@@ -29,6 +29,22 @@ namespace StellarFox.Tests
             ResetStatics();
         }
 
+        /// <summary>Starts the game as the host does and runs it to its first screen ("Main" once the prologue is done).</summary>
+        protected void Boot(bool prologueDone = true)
+        {
+            if (prologueDone) PlayerPrefs.SetInt("bFinishPrologue", 1);
+            Program.LoadPreLoad();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "PreLoad"), "start-up did not leave PreLoad");
+            Engine.Run(2);
+        }
+
+        /// <summary>Switches to a scene as the game does (the objects not kept are destroyed at the end of the frame).</summary>
+        protected static void Open(string scene)
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+            Engine.Frame();
+        }
+
         /// <summary>Every static field of the game's own classes back to its value in a new process.</summary>
         static void ResetStatics()
         {
