@@ -33,6 +33,12 @@ public static class Program
         Engine.SceneObject("FadeBlack");
         Spine.Unity.SkeletonDataAsset.DefineAnimation("Rolling", 2f, ("TransformSkin", 1f));   // the fox's skeleton data
         Engine.SceneObject("Fox").AddComponent<Spine.Unity.SkeletonAnimation>();
+        var prologueSound = Engine.SceneObject("PrologueSound");     // the persistent music holders (made in PreLoad:
+        prologueSound.AddComponent<AudioSource>();                    // the account relink destroys them and reloads it)
+        prologueSound.AddComponent<PrologueSound>();
+        var mainSound = Engine.SceneObject("MainSound");
+        mainSound.AddComponent<AudioSource>();
+        mainSound.AddComponent<MainSound>();
         Engine.SceneObject("PopupManager").AddComponent<PopupManager>();
         Engine.SceneObject("PreLoad").AddComponent<StartPreLoad>();
     }

@@ -181,7 +181,8 @@ public class MainScene : MonoBehaviour
         BannerAD = GameObject.Find("BannerAD");
         BannerAD.SetActive(false);
 
-        MyAdsManager.Instance.ShowAds(eMyAdsTypes.Banner, "");
+        if (!Data.pData.PurchasedGame())
+            MyAdsManager.Instance.ShowAds(eMyAdsTypes.Banner, "");
 
         #endregion
         #region For BGM/SFX
@@ -214,7 +215,7 @@ public class MainScene : MonoBehaviour
         if (Global.finishPrologue == 0 && !Data.pData.GetLevelAvailability(0, 1, 0))
         {
             startCollider.enabled = false;
-            StartCoroutine(StartCollider());
+            StartCoroutine("StartCollider");
         }
         else
         {
@@ -256,7 +257,7 @@ public class MainScene : MonoBehaviour
             
             romoEffect.enabled = true;
 
-            StopCoroutine(StartCollider());
+            StopCoroutine("StartCollider");
 
             #region Init all selections.
             ChapterUI();
@@ -614,7 +615,7 @@ public class MainScene : MonoBehaviour
             UIcameraAnim.enabled = true;
             romoEffect.enabled = true;
 
-            StopCoroutine(StartCollider());
+            StopCoroutine("StartCollider");
 
             if (!Global.bDoNotAsk && mainState == 0)
             {

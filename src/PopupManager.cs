@@ -328,7 +328,6 @@ public partial class PopupManager : MonoBehaviour
     /// </summary>
     public void Shop(int type)
     {
-        type = 1;
         this.checkNetwork.CheckNetwork();
 
         if (!Global.bConnectNetwork)

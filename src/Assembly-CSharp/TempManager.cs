@@ -5,7 +5,7 @@ public class TempManager : MonoBehaviour {
 	public static float backbuttonInterval = 0.5F;
 	public static float intervalTimer;
 	
-	GameObject ExitPopup;
+	public GameObject ExitPopup;
 	public static bool isPopup;
 
 	// Use this for initialization

@@ -159,12 +159,25 @@ namespace UnityEngine
         internal static Component AddComponent(GameObject go, Type type)
         {
             if (type == typeof(Transform)) return go.transform;
+            if (type == typeof(RectTransform)) return go.transform as RectTransform ?? ToRect(go);
             var comp = (Component)Activator.CreateInstance(type, true);
             comp.go = go;
             go.components.Add(comp);
             if (go.placeholder) FillSerialized(comp, 0);
             if (go.activeInHierarchy) Wake(comp);
             return comp;
+        }
+
+        // As in Unity, adding a RectTransform replaces the object's Transform, in the same place of the tree.
+        static RectTransform ToRect(GameObject go)
+        {
+            var old = go.transform;
+            var rt = new RectTransform { go = go, localPosition = old.localPosition, localRotation = old.localRotation, localScale = old.localScale };
+            rt.parentField = old.parentField;
+            if (old.parentField != null) old.parentField.children[old.parentField.children.IndexOf(old)] = rt;
+            foreach (var ch in old.children) { ch.parentField = rt; rt.children.Add(ch); }
+            go.components[0] = rt;
+            return rt;
         }
 
         static void Wake(Component comp)
@@ -236,7 +249,7 @@ namespace UnityEngine
                     if (f.GetValue(comp) is Array sized && typeof(Object).IsAssignableFrom(ft.GetElementType()))
                     {
                         for (int i = 0; i < sized.Length; i++)
-                            if (sized.GetValue(i) == null) sized.SetValue(BlankReference(comp, f.Name + "_" + i, ft.GetElementType(), depth), i);
+                            if (sized.GetValue(i) == null) sized.SetValue(BlankReference(comp, f.Name + "_" + i, ft.GetElementType(), depth, false), i);
                         continue;
                     }
                     if (f.GetValue(comp) != null) continue;
@@ -251,11 +264,11 @@ namespace UnityEngine
             !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
             && !typeof(Delegate).IsAssignableFrom(f.FieldType);
 
-        static Object BlankReference(Component owner, string name, Type type, int depth)
+        static Object BlankReference(Component owner, string name, Type type, int depth, bool shared = true)
         {
             if (concrete.TryGetValue(type, out var c)) type = c;
             if (type == typeof(Object) || type.IsAbstract) return null;
-            if (typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly)
+            if (shared && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(Engine).Assembly)   // an array's elements are objects of their own
             {
                 var existing = objects.Where(o => !o.destroyed).SelectMany(o => o.components).FirstOrDefault(x => type.IsInstanceOfType(x) && !x.destroyed);
                 if (existing != null) return existing;
@@ -267,6 +280,7 @@ namespace UnityEngine
                 go.transform.SetParent(owner.transform, false);
                 if (type == typeof(GameObject)) return go;
                 if (type == typeof(Transform)) return go.transform;
+                if (type == typeof(RectTransform)) return ToRect(go);
                 var comp = (Component)Activator.CreateInstance(type, true);
                 comp.go = go; go.components.Add(comp);
                 FillSerialized(comp, depth + 1);

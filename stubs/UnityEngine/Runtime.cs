@@ -309,6 +309,7 @@ namespace UnityEngine
         internal static Object Blank(Type type, string name)
         {
             if (type == typeof(Texture) || type == typeof(Texture2D)) return new Texture2D(4, 4) { name = name };
+            if (type == typeof(RenderTexture)) return new RenderTexture(4, 4, 0) { name = name };
             if (type == typeof(Material)) return new Material() { name = name };
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = name;

@@ -48,10 +48,10 @@ public class ADButtonAlarm : MonoBehaviour {
 		
 		if (Global.bConnectNetwork) {
 			if (Global.pTP_ADMOB.RewardVideoIsLoaded()) {
-				if (Data.GetRewardCap () > 0 || Data.pData.GetStamina () < 5) {
+				if (Data.GetRewardCap () > 0 || (Data.pData.GetStamina () < 5 && !Data.pData.IsInfStamina () && !Data.pData.IsPermInfStamina ())) {
 					Alarm.SetActive (true);
 				}
-				else if (Data.GetRewardCap () <= 0 && Data.pData.GetStamina () >= 5)
+				else
 					Alarm.SetActive (false);
 			}
 			else{

@@ -5,6 +5,7 @@ public class AutoLoad : MonoBehaviour {
 	private AsyncOperation async;
 
 	void Start () {
+		StartCoroutine(Load());
 	}
 
 	IEnumerator Load(){

@@ -809,7 +809,7 @@ public partial class GameEngine : MonoBehaviour
 
     if (Data.pData.IsInfStamina() || Data.pData.GetStamina() > 0)
     {
-      StartCoroutine(StartRestart_Dirty());
+      StartCoroutine(resourceLoad.Restart_Dirty());
     }
     else
     {

@@ -150,6 +150,38 @@ public class Data
 		chapterPrice[1] = 27;
 		chapterPrice[2] = 40;
 		chapterPrice[3] = 80;
+
+        LoadShopData();
+    }
+
+    //상점 상품: 힌트, 스태미나는 젬으로 (normalPrice), 젬, 스페셜, 후원은 스토어 상품 (pid)
+    //tab order of the shop: 0 special, 1 solution, 2 stamina, 3 gem, 4 donation (the itemType)
+    static void LoadShopData()
+    {
+        ResetShopData();
+
+        solutionShop.Add(new ShopItem("Gem", 1, "Solution_1", "Img_LevelSolution", "Btn_Blue", false, 1, 50, 50, 0, 0));
+        solutionShop.Add(new ShopItem("Gem", 1, "Solution_2", "Img_LevelSolution", "Btn_Blue", false, 3, 135, 135, 0, 0));
+        solutionShop.Add(new ShopItem("Gem", 1, "Solution_3", "Img_LevelSolution", "Btn_Blue", false, 5, 210, 210, 0, 0));
+        solutionShop.Add(new ShopItem("Gem", 1, "Solution_4", "Img_LevelSolution", "Btn_Blue", false, 10, 385, 385, 0, 0));
+
+        staminaShop.Add(new ShopItem("Gem", 2, "Stamina_1", "Img_Stamina", "Btn_Blue", false, 1, 25, 25, 0, 0));
+        staminaShop.Add(new ShopItem("Gem", 2, "Stamina_2", "Img_Stamina", "Btn_Blue", false, 3, 70, 70, 0, 0));
+        staminaShop.Add(new ShopItem("Gem", 2, "Stamina_3", "Img_Stamina", "Btn_Blue", false, 5, 105, 105, 0, 0));
+        staminaShop.Add(new ShopItem("Gem", 2, "Stamina_4", "Img_Stamina", "Btn_Blue", false, 10, 190, 190, 0, 0));
+
+        gemShop.Add(new ShopItem("Cash", 3, "Gem_1", "Img_Gem", "Btn_Blue", false, 100, 0, 0, 0, 0, "stellarfox_gem_1"));
+        gemShop.Add(new ShopItem("Cash", 3, "Gem_2", "Img_Gem", "Btn_Blue", false, 550, 0, 0, 0, 0, "stellarfox_gem_2"));
+        gemShop.Add(new ShopItem("Cash", 3, "Gem_3", "Img_Gem", "Btn_Blue", false, 1200, 0, 0, 0, 0, "stellarfox_gem_3"));
+        gemShop.Add(new ShopItem("Cash", 3, "Gem_4", "Img_Gem", "Btn_Blue", false, 2600, 0, 0, 0, 0, "stellarfox_gem_4"));
+
+        //gem, solution, stamina, remove ads
+        specialShop.Add(new ShopItem("Cash", 0, "Infinity_1Day", "Img_Infinity", "", "", "Btn_Blue", false, 0, 0, 0, 0, 0, 0, 0, false, false, false, false, strISpid));
+        specialShop.Add(new ShopItem("Cash", 0, "PerfectPackage", "Img_Infinity", "Img_RemoveAds", "", "Btn_Blue", false, 0, 0, 0, 0, 0, 0, 0, false, false, false, true, "stellarfox_item_perfect_package"));
+        specialShop.Add(new ShopItem("Cash", 0, "PerfectPackage_Sale", "Img_Infinity", "Img_RemoveAds", "", "Btn_Blue", true, 0, 0, 0, 0, 0, 0, 0, false, false, false, true, "stellarfox_item_perfect_package_sale"));
+        specialShop.Add(new ShopItem("Cash", 4, "Donation_1", "", "", "", "Btn_Blue", false, 0, 0, 0, 0, 0, 0, 0, false, false, false, false, "stellarfox_donation_1"));
+        specialShop.Add(new ShopItem("Cash", 4, "Donation_2", "", "", "", "Btn_Blue", false, 0, 0, 0, 0, 0, 0, 0, false, false, false, false, "stellarfox_donation_2"));
+        specialShop.Add(new ShopItem("Cash", 4, "Donation_3", "", "", "", "Btn_Blue", false, 0, 0, 0, 0, 0, 0, 0, false, false, false, false, "stellarfox_donation_3"));
     }
 
     //스킨 데이터
@@ -276,7 +308,7 @@ public class Data
             long tick;
             tick = System.DateTime.Now.Ticks;
 
-            int deltaTime = (int)(tick - timeSinceLastSave);
+            long deltaTime = tick - timeSinceLastSave;
 
             if (deltaTime >= TimeSpan.TicksPerSecond)
             {
@@ -392,7 +424,7 @@ public class Data
 
 		//시간에 따른 noti
 
-        if (DateTime.Now.Hour < 4)
+        if (DateTime.Now.Hour < 18)
         {
             long time4AM = DateTime.Today.Ticks + 18 * TimeSpan.TicksPerHour;
             NotificationHelper.SendWithAppIcon(TimeSpan.FromTicks(time4AM - DateTime.Now.Ticks),
@@ -430,7 +462,7 @@ public class Data
     }
 
     //actual update
-    public static void UpdateStamina(int timesincelastframe)
+    public static void UpdateStamina(long timesincelastframe)
     {
 
         //infinity check

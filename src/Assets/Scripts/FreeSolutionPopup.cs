@@ -117,10 +117,12 @@ public class FreeSolutionPopup : MonoBehaviour
             switch (reward)
             {
                 case rewardType.gem:
+                    Data.pData.AddCash(rewardEA);
 
                     obj_Reward.SetActive(false);
                     obj_AfterReward.SetActive(true);
 
+                    PopupManager.popupManager.bGem = true;
                     PopupManager.popupManager.GetPopup(rewardEA, 0, 0);
                     break;
                 case rewardType.hint:

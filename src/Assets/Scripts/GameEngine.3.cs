@@ -44,7 +44,7 @@ public partial class GameEngine : MonoBehaviour {
 			retryModeCheck_Clear.SetActive (selectRetry);
 
 			if (bReviewPoint) {
-				StartCoroutine (ReviewPopup ());
+				StartCoroutine (ShowReviewQuestion ());
 			}
 
 			if(Global.LevelType == 0 && Global.selectedChapter == 1 && Global.selectedLevel == 1 && Global.finishPrologue == 0)
@@ -270,6 +270,7 @@ public partial class GameEngine : MonoBehaviour {
 			Global.FirebaseLog ("ShareReplayThumbnail", null, null);
 		}
 		else if (Global.nMode == Global.Mode.CustomMap_Play) {
+			key = mapUser.mapid;
 			MapShare ();
 		}
 	}
@@ -296,6 +297,7 @@ public partial class GameEngine : MonoBehaviour {
 		if (Global.ResultAD) {
 			Result_ADText.text = Global.Strings [0] [76];
 		}
+		yield return StaminaEffect ();
 	}
 
 	private void StaminaIndicator()

@@ -574,6 +574,7 @@ public partial class GameEngine : MonoBehaviour
 			tutorialInkPos[0] = new Vector3(9.15f, -15.42f);
 			tutorialInkPos[1] = new Vector3(16.4f, -8.755f);
 			tutorialInkPos[2] = new Vector3(23.65f, -2.09f);
+			tutorialInkPos[3] = new Vector3(23.65f, -2.09f);
 
 			AddStroke();
 

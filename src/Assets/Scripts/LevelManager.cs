@@ -1066,7 +1066,7 @@ public class LevelManager : MonoBehaviour
         }
         else
         {
-            Global.activeLevel = (Level_EX)Level_IO.LoadLevel(filename);
+            Global.activeLevel = (Level_EX)Level_IO.LoadLevel(mapdata.mapid);
             Global.sCurrentFile = filename;
             ScenePreview();
         }
@@ -1076,7 +1076,7 @@ public class LevelManager : MonoBehaviour
     {
         if (!CheckMyMap(CurrentMapData.mapid))
         {
-            if (Data.pData.GetStamina() > 0)
+            if (Data.pData.GetStamina() > 0 || Data.pData.IsInfStamina())
             {
                 Global.currentMapid = CurrentMapData.mapid;
                 StartCoroutine(StartLoadLevel_Game());
@@ -1188,7 +1188,7 @@ public class LevelManager : MonoBehaviour
                 overStamina.SetActive(false);
                 staminaGrid.localPosition = new Vector3(0f, 0f, 0f);
                 int num1 = Data.staminaMax - Global.currentStamina;
-                for (int i = Data.staminaMax - Data.pData.GetStamina(), j = num1 - 1; j == i; j--)
+                for (int i = Data.staminaMax - Data.pData.GetStamina(), j = num1 - 1; j >= i; j--)
                 {
                     staminas[j].color = new Color(1f, 1f, 1f, 1f);
                     staminas[j].transform.FindChild("Glow").gameObject.SetActive(true);
@@ -1358,7 +1358,7 @@ public class LevelManager : MonoBehaviour
     public void FavoriteMap()
     {
         CurrentMapData.Favorite = !CurrentMapData.Favorite;
-        mapUser.mapid = CurrentMapData.mapid;
+        mapUser = new MapUser { mapid = CurrentMapData.mapid };
         if (CurrentMapData.Favorite)
         {
             PreviewButtons[0].normalSprite = "CustomLevelLikeBtn_Active";
@@ -1511,6 +1511,7 @@ public class LevelManager : MonoBehaviour
             Daily_Reward.transform.SetParent(TitlePanel_Daily.transform);
             Daily_Reward.transform.localScale = new Vector3(0.8f, 0.8f, 1f);
             Daily_Reward.transform.localPosition = new Vector3(300f, -531f, 0f);
+            bCheckReset = true;
         }
         else
         {

@@ -499,8 +499,8 @@ public class MapEditor : MonoBehaviour {
         selected.GetComponent<Destroy>().Remove();
         int temp = Global.btnSelected;
         Global.btnSelected = type;
-        if (PlaceObject_edit(x, y, map_x, map_y))
-            Global.btnSelected = temp;
+        PlaceObject_edit(x, y, map_x, map_y);
+        Global.btnSelected = temp;
     }
 
     public void ToggleObject()
@@ -2941,7 +2941,6 @@ public class MapEditor : MonoBehaviour {
                     bErase = false;
                 }
                 Global.activeLevel.setWidth(mapsize);
-                Global.sCurrentFile = "None";
                 Global.nMode = Global.Mode.MapEditor_Edit;
                 SceneManager.LoadScene("MapEditor");
             }

@@ -240,7 +240,7 @@ public partial class PopupManager : MonoBehaviour
             item.GetComponentInChildren<UILabel>().text = item.tag;
         }
 
-        switch (PlayerPrefs.GetInt("LANGUAGE"))
+        switch (PlayerPrefs.GetInt("Language") - 1)
         {
             case 0:
                 Info.Setting_btn_Languages[0].GetComponentInChildren<UILabel>().text = item_Languages[0].tag + "✔";
@@ -304,7 +304,7 @@ public partial class PopupManager : MonoBehaviour
         {
             pop_LevelSolution.SetActive(true);
 
-            Shop_TopMenu.Shop_btn_LevelSolution.GetComponent<UIButton>().GetComponent<UIPlaySound>().volume = PlayerPrefs.GetFloat("SFX");
+            Shop_TopMenu.Shop_btn_LevelSolution.GetComponent<UIButton>().GetComponent<UIPlaySound>().volume = System.Convert.ToBoolean(PlayerPrefs.GetString("SFX")) ? 1 : 0;
 
             UITexture[] list = Shop_TopMenu.Shop_btn_LevelSolution.GetComponent<UIButton>().tweenTarget.GetComponentsInChildren<UITexture>();
             foreach (UITexture item in list)

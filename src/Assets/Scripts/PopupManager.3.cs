@@ -212,19 +212,18 @@ public partial class PopupManager : MonoBehaviour
 
     public void Setting_Record(PopupInformation Info)
     {
-        SetOnOffSprite(Info.Setting_btn_Record.GetComponent<UISprite>(), Global.isRecord);
-        SetOnOffLabel(Info, 2, Global.isRecord);
+        SetOnOffSprite(Info.Setting_btn_Record.GetComponent<UISprite>(), Global.isRecording);
+        SetOnOffLabel(Info, 2, Global.isRecording);
 
-        PlayerPrefs.SetString("Recording", Global.isRecord.ToString());
+        PlayerPrefs.SetString("Recording", Global.isRecording.ToString());
     }
 
     public void Setting_Push(PopupInformation Info)
     {
-        SetOnOffSprite(Info.Setting_btn_Push.GetComponent<UISprite>(), Global.isPush);
-        SetOnOffLabel(Info, 3, Global.isPush);
+        SetOnOffSprite(Info.Setting_btn_Push.GetComponent<UISprite>(), Data.bNotify);
+        SetOnOffLabel(Info, 3, Data.bNotify);
 
-        if (Data.bNotify != Global.isPush)
-            Data.ChangeNotify();
+        PlayerPrefs.SetString("Notification", Data.bNotify.ToString());
     }
 
     /// <summary>
@@ -308,6 +307,8 @@ public partial class PopupManager : MonoBehaviour
     {
         Global.G_UserName = Info.UserName.value;
         PlayerPrefs.SetString("UserName", Global.G_UserName);
+        Data.pData.Profile_Name = Global.G_UserName;     // shown by Options
+        Player_IO.Save();
 
         Info.userName.text = Global.G_UserName;
         Info.UserName.isSelected = false;

@@ -135,6 +135,13 @@ public partial class PopupManager : MonoBehaviour {
 
     public void UpdateNoticePopup()
     {
+        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/UpdateNoticePopup"));
+
+        Popup.transform.SetParent(UI_Camera);
+        Popup.transform.localPosition = new Vector3(0, 0, 0);
+        Popup.transform.localScale = new Vector3(1, 1, 1);
+
+        Global.loadedObjects.Add(Popup);
     }
 
     public void HintAD()

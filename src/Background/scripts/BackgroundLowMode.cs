@@ -8,6 +8,8 @@ public class BackgroundLowMode : MonoBehaviour
     void Start()
     {
         backgroundBGM = GetComponent<AudioSource>();
+        CheckBackground();
+        BGM();
     }
 
     void CheckBackground()

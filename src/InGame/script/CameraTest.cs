@@ -16,8 +16,8 @@ public class CameraTest : MonoBehaviour {
 					Camera.main.orthographicSize = 7.0f;
 				}
 			}
-			gameObject.transform.position = new Vector3(GameObject.Find("Player(Clone)").GetComponent<Transform>().position.x, 
-			GameObject.Find("Player(Clone)").GetComponent<Transform>().position.y,-15);
+			gameObject.transform.position = new Vector3(GameObject.Find("Player(Clone)_0").GetComponent<Transform>().position.x, 
+			GameObject.Find("Player(Clone)_0").GetComponent<Transform>().position.y,-15);
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Assets.Scripts
     {
         #region attributes
         public static string sFileLocation;
-        public static string sFileName;
+        public static string sFileName = "WIP.xml";
         public static string sData;
         #endregion
 

@@ -51,7 +51,7 @@ public partial class GameEngine : MonoBehaviour
                 Global.FirebaseLog("Goods", "Stage_Retry_Use_Hint", "ChallengeChapter: " + GameEngine.getStageString());
         }
         CheckFailHint();
-        if (Global.nMode != Global.Mode.MapEditor_Play)
+        if (Global.nMode != Global.Mode.MapEditor_Play && !Data.pData.PurchasedGame())
         {
             Global.pTP_ADMOB.ShowIntervalAD();
         }
@@ -61,7 +61,7 @@ public partial class GameEngine : MonoBehaviour
 		// Reset gravity vector to default value
 		Physics2D.gravity = new Vector2(0.0f, -9.81f);
 
-		if (Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.MapEditor_Edit_Camera)
+		if (Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.MapEditor_Play_Camera)
 			ToggleCamera();
 		
         foreach (GameObject obj in gMapObjects)
@@ -256,7 +256,7 @@ public partial class GameEngine : MonoBehaviour
             // 힌트 설명 깜빡이
             if (!Data.pData.CheckHintPurchace(Global.selectedChapter - 1, Global.selectedLevel - 1, Global.LevelType))
             {
-                StartCoroutine("HintFlash");
+                StartCoroutine("FlashHintButton");
             }
             else
             {
@@ -525,7 +525,7 @@ public partial class GameEngine : MonoBehaviour
                 Global.activeLevel = (Assets.Scripts.Level_EX)Level_IO.LoadLevel_Game(stageName);
 
                 loadedObjects.Clear();
-                StartCoroutine(StartNextLevel());
+                StartCoroutine(LoadGameScene());
             }
             else if (Global.selectedLevel == Global.chapterLevelCount[Global.selectedChapter - 1][0])
             {
@@ -576,7 +576,7 @@ public partial class GameEngine : MonoBehaviour
                             if ((Global.selectedChapter - 1) == 1)
                             {
                                 Global.bViewStoryGameScene = true;
-                                StartCoroutine(NoticeUnlockChallenge());
+                                StartCoroutine(NoticeUnlockChallengeAfterFade());
                             }
                             else
                             {
@@ -585,7 +585,7 @@ public partial class GameEngine : MonoBehaviour
                             }
                         }
                         else
-                            StartCoroutine(StartNextLevel());
+                            StartCoroutine(LoadGameScene());
                     }
                 }
                 else
@@ -703,7 +703,7 @@ public partial class GameEngine : MonoBehaviour
                 EraseClose();
                 bPrevDraw = bDraw;
                 bDraw = false;
-                retryModeCheck_Menu.SetActive(selectRetry);
+                retryModeCheck_Menu_MapEditor.SetActive(selectRetry);
 
                 if (Global.isBGM)
                 {
@@ -778,7 +778,7 @@ public partial class GameEngine : MonoBehaviour
         Time.timeScale = 1.0f;
         Everyplay.StopRecording();
         bGameStart = false;
-        StartCoroutine(StartExit());
+        StartCoroutine(LoadLevelSelect());
     }
 
     public void RemainInk_Bar()

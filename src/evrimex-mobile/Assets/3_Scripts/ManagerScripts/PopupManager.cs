@@ -62,9 +62,9 @@ public partial class PopupManager : MonoBehaviour
         Info.LinkAccount_txt_No.text = Global.Strings[0][49];
 
         EventDelegate.Add(Info.LinkAccount_btn_Yes.onClick, () => { Global.pNetwork.CHANGE_PLAYER_DATA(true); });
-        EventDelegate.Add(Info.LinkAccount_btn_Yes.onClick, () => { ExitButton(Info.btn_No.transform); });
+        EventDelegate.Add(Info.LinkAccount_btn_Yes.onClick, () => { ExitVersionCheck(Info.btn_No.transform); });
         EventDelegate.Add(Info.LinkAccount_btn_No.onClick, () => { Global.pNetwork.CHANGE_PLAYER_DATA(false); });
-        EventDelegate.Add(Info.LinkAccount_btn_No.onClick, () => { ExitButton(Info.btn_No.transform); });
+        EventDelegate.Add(Info.LinkAccount_btn_No.onClick, () => { ExitVersionCheck(Info.btn_No.transform); });
     }
 
     public void UnlockQuestionPopup(int chapter, int price, int type)//챕터 구매 여부를 물어보는 팝업
@@ -115,11 +115,11 @@ public partial class PopupManager : MonoBehaviour
         }
         else if (type == 1)
         {
-            EventDelegate.Add(Info.btn_Yes.onClick, () => { Global.pGoogleStore.BuyGoods(goodsNum, info); });
+            EventDelegate.Add(Info.btn_Yes.onClick, () => { BuySolution(goodsNum, info, Info.btn_Yes); });
         }
         else if (type == 2)
         {
-            EventDelegate.Add(Info.btn_Yes.onClick, () => { Shop(price); });
+            EventDelegate.Add(Info.btn_Yes.onClick, () => { BuyStamina(goodsNum, info, Info.btn_Yes); });
         }
         EventDelegate.Add(Info.btn_No.onClick, () => { ExitButton(Info.btn_No.transform); });
     }
@@ -266,7 +266,7 @@ public partial class PopupManager : MonoBehaviour
         Popup.transform.FindChild("txt_Buy").GetComponent<UILabel>().text = Global.Strings[0][35];
         Popup.transform.FindChild("txt_Buy").transform.localPosition = new Vector3(0.0f, -180.0f, 0);
         Popup.transform.FindChild("img_gem").gameObject.SetActive(false);
-        Info.btn_Yes.gameObject.SetActive(false);
+        Info.btn_Yes.gameObject.SetActive(GameObject.Find("ShopPopup(Clone)") != null);
         if (GameObject.Find("ShopPopup(Clone)") == null)//여행중에 상점오브젝트를 찾지 못했다면 구매버튼 숨기기
         {
             EventDelegate.Add(Info.btn_Yes.onClick, () => { Info.btn_Yes.gameObject.SetActive(false); });
@@ -752,6 +752,7 @@ public partial class PopupManager : MonoBehaviour
             }
         }
         yield return new WaitForSeconds(0.5f);
+        LanguageChange(languageNum);
         RestartSettingPopup();
     }
 

@@ -1,0 +1,726 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts;
+using UnityEngine;
+using Xunit;
+
+namespace StellarFox.Tests
+{
+    /// <summary>Issue 9: menus and scenes — prologue, stories and credits (job 2), main menu (3), level select (4),
+    /// tutorials (9), network check and update notice (25).</summary>
+    public class MenuTests : World
+    {
+        static string[] Table(int table, int first, int count) => Enumerable.Range(first, count).Select(i => Global.Strings[table][i]).ToArray();
+
+        /// <summary>Starts on a save whose first chapter is cleared with two stars a stage (36 of 54).</summary>
+        void BootWithChapterOneCleared()
+        {
+            Boot();
+            MenuScenes.ClearChapter(0, 2);
+            Restart();
+            Boot();
+        }
+
+        // ---- job 2: prologue, stories, credits ----
+
+        /// <summary>A button of the settings' story list (num 1 the prologue, 2-5 the chapter stories), shown.</summary>
+        static StoryChapter StoryButton(int num)
+        {
+            var go = Engine.SceneObject("Story_" + num);
+            go.SetActive(false);
+            var button = go.AddComponent<StoryChapter>();
+            button.num = num;
+            go.SetActive(true);
+            return button;
+        }
+
+        [Fact]
+        public void PrologueShowsItsSixCaptionsFromTheStringTableAndEndsInMain()
+        {
+            Boot(prologueDone: false);
+            Assert.Equal("Prologue", Engine.ActiveScene);
+            var prologue = MenuScenes.Prologue();
+            var next = MenuScenes.Part<ToggleNext>("btn_Next");
+            Engine.Run(2);
+
+            var captions = new List<string>();
+            while (Engine.ActiveScene == "Prologue" && captions.Count < 10)
+            {
+                captions.Add(prologue.prologueText.text);
+                next.UnHideToggle();                                    // the panel's "next" button
+                Engine.RunUntil(() => Engine.ActiveScene != "Prologue" || prologue.prologueText.text != captions[captions.Count - 1], 60 * 30);
+            }
+
+            Assert.Equal(Table(2, 1, 6), captions);
+            Assert.Equal("Long ago, a little fox lived under the stars.", captions[0]);
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Same(SoundManager.audioResource[0], PrologueSound.BGM.clip);
+            Assert.True(PrologueSound.BGM.isPlaying);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void StoryListPlaysAnUnlockedStoryWithItsCaptionsMarksItSeenAndReturnsToTheMenu()
+        {
+            BootWithChapterOneCleared();
+            Data.pData.UnlockChapter(1, 0);                             // as the main menu does for a cleared chapter 1
+            MenuScenes.Main();
+            Engine.Run(2);
+            var locked = StoryButton(3);                                // the story list's buttons of chapters 2 and 3
+            var story2 = StoryButton(2);
+            Assert.False(locked.Unlock);
+            Assert.Equal("Btn_Area3_Locked", locked.GetComponent<UISprite>().spriteName);
+            Assert.True(story2.Unlock);
+            Assert.Equal(Global.Strings[(int)Global.StringType.STORY][6], story2.ChapterName.text);
+
+            locked.SendMessage("OnClick");
+            Engine.Run(60);
+            Assert.Equal("Main", Engine.ActiveScene);
+            story2.SendMessage("OnClick");
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "StoryScene", 120));
+
+            var story = MenuScenes.Story(out var captions);
+            Engine.Run(150);
+            Assert.Equal(story2.ChapterName.text, story.ChapterName.text);
+            Assert.True(story.Stories[0].activeSelf);
+            var seen = new List<string> { captions.Dialogue.text };
+            for (int i = 0; i < 4; i++)
+            {
+                captions.Change();                                      // the story's animation events
+                Engine.Run(60);
+                seen.Add(captions.Dialogue.text);
+            }
+            Assert.Equal(Table((int)Global.StringType.CHAVICONTEXT, 1, 5), seen);
+            captions.End();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "StoryScene", 120));
+
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Equal(1, PlayerPrefs.GetInt("ChapterStory_1"));
+            Restart();
+            Boot();
+            Assert.Equal(1, Global.bViewStories[0]);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void CreditsRollTheirTextsAndCloseBackToTheMenu()
+        {
+            Boot();
+            MenuScenes.Main();
+            Engine.Run(2);
+            PopupManager.popupManager.Credit();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Credit", 120));
+            var credit = MenuScenes.Credit();
+            Engine.RunSeconds(2);
+
+            Assert.Equal(Table(9, 1, 6), credit.Credits.Select(c => c.text));
+            Assert.InRange(credit.end.localPosition.y, -5 + 2.3f, -5 + 2.5f);   // 1.2 units a second
+            Assert.Same(SoundManager.audioResource[0], PrologueSound.BGM.clip);
+            credit.Exit(credit.closeButton);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Credit", 120));
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Equal(0f, PrologueSound.BGM.volume);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PrologueReplayedFromTheMenuSkipsBackToTheChapterList()
+        {
+            Boot();
+            MenuScenes.Main();
+            Engine.Run(2);
+            PopupManager.popupManager.ViewStory(0);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Prologue", 120));
+            var prologue = MenuScenes.Prologue();
+            Engine.Run(2);
+            prologue.Skip();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Prologue", 300));
+
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Equal(1, Global.mainState);                          // the chapter list, not the title
+            Assert.False(PrologueSound.BGM.enabled);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- job 3: main menu ----
+
+        [Fact]
+        public void MainMenuShowsTheSavedStarsUnlocksChapterTwoAndOpensItsLevelSelect()
+        {
+            BootWithChapterOneCleared();
+            Assert.Equal("Main", Engine.ActiveScene);
+            var main = MenuScenes.Main();
+            Engine.Run(30);
+            Assert.Equal(Global.Strings[0][34], main.txt_tapToStart.text);
+            main.TouchStart();
+            Engine.Run(60);
+
+            Assert.Equal("36", main.totalRating.text);
+            Assert.Equal("36/54", main.chapterRating[0].text);
+            Assert.False(main.chapters[1].GetComponent<ChapterInformation>().isLock);
+            Assert.Equal("Btn_Area2", main.chapters[1].GetComponent<UISprite>().spriteName);
+            Assert.Equal("0/54", main.chapterRating[1].text);
+            Assert.True(main.chapters[2].GetComponent<ChapterInformation>().isLock);
+            Assert.Equal("Btn_Area3_Locked", main.chapters[2].GetComponent<UISprite>().spriteName);
+
+            main.OnClickChapter(main.chapters[1].GetComponent<ChapterInformation>());
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
+            Assert.Equal("LevelSelect", Engine.ActiveScene);
+            Assert.Equal(2, Global.selectedChapter);
+            Assert.Equal(2, PlayerPrefs.GetInt("LatestChapter"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ChallengeTabOpensOnlyAfterChapterOneAndUnlocksByAdventureChapters()
+        {
+            Boot();
+            Global.mainState = 1;                                       // back on the chapter list
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+
+            main.ChangeGameMode(main.btn_Challenge.gameObject);
+            Assert.Equal(0, Global.LevelType);
+            var notice = GameObject.Find("NoticePopup(Clone)");
+            Assert.Equal(Global.Strings[0][58], notice.transform.Find("txt_Description").GetComponent<UILabel>().text);
+
+            MenuScenes.ClearChapter(0, 3);
+            main.ChangeGameMode(main.btn_Challenge.gameObject);
+            Assert.Equal(1, Global.LevelType);
+            Assert.Equal(1, PlayerPrefs.GetInt("LevelType"));
+            Assert.False(main.challengeChapters[0].GetComponent<ChapterInformation>().isLock);
+            Assert.Equal("0/54", main.challengeChapterRating[0].text);
+            Assert.True(main.challengeChapters[1].GetComponent<ChapterInformation>().isLock);   // adventure chapter 2 not cleared
+
+            Engine.Run(2);
+            Global.userData.star = 12;                                  // stars won on custom maps
+            main.ChangeGameMode(main.btn_Mapeditor.gameObject);
+            Assert.Equal(2, Global.LevelType);
+            Assert.Equal("12", main.totalRating.text);
+            Assert.True(main.btn_Leaderboard.activeSelf);
+
+            main.ChangeGameMode(main.btn_Adventure.gameObject);
+            Assert.Equal(0, Global.LevelType);
+            Assert.Equal("54", main.totalRating.text);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void LockedOrOffCentreChapterCardsDoNotOpenTheLevelSelect()
+        {
+            Boot();
+            Global.mainState = 1;
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+
+            main.OnClickChapter(main.chapters[1].GetComponent<ChapterInformation>());
+            Engine.Run(60);
+            Assert.Equal("Main", Engine.ActiveScene);
+            var lockPopup = GameObject.Find("AreaLockPopup(Clone)").GetComponent<PopupInformation>();
+            Assert.Equal(Global.Strings[0][11], lockPopup.AreaLockStrings[4].text);
+
+            main.chapters[0].transform.position = new Vector3(300, 0, 0); // the card scrolled off the centre
+            main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
+            Engine.Run(60);
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void StaminaSlotsDimTheMissingPointsShowTheSurplusAndLightARefill()
+        {
+            Boot();
+            Data.pData.UseStamina();
+            Data.pData.UseStamina();                                    // 3 of 5
+            Global.mainState = 1;
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+            Assert.Equal(new[] { .5f, .5f, 1f, 1f, 1f }, main.staminas.Select(s => s.color.a));
+            Assert.False(main.staminas[1].transform.Find("Glow").gameObject.activeSelf);
+
+            Data.pData.AddStamina();                                    // the stamina timer gives a point
+            Global.bGetStamina = true;
+            Engine.Run(1);
+            Assert.Equal(new[] { .5f, 1f, 1f, 1f, 1f }, main.staminas.Select(s => s.color.a));
+            Assert.True(main.staminas[1].transform.Find("Glow").gameObject.activeSelf);
+            Assert.Single(main.staminas[1].GetComponentsInChildren<Transform>(), t => t.name == main.chargeStaminaEffect.name + "(Clone)");
+            Assert.False(Global.bGetStamina);
+
+            Data.pData.AddStamina(4);                                   // 8: three over the cap
+            Player_IO.Save();
+            Restart();
+            Boot();
+            Global.mainState = 1;
+            main = MenuScenes.Main();
+            Engine.Run(2);
+            Assert.True(main.overStamina.activeSelf);
+            Assert.Equal("+3", main.staminaText.text);
+            Assert.Equal(-43f, main.staminaGrid.localPosition.x);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void SmallMenuButtonsOpenTheFoxRoomTheEditorThePopupAndTheLinks()
+        {
+            Boot();
+            Global.mainState = 1;
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+            var sfx = Global.SFX.Played;
+
+            main.FreeSolution();
+            Assert.True(main.FreeSolution_Popup.activeSelf);
+            Assert.Same(main.FreeSolution_Popup, Global.loadedObjects.Last());
+            Assert.Same(SoundManager.audioResource[18], sfx.Last());
+            main.FreeSolution();
+            Assert.False(main.FreeSolution_Popup.activeSelf);
+            Assert.Empty(Global.loadedObjects);
+            Assert.Same(SoundManager.audioResource[46], sfx.Last());
+
+            main.OpenYoutubeTutorial();
+            Assert.Equal("https://youtu.be/cDeqrnWcKGg", Application.OpenedURLs.Last());
+            main.OpenLeaderBoard();
+            Assert.EndsWith("leaderboards", UnityEngine.SocialPlatforms.SocialStandIn.ScreensShown.Last());
+
+            main.FoxRoom();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
+            Assert.Equal("FoxRoom", Engine.ActiveScene);
+            Assert.Equal(4, Global.mainState);
+            Assert.Equal("Main", Engine.BuildScenes[Global.nPreviousScene]);
+
+            Open("Main");
+            main = MenuScenes.Main();
+            Engine.Run(2);
+            main.LoadEditor();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
+            Assert.Equal("Loading", Engine.ActiveScene);
+            Assert.Equal((Global.Mode.MapEditor_New, 5, "None"), (Global.nMode, Global.mainState, Global.sCurrentFile));
+            Assert.Equal(45, Global.activeLevel.width);
+            MenuScenes.Loading();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Loading", 120));
+            Assert.Equal("MapEditor", Engine.ActiveScene);
+
+            Open("Main");
+            MenuScenes.Main().ExitGame();
+            Assert.True(Application.quitRequested);
+            Application.quitRequested = false;
+        }
+
+        [Fact]
+        public void CentredChapterCardAndItsDotAreHighlightedAndLabelsComeFromTheStringTables()
+        {
+            Boot();
+            Global.mainState = 1;
+            var main = MenuScenes.Main();
+            var labels = MenuScenes.Part<StringManager>("StringManager");
+            labels.MainSceneString = Enumerable.Range(0, 3).Select(i => MenuScenes.Part<UILabel>("txt_Mode_" + i)).ToArray();
+            labels.MapEditorChapterName = Enumerable.Range(0, 2).Select(i => MenuScenes.Part<UILabel>("txt_MapEditor_" + i)).ToArray();
+            var snapping = MenuScenes.Part<ScrollSnapping>("CenterTrigger");
+            Engine.Run(2);
+            Assert.Equal(Table(3, 1, 3), labels.MainSceneString.Select(l => l.text));
+            Assert.Equal(Table(19, 1, 2), labels.MapEditorChapterName.Select(l => l.text));
+            Assert.Equal(Global.Strings[19][112], labels.latestLevel.text);
+
+            var card = main.chapters[2].gameObject.AddComponent<BoxCollider2D>();
+            snapping.SendMessage("OnTriggerEnter2D", card);             // the scroll brings chapter 3 to the centre
+            Engine.RunSeconds(1.1f);
+            Assert.True(card.transform.Find("SelectParticle").GetComponent<ParticleSystemRenderer>().enabled);
+            Assert.Equal(1.2f, card.transform.localScale.x, 3);
+            Assert.Equal(1.4f, main.chapterDots[2].transform.localScale.x, 3);
+            Assert.Equal(1f, main.chapterDots[2].GetComponent<UISprite>().alpha);
+            Assert.Equal(.5f, main.chapterDots[0].GetComponent<UISprite>().alpha);
+            Assert.Equal(1f, main.chapterDots[0].transform.localScale.x);
+
+            snapping.SendMessage("OnTriggerExit2D", card);
+            Engine.RunSeconds(0.6f);
+            Assert.False(card.transform.Find("SelectParticle").GetComponent<ParticleSystemRenderer>().enabled);
+            Assert.Equal(1f, card.transform.localScale.x, 3);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void FirstRunTapToStartLoadsTheTutorialStageOneOne()
+        {
+            Boot(prologueDone: false);
+            Open("Main");                                               // the prologue ends in Main
+            var main = MenuScenes.Main();
+            Engine.RunSeconds(10);
+            Assert.False(main.startCollider.enabled);                   // not before the title animation ends
+            Engine.RunSeconds(1.5f);
+            Assert.True(main.startCollider.enabled);
+
+            main.TouchStart();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Loading", 120));
+            Assert.Equal("1_1", Global.sCurrentFile);
+            Assert.True(Global.activeLevel.PlayerExists());
+            MenuScenes.Loading();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Loading", 120));
+            Assert.Equal("GameScene", Engine.ActiveScene);
+            Assert.Equal((1, 1, 0), (Global.selectedChapter, Global.selectedLevel, Global.LevelType));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void FirstRunStartColliderStaysOffOnceTheChapterListIsShown()
+        {
+            Boot(prologueDone: false);
+            Global.mainState = 1;                                       // back from the tutorial stage, not cleared
+            Open("Main");
+            var main = MenuScenes.Main();
+            Engine.RunSeconds(12);
+
+            Assert.False(main.startCollider.enabled);
+            Assert.False(main.tapToStart.GetComponent<TweenAlpha>().enabled);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- job 4: level select ----
+
+        /// <summary>From the chapter list into the level select of chapter 1.</summary>
+        LevelManager OpenChapterOne()
+        {
+            Global.mainState = 1;
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+            main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            var levels = MenuScenes.LevelSelect();
+            Engine.Run(30);
+            return levels;
+        }
+
+        [Fact]
+        public void LevelSelectShowsTheStageStarsAndStartsTheStage()
+        {
+            Boot();
+            Data.pData.SetLevelClear(0, 0, 2, 0);
+            Player_IO.Save();
+            OpenChapterOne();
+
+            var buttons = UnityEngine.Object.FindObjectsOfType<LevelButton>();
+            Assert.Equal(LevelLoader.GetTotalLevels(), buttons.Length); // one per stage file of the chapter
+            var stage = Assert.Single(buttons, b => b.stageNum == 0);
+            Assert.Equal("1", stage.LevelText.text);
+            Assert.True(stage.unlocked);
+            Assert.False(stage.img_Lock.activeSelf);
+            Assert.Equal(new[] { "Img_Star", "Img_Star", "Img_Star_Gray" },
+                new[] { stage.Star1, stage.Star2, stage.Star3 }.Select(s => s.GetComponent<UISprite>().spriteName));
+
+            stage.transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "LevelSelect", 120));
+            Assert.Equal("Loading", Engine.ActiveScene);
+            Assert.Equal("1_1", Global.sCurrentFile);
+            Assert.True(Global.activeLevel.PlayerExists());
+            Assert.Equal(1, PlayerPrefs.GetInt("LatestPlayStage"));
+            Assert.Equal(1, PlayerPrefs.GetInt("LatestPlayChapter"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void LevelSelectWithoutStaminaOffersStaminaAndItsOtherButtonsLeave()
+        {
+            Boot();
+            for (int i = 0; i < 5; i++) Data.pData.UseStamina();
+            var levels = OpenChapterOne();
+            var stage = UnityEngine.Object.FindObjectsOfType<LevelButton>().Single(b => b.stageNum == 0);
+            stage.transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Engine.Run(60);
+            Assert.Equal("LevelSelect", Engine.ActiveScene);
+            Assert.NotNull(GameObject.Find("LackStamina(Clone)"));
+
+            levels.StoryScene();                                        // chapter 1's story is the prologue
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "LevelSelect", 120));
+            Assert.Equal("Prologue", Engine.ActiveScene);
+            Assert.True(Global.bViewPrologue);
+            MenuScenes.Prologue().Skip();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Prologue", 300));
+            Assert.Equal("LevelSelect", Engine.ActiveScene);
+
+            levels = MenuScenes.LevelSelect();
+            Engine.Run(2);
+            levels.Back();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "LevelSelect", 120));
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Equal(1, Global.mainState);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void UGuiLevelListMakesAButtonPerLevelFileAndLoadsTheClickedOne()
+        {
+            Boot();
+            Open("LevelSelect");
+            var list = Engine.SceneObject("LevelList").AddComponent<LevelSelect>();
+            var prefab = Resources.Load<GameObject>("LevelButton");     // the button prefab: a Button with its Text
+            prefab.AddComponent<UnityEngine.UI.Button>();
+            prefab.transform.Find("Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+            list.LevelButton = prefab;
+            list.Panel = MenuScenes.Part<RectTransform>("Panel");
+            Engine.Run(2);
+
+            var buttons = list.Panel.GetComponentsInChildren<UnityEngine.UI.Button>();
+            Assert.Equal(LevelLoader.GetTotalLevels(), buttons.Length);
+            Assert.Equal("Level 0", buttons[0].GetComponentInChildren<UnityEngine.UI.Text>().text);
+            buttons[0].onClick.Invoke();
+            Engine.Run(1);
+            Assert.Equal("GameScene", Engine.ActiveScene);
+            Assert.Equal(0, Global.currentLevel);
+
+            Open("LevelSelect");
+            list = Engine.SceneObject("LevelList").AddComponent<LevelSelect>();
+            list.LevelButton = prefab;
+            Engine.Run(1);
+            GameObject.Find("Back Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Engine.Run(1);
+            Assert.Equal("Main", Engine.ActiveScene);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void LevelSelectBackButtonSitsByTheScreenShape()
+        {
+            var (w, h) = (Screen.width, Screen.height);
+            try
+            {
+                var back = MenuScenes.Part<LevelSelectBackPos>("btn_Back");
+                Engine.Run(1);
+                Assert.Equal(0f, back.transform.position.y, 3);         // 16:9
+                Screen.SetResolution(1024, 768, true);
+                Engine.Run(1);
+                Assert.Equal(-3.13f, back.transform.position.y, 2);     // 4:3 moves it down
+            }
+            finally { Screen.SetResolution(w, h, true); }
+        }
+
+        // ---- job 9: tutorials ----
+
+        /// <summary>GameScene of adventure stage 1-level, its tutorial manager and the (idle) engine, after one frame.</summary>
+        static (Tutorial, GameEngine) TutorialStage(int level)
+        {
+            Global.LevelType = 0;
+            Global.selectedChapter = 1;
+            Global.selectedLevel = level;
+            Global.nMode = Global.Mode.Game;
+            Open("GameScene");
+            var tuto = MenuScenes.TutorialManager();
+            var engine = MenuScenes.IdleEngine(tuto);
+            GameEngine.bTutorial = true;                                // the stage has a tutorial (GameEngine.CreateBackground)
+            Engine.Run(1);
+            return (tuto, engine);
+        }
+
+        [Fact]
+        public void StagePageTutorialPagesThroughItsTextsAndTheFirstHintTutorialIsSavedAsSeen()
+        {
+            Boot();
+            var (tuto, engine) = TutorialStage(5);
+            Assert.True(tuto.buttons[4].gameObject.activeSelf);          // the tutorial's replay button
+
+            engine.FadeoutTitle(MenuScenes.Part<TweenAlpha>("Title").gameObject);   // tapping the stage title
+            Assert.True(tuto.tutoPanel.activeSelf);
+            Assert.Same(tuto.tutoPanel, GameEngine.loadedObjects.Last());
+            Assert.False(engine.bDraw);
+            Assert.Equal(Table(5, 1, 4), tuto.TutorialText.Select(t => t.text));
+            Assert.Equal("Tuto_YellowInk1", tuto.TutorialImage[0].spriteName);
+            Engine.RunSeconds(1);
+            Assert.Same(SoundManager.audioResource[57], Global.SFX.Played.Last());
+
+            var right = tuto.nextButton_Right.GetComponent<UIButton>();
+            for (int i = 0; i < 3; i++) right.OnClick();
+            Assert.Equal(new[] { false, false, false, true }, tuto.TutorialText.Select(t => t.gameObject.activeSelf));
+            Assert.False(tuto.nextButton_Right.activeSelf);
+            Assert.True(tuto.nextButton_Left.activeSelf);
+            tuto.nextButton_Left.GetComponent<UIButton>().OnClick();
+            Assert.Equal(new[] { false, false, true, false }, tuto.TutorialImage.Select(t => t.gameObject.activeSelf));
+            Assert.True(tuto.nextButton_Right.activeSelf);
+
+            tuto.Close();
+            Assert.Empty(GameEngine.loadedObjects);
+            Assert.True(engine.bDraw);
+
+            engine.HintPopup();                                         // the hint button, the first time
+            var hint = GameObject.Find(tuto.HintTuto.name + "(Clone)");
+            Assert.Equal(Global.Strings[5][29], hint.transform.Find("txt_Tuto_1").GetComponent<UILabel>().text);
+            Assert.Equal("True", PlayerPrefs.GetString("HintTutorial"));
+            hint.transform.Find("btn_Close").GetComponent<UIButton>().OnClick();
+            Engine.Run(60);
+            Assert.Null(GameObject.Find(tuto.HintTuto.name + "(Clone)"));
+
+            Restart();
+            Boot();
+            Assert.True(Global.bIsFirstHint);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AnimatedTutorialOfStageOneOneUnlocksToolsPhaseByPhaseAndEnds()
+        {
+            Boot();
+            var prefab = Resources.Load<GameObject>("Prefabs/Tutorials/Tutorial_1-1");   // its seven phase panels
+            var panel = prefab.AddComponent<TutorialPanel>();
+            panel.Tutorials = Enumerable.Range(0, 7).Select(i => prefab.transform.Find("Phase_" + i).gameObject).ToArray();
+            panel.Tutorial_text = Enumerable.Range(0, 7).Select(i => prefab.transform.Find("Phase_" + i + "/txt").GetComponent<UILabel>()).ToArray();
+            var (tuto, engine) = TutorialStage(1);
+            Assert.True(tuto.bAnimationTuto);
+            Assert.All(tuto.buttons, b => Assert.False(b.enabled));     // every tool locked
+
+            engine.FadeoutTitle(MenuScenes.Part<TweenAlpha>("Title").gameObject);
+            Engine.Run(1);
+            var shown = GameObject.Find("Tutorial_1-1(Clone)").GetComponent<TutorialPanel>();
+            Assert.Equal(Table(16, 1, 7), shown.Tutorial_text.Select(t => t.text));
+            var unlocked = new List<int[]>();
+            for (int phase = 1; phase < 7; phase++)
+            {
+                shown.NextTutorial();                                   // the engine as the player follows each step
+                unlocked.Add(Enumerable.Range(0, 13).Where(b => tuto.buttons[b].enabled).ToArray());
+            }
+            Assert.Equal(new[] { new int[0], new int[0], new[] { 5 }, new[] { 5 }, new[] { 5 }, new[] { 0, 5 } }, unlocked);
+
+            shown.NextTutorial();
+            Assert.True(shown.bTutorialEnd);
+            Assert.False(shown.gameObject.activeSelf);
+            Assert.All(tuto.buttons, b => Assert.True(b.enabled));
+            Assert.True(engine.bDraw);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ChallengeTutorialAppearsOnceChapterOneIsClearedAndIsSavedAsSeen()
+        {
+            BootWithChapterOneCleared();
+            var prefab = Resources.Load<GameObject>("Prefabs/Popups/ChallengeTutorial");
+            prefab.AddComponent<ChallengeTutorial>();
+            Global.mainState = 1;                                       // back on the chapter list
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+
+            var popup = GameObject.Find("ChallengeTutorial(Clone)").GetComponent<ChallengeTutorial>();
+            Assert.Equal(Global.Strings[16][25], popup.txt_Tuto_1.text);
+            Assert.True(popup.Tuto_1.activeSelf);
+            Assert.False(main.btn_Adventure.enabled);
+            Assert.True(main.btn_Challenge.enabled);
+            main.ChangeGameMode(main.btn_Challenge.gameObject);        // the highlighted tab
+            Assert.Equal(1, popup.step);
+            Assert.True(popup.Tuto_2.activeSelf);
+            popup.Next();                                               // the second page
+            Engine.Run(1);
+
+            Assert.Null(GameObject.Find("ChallengeTutorial(Clone)"));
+            Assert.True(main.btn_Adventure.enabled);
+            Assert.Empty(Global.loadedObjects);
+            Assert.Equal("True", PlayerPrefs.GetString("ChallengeTutorial"));
+            Restart();
+            Boot();
+            Global.mainState = 1;
+            MenuScenes.Main();
+            Engine.Run(2);
+            Assert.Null(GameObject.Find("ChallengeTutorial(Clone)"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void PrototypeAnimationTutorialShowsItsTextThenPointsAtPlay()
+        {
+            Boot();
+            var anim = MenuScenes.Part<AnimationTutorial>("AnimationTutorial");
+            anim.buttons = Enumerable.Range(0, 6).Select(i => MenuScenes.Part<UIButton>("Button_" + i)).ToArray();
+            anim.indicator.gameObject.SetActive(false);
+            anim.StartTutorial_1();
+            Assert.Equal("여우는 중력에 의해서 움직여요.", anim.text.text);
+            Assert.False(anim.buttons[0].enabled);
+            Assert.False(anim.buttons[1].gameObject.activeSelf);
+            Engine.RunSeconds(2.2f);
+            Assert.True(anim.indicator.gameObject.activeSelf);
+            Assert.True(anim.buttons[0].enabled);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- job 25: network check and update notice ----
+
+        [Fact]
+        public void TapToStartShowsTheUpdateNoticeUntilDoNotAskIsTicked()
+        {
+            Boot();
+            var prefab = Resources.Load<GameObject>("Prefabs/Popups/UpdateNoticePopup");
+            prefab.AddComponent<UpdateNoticePopup>();
+            var main = MenuScenes.Main();
+            Engine.Run(2);
+            main.TouchStart();
+            Engine.Run(2);
+
+            var notice = GameObject.Find("UpdateNoticePopup(Clone)").GetComponent<UpdateNoticePopup>();
+            Assert.Same(notice.gameObject, Global.loadedObjects[0]);
+            Assert.Same(GameObject.Find("UI_Camera").transform, notice.transform.parent);
+            Assert.Equal(Global.Strings[19][29], notice.Title.text);
+            Assert.Equal(Global.Strings[19][28], notice.Descript_2.text);
+            Assert.Equal(Global.Strings[0][61], notice.DoNotAskAgain.text);
+            notice.DoNotAsk.OnClick();
+            Assert.True(notice.DoNotAsk.transform.Find("Check").gameObject.activeSelf);
+            Assert.Equal("True", PlayerPrefs.GetString("DoNotAsk"));
+            notice.NoticeImage.OnClick();                               // the picture advertises the map editor
+            Engine.Run(1);
+            Assert.Null(GameObject.Find("UpdateNoticePopup(Clone)"));
+            Assert.Equal(2, Global.LevelType);
+
+            Restart();
+            Boot();
+            main = MenuScenes.Main();
+            Engine.Run(2);
+            main.TouchStart();
+            Engine.Run(2);
+            Assert.Null(GameObject.Find("UpdateNoticePopup(Clone)"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void NetworkPopupClosesAfterTwoFailedChecksAndOnlineCategoriesNeedTheNetwork()
+        {
+            Boot();
+            MenuScenes.Main();
+            Engine.Run(2);
+            GameObject Popup()                                          // a popup that needs the network, as opened
+            {
+                var popup = Engine.SceneObject("ShopPopup(Clone)");
+                MenuScenes.Part<ButtonSFX>("btn_Close", popup.transform).gameObject.AddComponent<UIButton>();
+                popup.AddComponent<CheckNetwork>();
+                Global.loadedObjects.Add(popup);
+                return popup;
+            }
+
+            var online = Popup();
+            Engine.RunSeconds(16);
+            Assert.NotNull(GameObject.Find("ShopPopup(Clone)"));
+            Assert.Null(GameObject.Find("NoticePopup(Clone)"));
+            UnityEngine.Object.Destroy(online);
+            Global.loadedObjects.Clear();
+            Engine.Run(1);
+
+            Environment.SetEnvironmentVariable("STELLARFOX_OFFLINE", "1");
+            try
+            {
+                Popup();
+                Engine.RunSeconds(6);
+                Assert.NotNull(GameObject.Find("ShopPopup(Clone)"));     // one failed check is not enough
+                Engine.RunSeconds(5);
+                Assert.Null(GameObject.Find("ShopPopup(Clone)"));
+                var notice = GameObject.Find("NoticePopup(Clone)");
+                Assert.Equal(Global.Strings[0][25], notice.transform.Find("txt_Description").GetComponent<UILabel>().text);
+                Assert.Single(Global.loadedObjects);
+
+                MainScene.mainScene.CustomMapLevelSelect(Engine.SceneObject("DailyMap"));
+                Engine.Run(60);
+                Assert.Equal("Main", Engine.ActiveScene);
+                Assert.Equal(2, Global.loadedObjects.Count);            // a second disconnect notice
+            }
+            finally { Environment.SetEnvironmentVariable("STELLARFOX_OFFLINE", null); }
+
+            MainScene.mainScene.CustomMapLevelSelect(Engine.SceneObject("DailyMap"));
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
+            Assert.Equal("LevelSelect", Engine.ActiveScene);
+            Assert.Equal((Global.Mode.CustomMap_Play, Global.CustomMapLevelSelectType.DailyMap), (Global.nMode, Global.C_Type));
+            Assert.Equal(4, PlayerPrefs.GetInt("LatestCustomType"));
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}

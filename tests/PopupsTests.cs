@@ -1,0 +1,546 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Assets.Scripts;
+using Assets.SimpleAndroidNotifications;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+
+namespace StellarFox.Tests
+{
+    /// <summary>Issue 6: settings, language, account, notices and the sister-project pieces (jobs 10, 18, 27, 28).</summary>
+    public class PopupsTests : World, IDisposable
+    {
+        public PopupsTests()
+        {
+            SocialStandIn.Reset();
+            Application.OpenedURLs.Clear();
+            WWW.Requests.Clear();
+            NotificationManager.Scheduled.Clear();
+            UniAndroidPermission.Requests.Clear();
+            AndroidJavaClass.StaticCalls.Clear();
+            Application.quitRequested = false;
+            Engine.SceneLoaded += LoadSceneObjects;
+        }
+
+        void IDisposable.Dispose()
+        {
+            Engine.SceneLoaded -= LoadSceneObjects;
+            SocialStandIn.Reset();
+            UniAndroidPermission.AllowRequests = true;
+            if (!UniAndroidPermission.IsPermitted(AndroidPermission.WRITE_EXTERNAL_STORAGE))
+                UniAndroidPermission.RequestPremission(AndroidPermission.WRITE_EXTERNAL_STORAGE, null, null);
+            Dispose();
+        }
+
+        /// <summary>The objects a menu scene file holds that these jobs use, put there as Unity loads the scene.</summary>
+        static void LoadSceneObjects(string scene)
+        {
+            if (scene == "Main" || scene == "LevelSelect" || scene == "GameScene")
+            {
+                Engine.SceneObject("UI_Camera");
+                Engine.SceneObject("FadeBlack");
+                Engine.SceneObject("PopupManager").AddComponent<PopupManager>();
+            }
+            else if (scene == "PreLoad")
+                Program.LoadPreLoad();
+        }
+
+        /// <summary>The main menu with its popup manager, after a start.</summary>
+        PopupManager Main()
+        {
+            Boot();
+            Assert.Equal("Main", Engine.ActiveScene);
+            return PopupManager.popupManager;
+        }
+
+        static PopupInformation Popup(string name) => GameObject.Find(name + "(Clone)").GetComponent<PopupInformation>();
+
+        static UILabel Label(PopupInformation popup, string child) => popup.transform.Find(child).GetComponent<UILabel>();
+
+        // The setting popup prefab as its file holds it: the language buttons are tagged with the language names and the
+        // story list page is the child "StoryChapters".
+        static void SettingPopupPrefab()
+        {
+            var prefab = Resources.Load<GameObject>("Prefabs/Popups/SettingPopup").GetComponent<PopupInformation>();
+            string[] names = { "한국어", "English", "日本語" };
+            for (int i = 0; i < 3; i++) prefab.Setting_btn_Languages[i].tag = names[i];
+            prefab.SettingMenu[3].name = "StoryChapters";
+        }
+
+        /// <summary>The game's account server on this machine: answers each page with the JSON the test gives.</summary>
+        sealed class AccountServer : IDisposable
+        {
+            readonly System.Net.HttpListener listener = new System.Net.HttpListener();
+            readonly Dictionary<string, string> answers;
+            readonly string previous = Environment.GetEnvironmentVariable("STELLARFOX_SERVER_URL");
+            public readonly System.Collections.Concurrent.ConcurrentQueue<string> Asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
+
+            public AccountServer(Dictionary<string, string> answers)
+            {
+                this.answers = answers;
+                var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                free.Start();
+                int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+                free.Stop();
+                string url = "http://127.0.0.1:" + port + "/";
+                listener.Prefixes.Add(url);
+                listener.Start();
+                System.Threading.Tasks.Task.Run(Serve);
+                Environment.SetEnvironmentVariable("STELLARFOX_SERVER_URL", url);
+            }
+
+            void Serve()
+            {
+                while (listener.IsListening)
+                {
+                    System.Net.HttpListenerContext context;
+                    try { context = listener.GetContext(); } catch { return; }
+                    string page = context.Request.Url.AbsolutePath.Trim('/');
+                    Asked.Enqueue(page + "?" + Uri.UnescapeDataString(context.Request.Url.Query.TrimStart('?')));
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes(answers.TryGetValue(page, out var a) ? a : "");
+                    context.Response.StatusCode = answers.ContainsKey(page) ? 200 : 404;
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
+            }
+
+            public void Dispose()
+            {
+                Environment.SetEnvironmentVariable("STELLARFOX_SERVER_URL", previous);
+                listener.Stop();
+                listener.Close();
+            }
+        }
+
+        /// <summary>A copy of the local save file with more gems.</summary>
+        static string JsonSave(int moreGems)
+        {
+            Data.pData.AddCash(moreGems);
+            Player_IO.Save();
+            string save = File.ReadAllText(Path.Combine(Application.persistentDataPath, Player_IO.sFileName));
+            Data.pData.UseCash(moreGems);
+            Player_IO.Save();
+            return save;
+        }
+
+        /// <summary>The account server's answer with its copy of the save (more gems).</summary>
+        static string ServerSave(int moreGems)
+        {
+            return Newtonsoft.Json.JsonConvert.SerializeObject(new { uuid = 7, version = 1, user_data = JsonSave(moreGems) });
+        }
+
+        // ---- job 10: settings ----
+
+        [Fact]
+        public void SettingsSaveTheMusicSwitchAndAChosenLanguageReloadsTheTable()
+        {
+            PlayerPrefs.SetInt("Language", 1);
+            SettingPopupPrefab();
+            var popups = Main();
+            popups.Settings();
+            var setting = Popup("SettingPopup");
+            Assert.Equal("설정", setting.Setting_txt_Title.text);
+
+            setting.Setting_btn_BGM.OnClick();
+            Assert.Equal("False", PlayerPrefs.GetString("BGM"));
+            Assert.False(MainSound.BGM.enabled);
+
+            setting.Setting_btn_Setting.OnClick();
+            setting.Setting_btn_Language.OnClick();
+            setting.Setting_btn_Languages[1].OnClick();
+            Engine.RunSeconds(1.5f);
+
+            Assert.Equal(2, PlayerPrefs.GetInt("Language"));
+            setting = Popup("SettingPopup");            // the scene is reloaded and the popup opened again on its options page
+            Assert.Equal("Settings", setting.Setting_txt_Title.text);
+            Assert.Same(Global.Fonts[1], setting.Setting_txt_Title.bitmapFont);
+            Assert.Equal("English✔", setting.Setting_btn_Languages[1].GetComponentInChildren<UILabel>().text);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void EachSwitchIsOneSettingUnderEverySpellingAndIsReadBackAtTheNextStart()
+        {
+            var popups = Main();
+            Data.Notification();
+            Assert.NotEmpty(NotificationManager.Scheduled);
+            popups.Settings();
+            var setting = Popup("SettingPopup");
+
+            setting.Setting_btn_SFX.OnClick();
+            setting.Setting_btn_Record.OnClick();       // the sister project's switches (Global.isRecord, Global.isPush)
+            setting.Setting_btn_Push.OnClick();
+            Assert.True(Global.isRecording);
+            Assert.Equal("True", PlayerPrefs.GetString("Recording"));
+            Assert.False(Data.bNotify);
+            Assert.Equal("False", PlayerPrefs.GetString("Notification"));
+            Assert.Empty(NotificationManager.Scheduled);     // switching push off cancels what was scheduled
+
+            setting.Setting_btn_Setting.OnClick();      // the options page wires the game's own push switch
+            setting.Setting_btn_Push.OnClick();
+            Assert.True(Global.isPush);
+            Assert.Equal("Btn_Setting_On", setting.Setting_btn_Push.GetComponent<UISprite>().spriteName);
+            setting.Setting_btn_Quality_Low.OnClick();
+            Assert.Equal(0, QualitySettings.GetQualityLevel());
+            setting.Setting_btn_Quality_High.OnClick();
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+
+            Restart();
+            Boot();
+            Assert.False(Global.isSFX);
+            Assert.True(Global.isRecord);
+            Assert.True(Data.bNotify);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void OptionsPagesKeepTheNameAndTheCountryAndOpenAStoryFromTheList()
+        {
+            SettingPopupPrefab();
+            var popups = Main();
+            Global.GetCustomMapUserData();              // as MainScene.Start does
+            popups.Settings();
+            var setting = Popup("SettingPopup");
+            setting.Setting_btn_Setting.OnClick();
+
+            setting.Setting_btn_Name.OnClick();
+            Assert.True(setting.UserName.isSelected);
+            setting.UserName.value = "Rolling Fox";
+            setting.Setting_btn_Name_Exit.OnClick();
+            Assert.Equal("Rolling Fox", PlayerPrefs.GetString("UserName"));
+            setting.Setting_btn_OptionBack.OnClick();
+            Engine.RunSeconds(0.5f);
+            setting.Setting_btn_Setting.OnClick();
+            Assert.Equal("Rolling Fox", setting.userName.text);
+
+            setting.Setting_btn_Country.OnClick();
+            var countries = setting.SettingMenu[5];
+            Assert.True(countries.activeSelf);
+            var korea = new GameObject("KR");
+            korea.transform.SetParent(countries.transform);
+            korea.AddComponent<SelectCountry>().SendMessage("OnClick");
+            Engine.RunSeconds(0.5f);
+            Assert.Equal("KR", setting.CountryFlag.GetComponent<UISprite>().spriteName);
+            Assert.False(countries.activeSelf);
+            Assert.Equal("KR", Global.userData.country);
+
+            setting.Setting_btn_Story.OnClick();
+            var prologue = Engine.SceneObject("btn_Prologue");      // a chapter button of the list
+            prologue.transform.SetParent(setting.SettingMenu[3].transform);
+            prologue.AddComponent<StoryChapter>().num = 1;
+            prologue.SendMessage("OnClick");
+            Engine.RunSeconds(1f);
+            Assert.Equal("Prologue", Engine.ActiveScene);
+            Assert.True(Global.bViewPrologue && Global.bViewStoryPopup);
+
+            Open("Main");                               // back from the prologue, the menu opens the settings again
+            PopupManager.popupManager.Settings();
+            Assert.True(Popup("SettingPopup").SettingMenu[3].activeSelf);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- job 18: Play Games and account ----
+
+        [Fact]
+        public void GoogleLoginFindsTheAccountOnTheServerAndLinkingTakesItsSave()
+        {
+            SocialStandIn.SignInFails = true;           // not signed in at the start
+            var popups = Main();
+            int gems = Data.pData.GetCash();
+            var answers = new Dictionary<string, string> { { "check_login", "{\"uuid\":7}" }, { "change_player_data", ServerSave(500) } };
+            using (var server = new AccountServer(answers))
+            {
+                SocialStandIn.SignInFails = false;
+                popups.Settings();
+                var setting = Popup("SettingPopup");
+                setting.Setting_btn_Setting.OnClick();
+                setting.Setting_btn_Google.OnClick();
+                Engine.Run(2);
+
+                var link = Popup("LinkAccountPopup");
+                Assert.Equal(Global.Strings[0][47], link.LinkAccount_txt_Description_1.text);
+                link.LinkAccount_btn_Yes.OnClick();
+                Engine.RunSeconds(0.5f);
+
+                Assert.Equal(gems + 500, Data.pData.GetCash());
+                Assert.Equal(SocialStandIn.UserId, Data.pData.GetID());
+                Assert.Equal(7, PlayerPrefs.GetInt("UUID"));
+                Assert.Null(GameObject.Find("LinkAccountPopup(Clone)"));
+                Assert.Equal(1f, Time.timeScale);
+            }
+            Assert.Empty(Engine.Exceptions);
+        }
+    
+        [Fact]
+        public void RestoreAsksForASignInFirstThenRebootsIntoPreLoadWithTheServerSave()
+        {
+            SocialStandIn.SignInFails = true;
+            var popups = Main();
+            int gems = Data.pData.GetCash();
+            popups.Settings();
+            var setting = Popup("SettingPopup");
+            popups.Restore(setting);
+            Assert.Equal(Global.Strings[0][109], Label(Popup("NoticePopup"), "txt_Description").text);
+
+            SocialStandIn.SignInFails = false;
+            setting.Setting_btn_GooglePlay.OnClick();   // the achievements screen signs in first
+            Engine.Run(2);
+            Assert.Contains("PlayGames: achievements", SocialStandIn.ScreensShown);
+            Global.pTP_GPS.SendLeaderBoardScore(1, 40);
+            Assert.Contains(("PlayGames", "YOUR_LEADERBOARD_ID_2", 40L, true), SocialStandIn.Scores);
+
+            var answers = new Dictionary<string, string> { { "change_player_data", ServerSave(500) } };
+            using (new AccountServer(answers))
+            {
+                popups.Restore(setting);
+                var restore = Popup("LinkAccountPopup");
+                Assert.Equal(Global.Strings[0][110], restore.LinkAccount_txt_Description_1.text);
+                restore.LinkAccount_btn_Yes.OnClick();
+                Engine.Frame();
+                Assert.Equal("PreLoad", Engine.ActiveScene);
+                Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main"));
+            }
+            Assert.Equal(gems + 500, Data.pData.GetCash());
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<Global>());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- job 27: notices and common popups ----
+
+        [Fact]
+        public void PermissionNoticeHoldsTheStartUntilYesAsksForThePermission()
+        {
+            UniAndroidPermission.Revoke(AndroidPermission.WRITE_EXTERNAL_STORAGE);
+            PlayerPrefs.SetInt("bFinishPrologue", 1);
+            Program.LoadPreLoad();
+            Engine.Run(300);
+            Assert.Equal("PreLoad", Engine.ActiveScene);
+            var notice = Popup("PermissionNotice");
+            Assert.Equal(Global.Strings[0][54], Label(notice, "txt_PopupTitle").text);
+            Assert.Equal(Global.Strings[0][56], Label(notice, "txt_Description_2").text);
+
+            notice.btn_Yes.OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main"));
+            Assert.Equal(new[] { AndroidPermission.WRITE_EXTERNAL_STORAGE }, UniAndroidPermission.Requests);
+            Assert.True(UniAndroidPermission.IsPermitted(AndroidPermission.WRITE_EXTERNAL_STORAGE));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void NoticeQuestionAndAcquiredPopupsShowTheirTextsAndLinksOpenTheStorePages()
+        {
+            var popups = Main();
+            popups.ExitPopup();                         // the back key, without the exit question set
+            Assert.Contains("com.unity3d.player.UnityPlayer.onReturnButtonClicked", AndroidJavaClass.StaticCalls);
+            PlayerPrefs.SetInt("exit", 1);
+            popups.ExitPopup();
+            var exit = Popup("ExitPopup");
+            Assert.Equal(Global.Strings[0][9], Label(exit, "txt_Description").text);
+            exit.btn_No.OnClick();
+            Engine.RunSeconds(0.3f);
+            Assert.Null(GameObject.Find("ExitPopup(Clone)"));
+
+            popups.NoticePopup(new GameObject("btn_MapEditor"));
+            var notice = Popup("NoticePopup");
+            Assert.Equal(Global.Strings[0][10], Label(notice, "txt_Description").text);
+            notice.btn_Yes.OnClick();
+            popups.UnlockQuestionPopup(2, 100, 0);
+            var question = Popup("QuestionPopup");
+            Assert.Equal(Global.Strings[0][15], Label(question, "txt_Description").text);
+            question.btn_No.OnClick();
+            popups.bGem = true;
+            popups.GetPopup(30, 0, 0);
+            var acquired = Popup("GetPopup");
+            Assert.Equal(Global.Strings[0][17], acquired.txt_Item_Descript.text);
+            Assert.Equal("x 30", acquired.Items[0].transform.Find("txt_EA").GetComponent<UILabel>().text);
+            acquired.btn_Yes.OnClick();
+            Engine.RunSeconds(0.3f);
+            Assert.Empty(Global.loadedObjects);
+
+            popups.PromotionLink(new GameObject("btn_Promotion_2"));
+            popups.UpdateSoonPopup();
+            popups.ConnectReview(Popup("NoticePopup").gameObject);     // a review button closes its popup
+            Engine.RunSeconds(0.3f);
+            Assert.Empty(Global.loadedObjects);
+            Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.examplestudio.promotwo",
+                "https://play.google.com/store/apps/details?id=com.brisavio.stellarfox" }, Application.OpenedURLs);
+            Assert.True(Global.bFinishReview);
+            Assert.Equal("True", PlayerPrefs.GetString("Review"));
+
+            popups.ExitPopup();
+            Popup("ExitPopup").btn_Yes.OnClick();
+            Assert.True(Application.quitRequested);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void NotEnoughGemsInTheShopLeadsToTheGemTab()
+        {
+            var popups = Main();
+            popups.GemInfficientPopup();                // outside the shop there is nothing to buy gems with
+            var insufficient = Popup("InfficientPopup");
+            Assert.False(insufficient.btn_Yes.gameObject.activeSelf);
+            insufficient.btn_No.OnClick();
+            Engine.RunSeconds(0.3f);
+
+            popups.Shop(2);                             // "refill stamina" opens the shop on its stamina tab
+            var shop = Popup("ShopPopup");
+            Assert.Equal(new[] { false, true, false, false, false }, shop.ShopMenu.Select(m => m.activeSelf));
+            popups.GemInfficientPopup();
+            insufficient = Popup("InfficientPopup");
+            Assert.Equal(Global.Strings[0][20], Label(insufficient, "txt_Description").text);
+            insufficient.btn_Yes.OnClick();
+            Engine.RunSeconds(0.3f);
+            Assert.Null(GameObject.Find("InfficientPopup(Clone)"));
+            Assert.Equal(new[] { false, false, true, false, false }, shop.ShopMenu.Select(m => m.activeSelf));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        // ---- job 28: the sister-project pieces ----
+
+        [Fact]
+        public void EmailRestoreDownloadsTheSaveFromTheSaveServerAndLoadsIt()
+        {
+            var popups = Main();
+            int gems = Data.pData.GetCash();
+            string name = Data.GetBase64Encode(Data.pData.Nickname);
+            var server = Directory.CreateDirectory(Path.Combine(dataPath, "saveserver"));      // the save server's folder
+            string saved = JsonSave(500);
+            File.WriteAllText(Path.Combine(server.FullName, name + ".sav"), saved);
+            Global.SERVER_URL_SAVE = new Uri(server.FullName + "/").AbsoluteUri;
+            Directory.CreateDirectory(Application.persistentDataPath + "/save");                // the sister game's save folder
+            File.WriteAllText(Application.persistentDataPath + "/save/" + name + "_old.sav", "old");
+
+            popups.EmailOpen();
+            var restore = popups.RestoreInfo;
+            Assert.True(restore.Restore_Ctrl_Email.activeSelf);
+            Assert.Equal(Data.pData.Nickname, restore.Resotre_Email_2.GetComponent<UIInput>().value);
+            restore.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value = name;
+            popups.EmailPasteButton();
+
+            Assert.Equal(new[] { Global.SERVER_URL_SAVE + name + ".sav" }, WWW.Requests);
+            Assert.Equal(new[] { name + ".sav" }, Directory.GetFiles(Application.persistentDataPath + "/save").Select(Path.GetFileName));
+            Assert.Equal(saved, GoogleManager.pMyGPGS.CloudSaveData);
+            Assert.Equal(gems + 500, Data.pData.GetCash());
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void SignedInGoogleAccountLogsInOnTheGameServerWhenTheOptionsOpen()
+        {
+            var popups = Main();
+            YSH.currentlyLoggedInAccount = new GoogleSignInAccount("g-42", "fox@localhost", "Fox");
+            Global.bPlatformGooglePlay = true;
+            using (var server = new AccountServer(new Dictionary<string, string> { { "log_inout.php", "lion-7\n" } }))
+            {
+                popups.Settings();
+                var setting = Popup("SettingPopup");
+                setting.Setting_btn_Setting.OnClick();
+                Engine.Run(2);
+
+                Assert.Equal("lion-7", Global.LionUUID);
+                Assert.Equal("lion-7", GoogleManager.pMyGPGS.CloudSaveData);
+                Assert.Equal("fox@localhost", setting.GoogleAccount.text);
+                Assert.Equal("fox@localhost", Global.GoogleID);
+                Assert.Equal("log_inout.php?key=&type=GOOGLE&token=g-42&packagename=com.renrevia.lionsstar&lang=en", Assert.Single(server.Asked));
+            }
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ShopSceneTabTakesTheSoundSettingAndLoadsTheShopScene()
+        {
+            var popups = Main();
+            var menu = popups.Shop_TopMenu;
+            UITexture Highlight(GameObject tab) => tab.GetComponent<UIButton>().tweenTarget.GetComponent<UITexture>();
+            Highlight(menu.Shop_btn_LevelSolution);     // each tab's highlight texture
+            Highlight(menu.Shop_btn_Gem).enabled = false;
+            popups.pop_LevelSolution.SetActive(false);  // the shop window starts closed
+            UnityEngine.Object.DestroyImmediate(new GameObject("ShopUI"));     // and the menu has no "ShopUI" object
+            popups.ShopSceneTab(0);
+            Assert.True(popups.pop_LevelSolution.activeSelf);
+            Assert.Equal(1f, menu.Shop_btn_LevelSolution.GetComponent<UIPlaySound>().volume);
+            Assert.False(Highlight(menu.Shop_btn_LevelSolution).enabled);
+            Assert.True(Highlight(menu.Shop_btn_Gem).enabled);
+            Assert.Equal("00:00:00", menu.Shop_lb_PlayRemainTime.text);
+            Engine.RunSeconds(0.6f);
+            Assert.Equal("ShopUI", Engine.ActiveScene);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void ConfirmDialogAsksTwiceOnCancelAndClosesOnOk()
+        {
+            var popups = Main();
+            var confirm = Engine.SceneObject("ConfirmPopup").AddComponent<PopupInformation>();
+            confirm.btn_No.transform.SetParent(confirm.transform);
+            Global.loadedObjects.Add(confirm.gameObject);
+            popups.Confirm(1, confirm);
+
+            confirm.Confirm_btn_Cancel.GetComponent<UIButton>().OnClick();
+            Assert.False(confirm.Confirm_btn_Cancel.activeSelf);
+            Assert.Single(confirm.Confirm_btn_Ok.GetComponent<UIButton>().onClick);
+            confirm.Confirm_btn_Ok.GetComponent<UIButton>().OnClick();
+            Engine.RunSeconds(0.3f);
+            Assert.Null(GameObject.Find("ConfirmPopup"));
+            Assert.Empty(Global.loadedObjects);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void InTheLevelAClosedRewardGivesDrawingBackAndALanguageChoicePutsTheGroundPoolsBack()
+        {
+            Main();
+            var level = new Level_EX();                 // a stage with the fox alone
+            level.Init();
+            level.addObject(4, 10, 0);
+            Global.activeLevel = level;
+            Global.nMode = Global.Mode.Game;
+            Global.LevelType = 0;
+            Global.selectedChapter = 2;
+            Global.selectedLevel = 2;
+            Open("GameScene");
+            var engine = PlayScenes.GameScene();
+            Engine.Run(5);
+            var popups = PopupManager.popupManager;
+            popups.bGem = true;                         // a reward shown in the level gives the drawing back when closed
+            popups.GetPopup(5, 0, 0);
+            engine.bDraw = false;
+            Popup("GetPopup").btn_Yes.OnClick();
+            Assert.True(engine.bDraw);
+
+            GameObject Pooled(List<GameObject> pool, string name, float y)
+            {
+                var go = new GameObject(name);
+                go.transform.localPosition = new Vector3(3, y, 0);
+                pool.Add(go);
+                return go;
+            }
+            var left = Pooled(GameEngine.LobjectsPool, "Ground,1", 4);
+            var right = Pooled(GameEngine.RobjectsPool, "Ground,2", 4);
+            var step = Pooled(GameEngine.RobjectsPool, "Step1_Ground", 0);
+            var operation = Pooled(GameEngine.UoperationPool, "Step1_Ground", 0);
+            GameEngine.bGearSound = true;
+            var languages = Engine.SceneObject("LanguageList").AddComponent<PopupInformation>();
+
+            popups.SelectLanguage(languages.Setting_btn_Languages[2], languages, 2);
+            Assert.Equal(3, Global.Language);
+            Assert.Same(Global.FontJPN, Global.Fonts[3].dynamicFont);
+            Assert.Equal(new Vector3(3, 0, 0), left.transform.localPosition);
+            Assert.Equal(new Vector3(3, 0, 0), right.transform.localPosition);
+            Assert.Equal(-1.1f, step.transform.localPosition.y);
+            Assert.Equal(-1.1f, operation.transform.localPosition.y);
+            Assert.False(GameEngine.bGearSound);
+            Assert.False(languages.Setting_btn_Languages[2].enabled);
+            Assert.True(languages.Setting_btn_Languages[0].enabled);
+
+            Engine.RunSeconds(1.1f);
+            Assert.Equal(3, PlayerPrefs.GetInt("Language"));
+            Assert.Equal(2, Engine.LogLines.Count(line => line == "Scene: GameScene"));      // the level is loaded again
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
