@@ -102,7 +102,6 @@ public class UIInput : MonoBehaviour
     }
 
     /// <summary>Enter pressed on the field: runs onSubmit.</summary>
-    public void Submit() => EventDelegate.Execute(onSubmit);
 }
 
 public class UIProgressBar : MonoBehaviour

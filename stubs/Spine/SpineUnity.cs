@@ -27,7 +27,6 @@ namespace Spine.Unity
         }
 
         /// <summary>Forgets every DefineAnimation.</summary>
-        public static void ForgetAnimations() { durations.Clear(); events.Clear(); }
 
         internal static float DurationOf(string animation) =>
             animation != null && durations.TryGetValue(animation, out var d) ? d : Math.Max(DefaultDuration, 0.001f);

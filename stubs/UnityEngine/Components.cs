@@ -11,17 +11,13 @@ namespace UnityEngine
         [SerializeField] bool enabledField = true;
         public bool enabled { get => enabledField; set => enabledField = value; }
         public int sortingOrder;
-        public string sortingLayerName = "Default";
         public Material material = new Material() { name = "Default" };
-        public Material sharedMaterial { get => material; set => material = value; }
-        public bool isVisible => enabledField && gameObject.activeInHierarchy;
     }
 
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
     }
 
     public class MeshRenderer : Renderer { }
@@ -31,15 +27,12 @@ namespace UnityEngine
         [SerializeField] List<Vector3> points = new List<Vector3>();
         public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
-        public bool useWorldSpace = true;
         public int positionCount { get => points.Count; set { while (points.Count < value) points.Add(Vector3.zero); if (points.Count > value) points.RemoveRange(value, points.Count - value); } }
         public int numPositions { get => positionCount; set => positionCount = value; }
         public void SetVertexCount(int count) => positionCount = count;
         public void SetPosition(int index, Vector3 position) => points[index] = position;
         public void SetPositions(Vector3[] positions) { positionCount = positions.Length; for (int i = 0; i < positions.Length; i++) points[i] = positions[i]; }
         public Vector3 GetPosition(int index) => points[index];
-        public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-        public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
     }
 
     public class TrailRenderer : Renderer
@@ -55,23 +48,17 @@ namespace UnityEngine
         public Color startColor = Color.white;
         public float startSize = 1f;
         public float startRotation;
-        public float startLifetime = 5f;
-        public float startSpeed = 5f;
         public float emissionRate = 10f;
         public bool enableEmission = true;
         public bool loop = true;
-        public float playbackSpeed = 1f;
         [SerializeField] bool playing = true;
         public bool isPlaying => playing;
-        public bool isStopped => !playing;
-        public int particleCount => playing ? 1 : 0;
         public void Play() => playing = true;
         public void Play(bool withChildren) => playing = true;
         public void Stop() => playing = false;
         public void Stop(bool withChildren) => playing = false;
         public void Pause() => playing = false;
         public void Clear() { }
-        public void Emit(int count) { }
         public void Simulate(float t, bool withChildren, bool restart) { }
     }
 
@@ -79,13 +66,9 @@ namespace UnityEngine
     {
         /// <summary>The triggers set, in order (the stand-in plays no animation).</summary>
         public readonly List<string> Triggers = new List<string>();
-        public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public void SetTrigger(string name) => Triggers.Add(name);
-        public void ResetTrigger(string name) => Triggers.Remove(name);
-        public void SetBool(string name, bool value) { }
         public void SetInteger(string name, int value) { }
-        public void SetFloat(string name, float value) { }
         public void Play(string stateName) => Triggers.Add(stateName);
         public void Play(string stateName, int layer, float normalizedTime) => Triggers.Add(stateName);
     }
@@ -94,10 +77,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
-        public bool playOnAwake = true;
         public float volume = 1f;
-        public float pitch = 1f;
         public float time;
         [SerializeField] bool playing;
         public bool isPlaying => playing;
@@ -105,10 +85,8 @@ namespace UnityEngine
         public readonly List<AudioClip> Played = new List<AudioClip>();
         public void Play() { playing = true; Played.Add(clip); }
         public void Play(ulong delay) => Play();
-        public void PlayDelayed(float delay) => Play();
         public void Stop() => playing = false;
         public void Pause() => playing = false;
-        public void UnPause() => playing = clip != null;
         public void PlayOneShot(AudioClip c) => Played.Add(c);
         public void PlayOneShot(AudioClip c, float volumeScale) => Played.Add(c);
     }
@@ -123,16 +101,10 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
         public bool orthographic = true;
-        public float fieldOfView = 60f;
         public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = Color.black;
         public RenderTexture targetTexture;
         public float aspect => (float)Screen.width / Screen.height;
         public Rect rect = new Rect(0, 0, 1, 1);
-        public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height);
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         /// <summary>The camera tagged MainCamera; a blank one where the scene has none.</summary>
         public static Camera main
@@ -144,7 +116,6 @@ namespace UnityEngine
                 return go.GetComponent<Camera>();
             }
         }
-        public static Camera[] allCameras => FindObjectsOfType<Camera>();
 
         // orthographic: orthographicSize world units are half the screen height
         float UnitsPerPixel => orthographicSize * 2f / Screen.height;
@@ -158,17 +129,6 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
-        public Vector3 WorldToViewportPoint(Vector3 w) => ScreenToViewportPoint(WorldToScreenPoint(w));
-        public Ray ScreenPointToRay(Vector3 p) => new Ray(ScreenToWorldPoint(p), Vector3.forward);
-        public void Render() { }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction; }
     }
 
     // ---- 2D physics: values only ----
@@ -181,10 +141,8 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public float drag;
-        public float angularDrag = 0.05f;
         public float mass = 1f;
         public bool isKinematic;
-        public bool freezeRotation;
         public bool simulated = true;
         public RigidbodyType2D bodyType { get => isKinematic ? RigidbodyType2D.Kinematic : staticBody ? RigidbodyType2D.Static : RigidbodyType2D.Dynamic; set { isKinematic = value == RigidbodyType2D.Kinematic; staticBody = value == RigidbodyType2D.Static; } }
         [SerializeField] bool staticBody;
@@ -196,8 +154,6 @@ namespace UnityEngine
         public void AddTorque(float torque) { if (!isKinematic && !staticBody) angularVelocity += torque * Time.fixedDeltaTime / mass; }
         public void WakeUp() => sleeping = false;
         public void Sleep() => sleeping = true;
-        public bool IsSleeping() => sleeping;
-        public void MovePosition(Vector2 p) => position = p;
     }
 
     public class Collider2D : Behaviour
@@ -217,17 +173,19 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
-        public Rigidbody2D rigidbody => collider?.attachedRigidbody;
         public GameObject gameObject => collider?.gameObject;
         public Transform transform => collider?.transform;
-        public Vector2 relativeVelocity;
-        public ContactPoint2D[] contacts = new ContactPoint2D[0];
         /// <summary>Stand-in's own: the collision that the engine would report, with `other` as the collider hit.</summary>
-        public Collision2D(Collider2D other) { collider = other; }
+        public ContactPoint2D[] contacts = new ContactPoint2D[0];
+        public Collision2D(Collider2D other)
+        {
+            collider = other;
+            if (other != null) contacts = new[] { new ContactPoint2D { point = other.transform.position } };
+        }
         public Collision2D() { }
     }
-    public struct ContactPoint2D { public Vector2 point; public Vector2 normal; }
+
+    public struct ContactPoint2D { public Vector2 point; }
 
     public struct RaycastHit2D
     {
@@ -245,7 +203,6 @@ namespace UnityEngine
         {
             if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); } else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
         }
-        public static bool GetIgnoreLayerCollision(int a, int b) => ignored.Contains((a, b));
 
         internal static bool Contains(Collider2D c, Vector2 p)
         {
@@ -262,7 +219,6 @@ namespace UnityEngine
             return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && Contains(c, origin))
                 .Select(c => new RaycastHit2D { collider = c, point = origin }).ToArray();
         }
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) => RaycastAll(origin, direction).FirstOrDefault();
         public static Collider2D OverlapPoint(Vector2 point) => Object.FindObjectsOfType<Collider2D>().FirstOrDefault(c => c.enabled && Contains(c, point));
     }
 

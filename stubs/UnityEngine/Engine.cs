@@ -87,7 +87,6 @@ namespace UnityEngine
             return done();
         }
         public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
-        public static void Focus(bool focused) => Broadcast("OnApplicationFocus", focused);
         internal static void Quit() { Write("Application.Quit"); Broadcast("OnApplicationQuit", null); }
 
         internal static void Write(string line)
@@ -425,7 +424,6 @@ namespace UnityEngine
                 goneNames.Clear();
             }
             ActiveScene = name;
-            Time.LevelLoaded();
             Write("Scene: " + name);
             foreach (var op in pendingOps) op.Finish();
             pendingOps.Clear();

@@ -18,17 +18,14 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelStart;
         public static float fixedDeltaTime = 0.02f;
         public static int frameCount => Engine.FrameCount;
-        static float levelStart;
         internal static void Advance(float dt)
         {
             unscaledDeltaTime = dt; unscaledTime += dt;
             deltaTime = dt * timeScale; time += deltaTime;
         }
-        internal static void LevelLoaded() => levelStart = time;
-        internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = levelStart = 0f; }
+        internal static void Reset() { timeScale = 1f; deltaTime = unscaledDeltaTime = time = unscaledTime = 0f; }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }
@@ -36,7 +33,6 @@ namespace UnityEngine
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position;
         public TouchPhase phase;
     }
@@ -50,12 +46,9 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
         public static readonly List<Touch> touchList = new List<Touch>();
         public static int touchCount => touchList.Count;
-        public static Touch GetTouch(int index) => touchList[index];
-        public static bool GetMouseButton(int b) => held[b];
         public static bool GetMouseButtonDown(int b) => down[b];
         public static bool GetMouseButtonUp(int b) => up[b];
         public static bool GetKey(KeyCode k) => keys.Contains(k);
-        public static bool GetKeyDown(KeyCode k) => keysDown.Contains(k);
 
         public static void PressMouse(Vector3 at, int button = 0) { mousePosition = at; held[button] = true; down[button] = true; }
         public static void MoveMouse(Vector3 to) => mousePosition = to;
@@ -76,7 +69,6 @@ namespace UnityEngine
         public static int height = 1080;
         public static float dpi = 320f;
         public static bool fullScreen = true;
-        public static int sleepTimeout;
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 
@@ -93,8 +85,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static ThreadPriority backgroundLoadingPriority = ThreadPriority.Normal;
         public static string version = "1.0";
-        public static int targetFrameRate = -1;
-        public static bool isEditor => false;
         public static bool isPlaying => true;
         /// <summary>The URLs the game asked to open (the stand-in opens nothing).</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
@@ -103,15 +93,12 @@ namespace UnityEngine
         public static void Quit() { quitRequested = true; Engine.Quit(); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) => Engine.LoadScene(name, true);
         public static void LoadLevel(string name) => Engine.LoadScene(name, false);
-        public static string loadedLevelName => Engine.ActiveScene;
     }
 
     public static class SystemInfo
     {
         public static DeviceType deviceType = DeviceType.Handheld;
         public static string deviceUniqueIdentifier = "stand-in-device-0001";
-        public static string deviceModel = "stand-in";
-        public static string operatingSystem = "Android OS 9 / API-28";
     }
 
     public static class QualitySettings
@@ -165,26 +152,19 @@ namespace UnityEngine
         }
 
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) { values.Remove(key); Save(); }
         public static void DeleteAll() { values.Clear(); Save(); }
         public static void SetInt(string key, int value) { values[key] = value; Save(); }
-        public static void SetFloat(string key, float value) { values[key] = value; Save(); }
         public static void SetString(string key, string value) { values[key] = value ?? ""; Save(); }
         public static int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) => values.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
 
     public static class Debug
     {
         public static void Log(object message) => Engine.Write(Convert.ToString(message, CultureInfo.InvariantCulture));
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Engine.Write("Warning: " + message);
         public static void LogError(object message) => Engine.Write("Error: " + message);
-        public static void LogException(Exception exception) { Engine.Exceptions.Add(exception); Engine.Write("Exception: " + exception); }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     // ---- assets ----
@@ -212,7 +192,6 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
         public byte[] EncodeToPNG() => data.Length > 0 ? data : new byte[] { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
-        public bool LoadImage(byte[] bytes) { data = bytes ?? Array.Empty<byte>(); return true; }
     }
     public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
     public class RenderTexture : Texture
@@ -287,7 +266,6 @@ namespace UnityEngine
             return Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal)
                 .Select(f => Load<T>(path.TrimEnd('/') + "/" + System.IO.Path.GetFileNameWithoutExtension(f))).Where(x => x != null).ToArray();
         }
-        public static void UnloadUnusedAssets() { }
 
         static string TextFile(string path)
         {
@@ -324,9 +302,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name;
         public int buildIndex;
-        public bool IsValid() => buildIndex >= 0;
     }
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {

@@ -420,6 +420,8 @@ public partial class PopupManager : MonoBehaviour
     IEnumerator ShareReward()
     {
         yield return new WaitForSeconds(2);
+        if (Data.pData.CheckShared())
+            yield break;
 
         Data.pData.AddCash(30);
         Data.pData.ShareGame();
