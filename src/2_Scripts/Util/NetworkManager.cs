@@ -68,7 +68,7 @@ public class NetworkManager
 		PlayerPrefs.SetInt("UUID", answer.uuid);
 		if (setting && !string.IsNullOrEmpty(answer.user_data))
 		{
-			File.WriteAllText(SavePath(), answer.user_data);
+			File.WriteAllText(Player_IO.FilePath(), answer.user_data);
 			Data.pData = Player_IO.Load();
 		}
 		Data.pData.SetID(data.google_id);
@@ -88,16 +88,11 @@ public class NetworkManager
 		Request<Data_uuid>("set_user_data", data);
 	}
 
-	string SavePath()
-	{
-		return Path.Combine(Application.persistentDataPath, Player_IO.sFileName);
-	}
-
 	//Player_IO가 저장한 세이브 파일 그대로
 	string SaveText()
 	{
 		Player_IO.Save();
-		return File.ReadAllText(SavePath());
+		return File.ReadAllText(Player_IO.FilePath());
 	}
 
 	T Request<T>(string page, object data) where T : class

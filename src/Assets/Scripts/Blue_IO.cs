@@ -23,7 +23,7 @@ public class Blue_IO
             return;
         }
 
-        File.WriteAllText(Path.Combine(Application.persistentDataPath, Player_IO.sFileName), File.ReadAllText(path));
+        File.WriteAllText(Player_IO.FilePath(), File.ReadAllText(path));
         Data.pData = Player_IO.Load();
     }
 }

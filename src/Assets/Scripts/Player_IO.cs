@@ -20,7 +20,7 @@ namespace Assets.Scripts
         #endregion
 
         #region methods
-        static string FilePath()
+        public static string FilePath()
         {
             return Path.Combine(Application.persistentDataPath, sFileName);
         }

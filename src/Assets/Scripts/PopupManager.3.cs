@@ -436,48 +436,20 @@ public partial class PopupManager : MonoBehaviour
     #endregion
 
     #region Map editor (GameEngine.GoToLobby, GoToEditor, GoToNewMap)
+    // GameEngine's own fade-and-load coroutines
     public void Lobby()
     {
-        TweenAlpha.Begin(this.fade.gameObject, 0.5f, 1f);
-        this.StartCoroutine(this.LobbyScene());
-    }
-
-    IEnumerator LobbyScene()
-    {
-        yield return new WaitForSeconds(0.5f);
-        SceneManager.LoadScene("Main");
+        GameEngine.engine.StartCoroutine("GotoMenuWait");
     }
 
     public void CreateMap()
     {
-        GameEngine.bGameStart = false;
-        TweenAlpha.Begin(this.fade.gameObject, 0.5f, 1f);
-        this.StartCoroutine(this.MapEditorScene());
-    }
-
-    IEnumerator MapEditorScene()
-    {
-        yield return new WaitForSeconds(0.5f);
-        Global.nMode = Global.Mode.MapEditor_Edit;
-        SceneManager.LoadScene("MapEditor");
+        GameEngine.engine.StartCoroutine("GotoMapEditorWait");
     }
 
     public void CreateNewMap()
     {
-        GameEngine.bGameStart = false;
-        TweenAlpha.Begin(this.fade.gameObject, 0.5f, 1f);
-        this.StartCoroutine(this.NewMapEditorScene());
-    }
-
-    IEnumerator NewMapEditorScene()
-    {
-        yield return new WaitForSeconds(0.5f);
-        Level_IO.DeleteWIP();
-        Global.activeLevel = null;
-        Global.sCurrentFile = "None";
-        Global.nMode = Global.Mode.MapEditor_New;
-        SceneManager.LoadScene("MapEditor");
-        Global.loadedObjects.Clear();
+        GameEngine.engine.StartCoroutine("GotoNewMapEditorWait");
     }
     #endregion
 
