@@ -386,7 +386,7 @@ namespace StellarFox.Tests
             main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
             var levels = MenuScenes.LevelSelect();
-            Engine.Run(30);
+            Engine.Run(60);                                             // the 18 buttons come one by one
             return levels;
         }
 
@@ -400,6 +400,8 @@ namespace StellarFox.Tests
 
             var buttons = UnityEngine.Object.FindObjectsOfType<LevelButton>();
             Assert.Equal(LevelLoader.GetTotalLevels(), buttons.Length); // one per stage file of the chapter
+            Assert.Equal(Enumerable.Range(1, 18).Select(n => n.ToString()),   // stage i is the file 1_i
+                buttons.OrderBy(b => b.stageNum).Select(b => b.LevelText.text));
             var stage = Assert.Single(buttons, b => b.stageNum == 0);
             Assert.Equal("1", stage.LevelText.text);
             Assert.True(stage.unlocked);
@@ -447,7 +449,7 @@ namespace StellarFox.Tests
         }
 
         [Fact]
-        public void UGuiLevelListMakesAButtonPerLevelFileAndLoadsTheClickedOne()
+        public void UGuiLevelListMakesAButtonPerLevelFileAndPlaysTheClickedOne()
         {
             Boot();
             Open("LevelSelect");
@@ -462,10 +464,13 @@ namespace StellarFox.Tests
             var buttons = list.Panel.GetComponentsInChildren<UnityEngine.UI.Button>();
             Assert.Equal(LevelLoader.GetTotalLevels(), buttons.Length);
             Assert.Equal("Level 0", buttons[0].GetComponentInChildren<UnityEngine.UI.Text>().text);
-            buttons[0].onClick.Invoke();
+            buttons[1].onClick.Invoke();
             Engine.Run(1);
             Assert.Equal("GameScene", Engine.ActiveScene);
-            Assert.Equal(0, Global.currentLevel);
+            Assert.Equal(("1_2", 2), (Global.sCurrentFile, Global.selectedLevel));
+            PlayScenes.GameScene();
+            Engine.Run(5, 0.1f);
+            Assert.Equal(new Vector3(26, -8, 0), GameEngine.GoalTrigger.position);  // 1_2's map
 
             Open("LevelSelect");
             list = Engine.SceneObject("LevelList").AddComponent<LevelSelect>();
