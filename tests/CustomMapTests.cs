@@ -182,7 +182,6 @@ namespace StellarFox.Tests
         public void PlayTestedMapIsPublishedToTheStoreWithAShareLink()
         {
             var engine = BuildAndPublish("Fox Valley");
-            engine.MapShare();
 
             var map = Store("maps").Children.Single();
             Assert.Equal(("Fox Valley", "Foxy", "KR", Data.pData.GetUUID()),
@@ -190,9 +189,38 @@ namespace StellarFox.Tests
             var uploaded = Path.Combine(dataPath, "firebase", "storage", "maps", map.Key + ".xml");
             Assert.Equal(File.ReadAllText(MapFile(map.Key + ".xml")), File.ReadAllText(uploaded));
             Assert.Equal(3, File.ReadAllText(uploaded).Split("<type>3</type>").Length - 1);
-            Assert.Contains("mapid%3D" + map.Key, PopupManager.popupManager.ShareURL.text);
-            Assert.True(engine.Share_MapEditor.activeSelf);
+            Assert.Equal("Foxy", Store("users/" + Data.pData.GetUUID() + "/username").Value);
+            Assert.Contains("mapid%3D" + map.Key, PopupManager.popupManager.ShareURL.text);   // the upload ended: the share popup
+            Assert.Equal(engine.Share_MapEditor, GameEngine.loadedObjects.Last());
+            Assert.False(engine.WaitingPanel.activeSelf);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void AnotherPlayerOpensTheShareLinkAtStartUpPlaysAndRatesTheMap()
+        {
+            BuildAndPublish("Fox Valley");
+            Environment.SetEnvironmentVariable("STELLARFOX_LINK", PopupManager.popupManager.ShareURL.text);
+            try
+            {
+                AsAnotherPlayer(() =>
+                {
+                    Assert.Equal("Loading", Engine.ActiveScene);          // the linked map, downloaded, is played
+                    LoadingScene();
+                    Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene"));
+                    var engine = PlayScenes.GameScene();
+                    Engine.Run(5);
+                    Assert.Equal(("Fox Valley", "Foxy"), (engine.txt_StageName_Custom.text, engine.txt_Creator.text));
+                    ClearStage(engine);
+                    Assert.Contains(engine.Popup_Rating, GameEngine.loadedObjects);
+                    engine.DisLike();
+                    Assert.Equal(5, Data.pData.GetStamina());               // a linked map costs no stamina
+                    var map = Store("maps").Children.Single();
+                    Assert.Equal((1L, 0L, 1L), ((long)map.Child("playcount").Value, (long)map.Child("good").Value, (long)map.Child("bad").Value));
+                    Assert.Empty(Engine.Exceptions);
+                });
+            }
+            finally { Environment.SetEnvironmentVariable("STELLARFOX_LINK", null); }
         }
 
         // ---- job 21: custom-map lists ----
@@ -223,7 +251,7 @@ namespace StellarFox.Tests
                 Engine.Run(5);
                 ClearStage(engine);
                 Assert.True(engine.ResultClear.activeSelf);
-                Assert.True(engine.Popup_Rating.activeSelf);         // rated once
+                Assert.Contains(engine.Popup_Rating, GameEngine.loadedObjects);   // rated once
                 engine.Like();
                 Assert.Equal(4, Data.pData.GetStamina());
                 engine.ShareScreenshot();                            // shared from the result: the link names the map
@@ -442,8 +470,11 @@ namespace StellarFox.Tests
             engine.ChangeCountry();
             var flag = Engine.SceneObject("KR");
             flag.AddComponent<SelectCountry>().SendMessage("OnClick");
-            Global.userData.username = "Foxy";                       // typed into the set-name popup (no script keeps it)
-            engine.PublishMap();
+            engine.PublishMap();                                     // a new player: the name first
+            Assert.Equal(engine.SetUserName_MapEditor, GameEngine.loadedObjects.Last());
+            engine.ChangeUserName();
+            engine.UserName.value = "Foxy";
+            engine.SetUserName();
             Assert.True(engine.SetMapName_MapEditor.activeSelf);
             Assert.Equal("Foxy's Level 1", engine.customMapName.text);
             engine.nameSpace.value = name;

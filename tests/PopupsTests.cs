@@ -211,6 +211,8 @@ namespace StellarFox.Tests
             setting.UserName.value = "Rolling Fox";
             setting.Setting_btn_Name_Exit.OnClick();
             Assert.Equal("Rolling Fox", PlayerPrefs.GetString("UserName"));
+            Assert.Equal("Rolling Fox", Firebase.Database.FirebaseDatabase.DefaultInstance.RootReference
+                .Child("users/" + Data.pData.GetUUID() + "/username").GetValueAsync().Result.Value);   // the custom maps' name too
             setting.Setting_btn_OptionBack.OnClick();
             Engine.RunSeconds(0.5f);
             setting.Setting_btn_Setting.OnClick();

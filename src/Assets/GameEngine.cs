@@ -425,7 +425,12 @@ public partial class GameEngine : MonoBehaviour
 		Level_IO.SaveLevel(Global.activeLevel, false);
 		string path = Level_IO.sFileLocation + "/Levels/CustomMap/" + Level_IO.sFileName;
 
-		StorageHelper.UploadMap(key, path);
+		StorageHelper.UploadMap(key, path, (mapid, success) =>
+		{
+			WaitingPanel.SetActive(false);
+			if (success)
+				MapShare();
+		});
 
 		Global.pTP_GPS.SendLeaderBoardScore(0, LevelManager.MyMaps.Count + 1);
 	}
@@ -594,6 +599,14 @@ public partial class GameEngine : MonoBehaviour
 	public void ChangeUserName()
 	{
 		UserName.isSelected = true;
+	}
+
+	public void SetUserName()
+	{
+		Global.userData.username = UserName.value;
+		Singleton<DBHelper>.Instance.UpdateUser(Global.userData, Data.pData.GetUUID().ToString());
+		Back(SetUserName_MapEditor);
+		PublishMap();
 	}
 
 

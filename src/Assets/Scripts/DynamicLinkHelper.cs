@@ -15,4 +15,17 @@ public static class DynamicLinkHelper
         components.IOSParameters = new IOSParameters(PackageName);
         return components.LongDynamicLink;
     }
+
+    // Started by Global.Awake: a link received (the one the app was opened with) names the map StartPreLoad.FinishedLoading downloads.
+    public static void Init()
+    {
+        DynamicLinks.DynamicLinkReceived += OnDynamicLink;
+    }
+
+    private static void OnDynamicLink(object sender, ReceivedDynamicLinkEventArgs args)
+    {
+        string url = args.ReceivedDynamicLink.Url.OriginalString;
+        Global.mapid = Uri.UnescapeDataString(url.Substring(url.IndexOf("mapid=") + "mapid=".Length));
+        Global.bDynamic = true;
+    }
 }

@@ -138,7 +138,7 @@ public partial class GameEngine : MonoBehaviour {
 				playPhase.GetComponent<TweenAlpha> ().enabled = true;
 			}
 
-			StartCoroutine(OpenRatingPopup());
+			StartCoroutine(ShowRatingPopup());
 
 			if (!Global.isRecording) {
 				replayPanel.SetActive (false);

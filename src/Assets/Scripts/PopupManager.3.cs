@@ -309,6 +309,8 @@ public partial class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("UserName", Global.G_UserName);
         Data.pData.Profile_Name = Global.G_UserName;     // shown by Options
         Player_IO.Save();
+        Global.userData.username = Global.G_UserName;    // the custom maps' creator name
+        Singleton<DBHelper>.Instance.UpdateUser(Global.userData, Data.pData.GetUUID().ToString());
 
         Info.userName.text = Global.G_UserName;
         Info.UserName.isSelected = false;

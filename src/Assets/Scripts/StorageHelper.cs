@@ -29,20 +29,23 @@ public static class StorageHelper
         }
     }
 
-    public static void UploadMap(string mapid, string localPath)
+    // callback(mapid, success) when the upload ends.
+    public static void UploadMap(string mapid, string localPath, Action<string, bool> callback = null)
     {
         Then(MapFolder.Child(mapid + ".xml").PutFileAsync(localPath), task =>
         {
-            if (task.IsFaulted || task.IsCanceled)
-            {
+            bool success = !(task.IsFaulted || task.IsCanceled);
+            if (!success)
                 Debug.LogError("upload map " + mapid + " failed: " + task.Exception);
-                return;
-            }
-            Debug.Log("upload map " + mapid + " complete: " + task.Result.Path + " " + task.Result.SizeBytes + " bytes");
+            else
+                Debug.Log("upload map " + mapid + " complete: " + task.Result.Path + " " + task.Result.SizeBytes + " bytes");
+            if (callback != null)
+                callback(mapid, success);
         });
     }
 
-    // No callback: the map the level list asked for (its spinner is on) is loaded and previewed when it arrives.
+    // No callback: the map the level list asked for (its spinner is on) is loaded and previewed when it arrives;
+    // the map of a received link is played.
     public static void DownloadMap(string mapid)
     {
         DownloadMap(mapid, OnDownloadMap);
@@ -91,6 +94,18 @@ public static class StorageHelper
             levelManager.CancelLoading();
             if (success)
                 levelManager.ScenePreview();
+        }
+        else if (success && Global.bDynamic)
+        {
+            // The map of a received link (StartPreLoad): with its record it is played, as FinishedLoading does for a custom map.
+            Singleton<DBHelper>.Instance.SearchMap(new List<string> { mapid }, maps =>
+            {
+                GameEngine.CurrentCustomMapData = maps[0];
+                Global.currentMapid = mapid;
+                Global.nMode = Global.Mode.CustomMap_Play;
+                Global.bDynamic = false;
+                StartPreLoad.FinishedLoading();
+            });
         }
     }
 
