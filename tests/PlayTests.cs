@@ -382,6 +382,21 @@ namespace StellarFox.Tests
         }
 
         [Fact]
+        public void TheFirstClearOfStageEighteenAsksForAReviewAndYesOpensTheStorePage()
+        {
+            Application.OpenedURLs.Clear();
+            Clear(Play(1, 18));
+            var question = GameObject.Find("QuestionPopup(Clone)").GetComponent<PopupInformation>();
+            Assert.Equal(Global.Strings[0][111], question.transform.FindChild("txt_Description").GetComponent<UILabel>().text);
+            question.btn_Yes.OnClick();
+            Engine.RunSeconds(0.3f);
+            Assert.Null(GameObject.Find("QuestionPopup(Clone)"));
+            Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.brisavio.stellarfox" }, Application.OpenedURLs);
+            Assert.Equal("True", PlayerPrefs.GetString("Review"));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void AfterARetryTheHintButtonPromptsAndAHintItemShowsTheSolution()
         {
             PlayerPrefs.SetString("HintTutorial", "True");                   // the hint tutorial was seen before

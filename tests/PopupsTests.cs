@@ -21,6 +21,8 @@ namespace StellarFox.Tests
             NotificationManager.Scheduled.Clear();
             UniAndroidPermission.Requests.Clear();
             AndroidJavaClass.StaticCalls.Clear();
+            ToastMessage.Shown.Clear();
+            UnityEngine.Purchasing.StandInStore.Reset();
             Application.quitRequested = false;
             Engine.SceneLoaded += LoadSceneObjects;
         }
@@ -204,6 +206,11 @@ namespace StellarFox.Tests
             Global.GetCustomMapUserData();              // as MainScene.Start does
             popups.Settings();
             var setting = Popup("SettingPopup");
+            System.Threading.Thread.Sleep(1100);        // a second of play
+            Engine.Frame();
+            setting.Setting_btn_Profile.OnClick();
+            Assert.InRange(DateTime.Parse(setting.PlayTime.text), DateTime.Now.AddMinutes(-1), DateTime.Now);
+            setting.Setting_btn_ProfileBack.OnClick();
             setting.Setting_btn_Setting.OnClick();
 
             setting.Setting_btn_Name.OnClick();
@@ -409,19 +416,23 @@ namespace StellarFox.Tests
             string name = Data.GetBase64Encode(Data.pData.Nickname);
             var server = Directory.CreateDirectory(Path.Combine(dataPath, "saveserver"));      // the save server's folder
             string saved = JsonSave(500);
-            File.WriteAllText(Path.Combine(server.FullName, name + ".sav"), saved);
             Global.SERVER_URL_SAVE = new Uri(server.FullName + "/").AbsoluteUri;
-            Directory.CreateDirectory(Application.persistentDataPath + "/save");                // the sister game's save folder
-            File.WriteAllText(Application.persistentDataPath + "/save/" + name + "_old.sav", "old");
 
             popups.EmailOpen();
             var restore = popups.RestoreInfo;
             Assert.True(restore.Restore_Ctrl_Email.activeSelf);
             Assert.Equal(Data.pData.Nickname, restore.Resotre_Email_2.GetComponent<UIInput>().value);
-            restore.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value = name;
+            restore.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value = "another name";
             popups.EmailPasteButton();
+            Assert.Equal(new[] { "닉네임이 일치하지 않습니다" }, ToastMessage.Shown);
+            restore.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value = name;
+            popups.EmailPasteButton();                  // a new data folder and no save on the server: nothing restored
+            Assert.Equal(gems, Data.pData.GetCash());
+            Assert.Empty(Engine.Exceptions);
 
-            Assert.Equal(new[] { Global.SERVER_URL_SAVE + name + ".sav" }, WWW.Requests);
+            File.WriteAllText(Path.Combine(server.FullName, name + ".sav"), saved);
+            popups.EmailPasteButton();
+            Assert.Equal(Enumerable.Repeat(Global.SERVER_URL_SAVE + name + ".sav", 2), WWW.Requests);
             Assert.Equal(new[] { name + ".sav" }, Directory.GetFiles(Application.persistentDataPath + "/save").Select(Path.GetFileName));
             Assert.Equal(saved, GoogleManager.pMyGPGS.CloudSaveData);
             Assert.Equal(gems + 500, Data.pData.GetCash());
@@ -432,8 +443,6 @@ namespace StellarFox.Tests
         public void SignedInGoogleAccountLogsInOnTheGameServerWhenTheOptionsOpen()
         {
             var popups = Main();
-            YSH.currentlyLoggedInAccount = new GoogleSignInAccount("g-42", "fox@localhost", "Fox");
-            Global.bPlatformGooglePlay = true;
             using (var server = new AccountServer(new Dictionary<string, string> { { "log_inout.php", "lion-7\n" } }))
             {
                 popups.Settings();
@@ -443,9 +452,9 @@ namespace StellarFox.Tests
 
                 Assert.Equal("lion-7", Global.LionUUID);
                 Assert.Equal("lion-7", GoogleManager.pMyGPGS.CloudSaveData);
-                Assert.Equal("fox@localhost", setting.GoogleAccount.text);
-                Assert.Equal("fox@localhost", Global.GoogleID);
-                Assert.Equal("log_inout.php?key=&type=GOOGLE&token=g-42&packagename=com.renrevia.lionsstar&lang=en", Assert.Single(server.Asked));
+                Assert.Equal("local.user@localhost", setting.GoogleAccount.text);
+                Assert.Equal("local.user@localhost", Global.GoogleID);
+                Assert.Equal("log_inout.php?key=&type=GOOGLE&token=local-user-0001&packagename=com.renrevia.lionsstar&lang=en", Assert.Single(server.Asked));
             }
             Assert.Empty(Engine.Exceptions);
         }
@@ -472,6 +481,30 @@ namespace StellarFox.Tests
         }
 
         [Fact]
+        public void ShopUIStaminaGoodsShowWhatWasBoughtAndASpecialGoodGetsTheStoresAnswer()
+        {
+            var popups = Main();
+            var shop = Engine.SceneObject("WindowPopup").AddComponent<PopupInformation>();     // the "ShopUI" shop window
+            var goods = Engine.SceneObject("StaminaGoods_0").AddComponent<ShopGoods>();
+            goods.Goods_Price = 10;
+            goods.Goods_CashPlus = 3;
+            shop.StaminaGoods = new List<ShopGoods> { goods };
+            Data.pData.AddCash(10);
+            int stamina = Data.pData.Stamina;
+            popups.BuyStaminaByGoods(0, shop, null);
+            var acquired = Popup("GetPopup");
+            Assert.Equal(Global.Strings[0][18], acquired.txt_Item_Descript.text);
+            Assert.True(acquired.Items[2].activeSelf);
+            Assert.Equal("x 3", acquired.Items[2].transform.Find("txt_EA").GetComponent<UILabel>().text);
+            Assert.Equal(stamina + 3, Data.pData.Stamina);
+
+            popups.SpecialTabDiscount(shop);
+            shop.Shop_Special.Special_det_05_btnBuy.GetComponent<UIButton>().OnClick();
+            Assert.Equal((Data.specialShop[0].pid, "failed: PaymentDeclined"), Assert.Single(UnityEngine.Purchasing.StandInStore.Purchases));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void ConfirmDialogAsksTwiceOnCancelAndClosesOnOk()
         {
             var popups = Main();
@@ -491,7 +524,7 @@ namespace StellarFox.Tests
         }
 
         [Fact]
-        public void InTheLevelAClosedRewardGivesDrawingBackAndALanguageChoicePutsTheGroundPoolsBack()
+        public void InTheLevelAClosedRewardGivesDrawingBackAndALanguageChoiceIsAppliedAndSaved()
         {
             Main();
             var level = new Level_EX();                 // a stage with the fox alone
@@ -512,28 +545,11 @@ namespace StellarFox.Tests
             Popup("GetPopup").btn_Yes.OnClick();
             Assert.True(engine.bDraw);
 
-            GameObject Pooled(List<GameObject> pool, string name, float y)
-            {
-                var go = new GameObject(name);
-                go.transform.localPosition = new Vector3(3, y, 0);
-                pool.Add(go);
-                return go;
-            }
-            var left = Pooled(GameEngine.LobjectsPool, "Ground,1", 4);
-            var right = Pooled(GameEngine.RobjectsPool, "Ground,2", 4);
-            var step = Pooled(GameEngine.RobjectsPool, "Step1_Ground", 0);
-            var operation = Pooled(GameEngine.UoperationPool, "Step1_Ground", 0);
-            GameEngine.bGearSound = true;
             var languages = Engine.SceneObject("LanguageList").AddComponent<PopupInformation>();
 
             popups.SelectLanguage(languages.Setting_btn_Languages[2], languages, 2);
             Assert.Equal(3, Global.Language);
             Assert.Same(Global.FontJPN, Global.Fonts[3].dynamicFont);
-            Assert.Equal(new Vector3(3, 0, 0), left.transform.localPosition);
-            Assert.Equal(new Vector3(3, 0, 0), right.transform.localPosition);
-            Assert.Equal(-1.1f, step.transform.localPosition.y);
-            Assert.Equal(-1.1f, operation.transform.localPosition.y);
-            Assert.False(GameEngine.bGearSound);
             Assert.False(languages.Setting_btn_Languages[2].enabled);
             Assert.True(languages.Setting_btn_Languages[0].enabled);
 

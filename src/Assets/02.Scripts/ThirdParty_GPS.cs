@@ -66,6 +66,7 @@ public class ThirdParty_GPS : MonoBehaviour
 				if(success)
 				{
 					isLogin = true;
+					YSH.currentlyLoggedInAccount = new GoogleSignInAccount();
 					
 					Debug.Log("google play service login success");
 
@@ -101,6 +102,7 @@ public class ThirdParty_GPS : MonoBehaviour
 				{
 					isLogin = true;
 					PopupManager.bLoggedIn = true;
+					YSH.currentlyLoggedInAccount = new GoogleSignInAccount();
 
 					Scene scene = SceneManager.GetActiveScene();
 					if(scene.name == "PreLoad")

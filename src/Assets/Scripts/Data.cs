@@ -315,6 +315,7 @@ public class Data
                 timeSinceLastSave = tick;
 
                 pData.playData["TotalPlayed"] += (int)(deltaTime/TimeSpan.TicksPerSecond);
+                pData.LastPlayTime = tick;
                 PlayerPrefs.SetInt("TotalPlayed", pData.playData["TotalPlayed"]);
 
                 UpdateStamina(deltaTime);

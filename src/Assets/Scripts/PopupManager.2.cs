@@ -1029,6 +1029,7 @@ public partial class PopupManager : MonoBehaviour
         string LoadPath = Application.persistentDataPath;
 
         DirectoryInfo dirInfo = new DirectoryInfo(LoadPath + "/save");
+        dirInfo.Create();
 
         if (Data.GetBase64Encode(Data.pData.Nickname).ToString() != RestoreInfo.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value)
         {
@@ -1089,6 +1090,7 @@ public partial class PopupManager : MonoBehaviour
         string LoadPath = Application.persistentDataPath;
 
         DirectoryInfo dirInfo = new DirectoryInfo(LoadPath + "/save");
+        dirInfo.Create();
 
         if (Data.GetBase64Encode(Data.pData.Nickname).ToString() != RestoreInfo.Restore_Ctrl_SMS_Name.GetComponent<UIInput>().value)
         {

@@ -45,6 +45,7 @@ public partial class PopupManager : MonoBehaviour
     /// </summary>
     public void GetPopup(int gem, int solution, int stamina)
     {
+        bStamina |= stamina > 0;     // the "ShopUI" stamina goods set no flag
         GetPopup(gem, solution, stamina, false, true);
     }
 

@@ -126,7 +126,25 @@ public partial class PopupManager : MonoBehaviour
 
     public void ReviewQuestionPopup()
     {
-
+        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/QuestionPopup"));
+        PopupInformation Info = Popup.GetComponent<PopupInformation>();
+        Popup.transform.SetParent(UI_Camera);
+        Popup.transform.localPosition = new Vector3(0, 0, 0);
+        Popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+        if (SceneManager.GetActiveScene().name == "GameScene")
+        {
+            GameEngine.loadedObjects.Add(Popup);
+        }
+        else
+        {
+            Global.loadedObjects.Add(Popup);
+        }
+        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][111];
+        EventDelegate.Add(Info.btn_Yes.onClick, () => { ConnectReview(Popup); });
+        EventDelegate.Add(Info.btn_No.onClick, () => { ExitButton(Info.btn_No.transform); });
     }
 
     public void GetPopup(int gem, int solution, int stamina, bool isBuy, bool isAlone)//획득 팝업 생성
@@ -729,8 +747,8 @@ public partial class PopupManager : MonoBehaviour
                     break;
                 }
             }
-            Ground.transform.localPosition = new Vector3(Ground.transform.localPosition.x, 0.0f, 0.0f);
-            Ground_2.transform.localPosition = new Vector3(Ground_2.transform.localPosition.x, 0.0f, 0.0f);
+            if (Ground != null) Ground.transform.localPosition = new Vector3(Ground.transform.localPosition.x, 0.0f, 0.0f);
+            if (Ground_2 != null) Ground_2.transform.localPosition = new Vector3(Ground_2.transform.localPosition.x, 0.0f, 0.0f);
             GameEngine.bGearSound = false;
 
             if (SceneManager.GetActiveScene().name == "GameScene")
