@@ -1,5 +1,5 @@
 // Stand-in for NGUI (Tasharen Entertainment's UI kit): the tweens. Each advances in its own Update (scaled or unscaled
-// time), waits its delay, reaches `to` after `duration`, applies the value to its object and then disables itself.
+// time), waits its delay, reaches `to` after `duration`, applies the value to its object, disables itself and runs onFinished.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
@@ -7,6 +7,7 @@ public abstract class UITweener : MonoBehaviour
     public float delay;
     public float duration = 1f;
     public bool ignoreTimeScale = true;
+    public System.Collections.Generic.List<EventDelegate> onFinished = new System.Collections.Generic.List<EventDelegate>();
     [SerializeField] bool mSetUp;     // the code has set this tween up (ResetToBeginning or Begin) or it has woken
 
     // progress of the current run (not serialized: a copy starts afresh, as in Unity)
@@ -37,6 +38,7 @@ public abstract class UITweener : MonoBehaviour
             mFactor = 1f;
             Sample(1f);
             enabled = false;
+            EventDelegate.Execute(onFinished);
         }
         else Sample(mFactor);
     }
