@@ -359,9 +359,9 @@ namespace StellarFox.Tests
             for (int i = 0; i < 5; i++) Data.pData.UseStamina();
             var lm = OpenList(Global.CustomMapLevelSelectType.NewMaps);
             Assert.All(lm.staminas, s => Assert.Equal(0.5f, s.color.a));
-            Data.pData.AddStamina(2);                                // two points come in while the list is open
-            Global.bGetStamina = true;
-            Engine.Frame();
+            Data.pData.AddStamina();                                 // two points come in while the list is open:
+            Data.timeSinceLastSave -= TimeSpan.FromMinutes(10).Ticks;   // one given, then one back with the clock
+            Engine.Run(2);
             Assert.Equal(new[] { 0.5f, 0.5f, 0.5f, 1f, 1f }, lm.staminas.Select(s => s.color.a));
 
             for (int i = 0; i < 2; i++) Data.pData.UseStamina();

@@ -711,6 +711,7 @@ namespace StellarFox.Tests
             BuyPaid(PopupManager.popupManager, "stellarfox_item_perfect_package_sale");
             Assert.True(Data.pData.PurchasedGame());
             Assert.False(MainScene.BannerAD.activeSelf);
+            Assert.False(MyAdsManager.BannerShowing);                          // gone the moment it is bought
 
             main.TouchStart();                                                 // the title goes, with its banner
             Engine.Run(2);

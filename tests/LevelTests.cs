@@ -74,7 +74,7 @@ namespace StellarFox.Tests
         }
 
         [Fact]
-        public void DrawnStrokeEndsWhereTheFingerLifted()
+        public void DrawnStrokeStartsWhereTheFingerTouchedAndEndsWhereItLifted()
         {
             var cr = new NMath_CR();
             float lastX = 0;
@@ -85,6 +85,13 @@ namespace StellarFox.Tests
             int n = cr.Curve.GetLength(0);
             Assert.InRange(cr.Curve[0, 0], lastX - 0.2, lastX + 0.2);   // carries on where the drag's curve stopped
             Assert.InRange(cr.Curve[n - 1, 0], 5.5, 6.01);              // and reaches the release point
+
+            cr.Stack_DrawDots(new Vector3(14, 0), 0);                   // a short one: touch, one drag, lift
+            cr.Stack_DrawDots(new Vector3(15.5f, 0), 2);
+            Assert.True(cr.Stack_DrawDots(new Vector3(16, 0), 1));
+            n = cr.Curve.GetLength(0);
+            Assert.InRange(cr.Curve[0, 0], 14, 14.2);
+            Assert.InRange(cr.Curve[n - 1, 0], 15.5, 16.01);
         }
     }
 }

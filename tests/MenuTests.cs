@@ -153,6 +153,8 @@ namespace StellarFox.Tests
             var main = MenuScenes.Main();
             Engine.Run(30);
             Assert.Equal(Global.Strings[0][34], main.txt_tapToStart.text);
+            Assert.Same(SoundManager.audioResource[67], MainSound.BGM.clip);   // Lobby_BGM
+            Assert.True(MainSound.BGM.isPlaying);
             main.TouchStart();
             Engine.Run(60);
 
@@ -239,9 +241,8 @@ namespace StellarFox.Tests
             Assert.Equal(new[] { .5f, .5f, 1f, 1f, 1f }, main.staminas.Select(s => s.color.a));
             Assert.False(main.staminas[1].transform.Find("Glow").gameObject.activeSelf);
 
-            Data.pData.AddStamina();                                    // the stamina timer gives a point
-            Global.bGetStamina = true;
-            Engine.Run(1);
+            Data.timeSinceLastSave -= TimeSpan.FromMinutes(10).Ticks;   // ten minutes on the clock: a point comes back
+            Engine.Run(2);
             Assert.Equal(new[] { .5f, 1f, 1f, 1f, 1f }, main.staminas.Select(s => s.color.a));
             Assert.True(main.staminas[1].transform.Find("Glow").gameObject.activeSelf);
             Assert.Single(main.staminas[1].GetComponentsInChildren<Transform>(), t => t.name == main.chargeStaminaEffect.name + "(Clone)");

@@ -113,10 +113,13 @@ namespace StellarFox.Tests
             var engine = Play(1, 18);
             Stroke(engine, 0, 6, 14);
             int dots = GameEngine.gStrokes[0].Count;
+            var glow = GameObject.Find("GoalEffects").transform.Find("Glow").GetComponent<SpriteRenderer>();
 
             Fall(engine);
             Assert.True(engine.ResultFail.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt("TotalDeaths"));
+            Engine.RunSeconds(1.5f, 0.05f);
+            Assert.Equal(0f, glow.color.a);                                   // lost in the first second: the goal's glow stays out
 
             engine.Restart_Dirty();                                           // the stroke stays, the fox is back
             Engine.RunSeconds(1.5f, 0.05f);
@@ -137,6 +140,10 @@ namespace StellarFox.Tests
             Engine.RunSeconds(1, 0.05f);
             Assert.True(engine.hintImage.gameObject.activeSelf);
             Assert.True(Data.pData.CheckHintPurchace(0, 17, 0));
+
+            engine.TogglePlay();                                              // the fox of the new try: the glow comes back
+            Engine.RunSeconds(1.5f, 0.05f);
+            Assert.Equal(1f, glow.color.a);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -300,6 +307,44 @@ namespace StellarFox.Tests
             Assert.True(engine.HomePopup_MapEditor.activeSelf);
             Assert.False(engine.retryModeCheck_Menu_MapEditor.activeSelf);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void TheCameraKeepsTheFoxInViewFromPlayToTheGoalAndDrawsAgainAtItsSizeAfterARetry()
+        {
+            var engine = Play(1, 1);
+            var cam = engine.LevelCam;
+            engine.TogglePlay();
+            Engine.RunSeconds(3, 0.05f);
+            Assert.Equal(12f, cam.orthographicSize);
+            InView(cam, GameEngine.Fox.position);                             // the fox at its start, (0, -8)
+            GameEngine.Fox.position = GameEngine.GoalTrigger.position;        // rolled on to the goal
+            Engine.Frame();
+            InView(cam, GameEngine.Fox.position);
+
+            engine.Restart_Fresh();
+            Engine.RunSeconds(1.5f, 0.05f);
+            Assert.Equal(12f, cam.orthographicSize);
+
+            Choose(1, 1);                                                     // a level 60 wide: followed to its end
+            Global.activeLevel.setWidth(60);
+            Open("GameScene");
+            engine = PlayScenes.GameScene();
+            Engine.Run(60, 0.1f);
+            engine.TogglePlay();
+            Engine.RunSeconds(3, 0.05f);
+            GameEngine.Fox.position = new Vector3(45, -8, 0);
+            Engine.Frame();
+            Assert.Equal(60 - 27, engine.LevelCam.transform.position.x, 3);
+            InView(engine.LevelCam, GameEngine.Fox.position);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        static void InView(Camera cam, Vector3 p)
+        {
+            var s = cam.WorldToScreenPoint(p);
+            Assert.InRange(s.x, 0, UnityEngine.Screen.width);
+            Assert.InRange(s.y, 0, UnityEngine.Screen.height);
         }
 
         [Fact]

@@ -237,9 +237,10 @@ namespace UnityEngine
         }
 
         // Serialized references of a component on a placeholder: Unity would have them set in the scene; blank ones here.
+        // The engine's own components (AudioSource, Camera, …) keep theirs unset until a script or a scene sets them.
         static void FillSerialized(Component comp, int depth)
         {
-            if (depth > 2) return;
+            if (depth > 2 || comp.GetType().Namespace == typeof(Engine).Namespace) return;
             for (var t = comp.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {

@@ -180,6 +180,15 @@ public class NMath_CR{
         return          curve;
     }
     
+    // the dots of two spans, one after the other
+    static double[,] Join(double[,] first, double[,] second)
+    {
+        var             all     = new double[first.GetLength(0) + second.GetLength(0), 4];
+        Array.Copy(first, all, first.Length);
+        Array.Copy(second, 0, all, first.Length, second.Length);
+        return          all;
+    }
+    
     public bool Stack_DrawDots( Vector3 pos, int type)
     {
         bool ret = false;
@@ -228,12 +237,10 @@ public class NMath_CR{
                 if (stroke.segment_1.Count() == 4)
                 {
                     stroke.segment_1.RemoveAt(0);
-                    var last                = GetCRDots_Uniform(stroke.segment_1, 300, 4, stroke.segment_final);
-                    var all                 = new double[Curve.GetLength(0) + last.GetLength(0), 4];
-                    Array.Copy(Curve, all, Curve.Length);
-                    Array.Copy(last, 0, all, Curve.Length, last.Length);
-                    Curve                   = all;
+                    Curve                   = Join(Curve, GetCRDots_Uniform(stroke.segment_1, 300, 4, stroke.segment_final));
                 }
+                else if (stroke.segment_1.Count() == 3)
+                    Curve                   = Join(GetCRDots_Uniform(stroke.segment_1, 300, 4, false), Curve);
                 stroke.segment_1.Clear();
             }
             else if (stroke.segment_1.Count() == stroke.segment_size)

@@ -491,6 +491,7 @@ public class Data
             if (staminaCooltime <= 0)
             {
                 pData.AddStamina();
+                Global.bGetStamina = true;
 
 
                 pData.SetStaminaUpdateTime();

@@ -476,6 +476,7 @@ public partial class GameEngine : MonoBehaviour
 		bGameStart = false;
 		stageClear = false;
 		playerDeath = false;
+		Player.bDead = false;
 		bRainbow = false;
 		bMagnet = false;
 		bShield = false;

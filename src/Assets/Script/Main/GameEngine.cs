@@ -81,6 +81,7 @@ public partial class GameEngine : MonoBehaviour
 		bGameStart = false;
 		
 		playerDeath = false;
+		Player.bDead = false;
 		stageClear = false;
 		bDraw = true;
         bResultFade = false;

@@ -1151,6 +1151,7 @@ public class Player : MonoBehaviour
 
         Data.SaveData("TotalDeaths");
         GameEngine.playerDeath = true;
+        bDead = true;
         GameEngine.Fox_Fire.SetActive(false);
         Instantiate(DeathEffect, this.transform.gameObject.transform.position, Quaternion.identity);
         if (Global.isSFX)

@@ -229,6 +229,7 @@ public partial class PopupManager : MonoBehaviour
                 LevelManager.BannerAD.SetActive(false);
 
             Global.pTP_ADMOB.HideBanner();
+            UnityEngine.UI.MyAdsManager.Instance.HideAds(UnityEngine.UI.eMyAdsTypes.Banner);
 
             bAd = true;
 
