@@ -29,7 +29,8 @@ namespace StellarFox.Tests
             ResetStatics();
         }
 
-        /// <summary>Starts the game as the host does and runs it to its first screen ("Main" once the prologue is done).</summary>
+        /// <summary>Starts the game as the host does (its scenes: PreLoad now, each other one as the game opens it) and runs
+        /// it to its first screen ("Main" once the prologue is done).</summary>
         protected void Boot(bool prologueDone = true)
         {
             if (prologueDone) PlayerPrefs.SetInt("bFinishPrologue", 1);
@@ -43,6 +44,17 @@ namespace StellarFox.Tests
         {
             UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
             Engine.Frame();
+        }
+
+        /// <summary>The script of that kind in the open scene, as the host's scene put it in (or the game made it).</summary>
+        protected static T Scene<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
+
+        /// <summary>A save on which every stage of the chapter (0-based) is cleared with the given stars.</summary>
+        protected static void ClearChapter(int chapter, short stars, int levelType = 0)
+        {
+            for (int level = 0; level < Global.chapterLevelCount[chapter][0]; level++)
+                Data.pData.SetLevelClear(chapter, level, stars, levelType);
+            Assets.Scripts.Player_IO.Save();
         }
 
         /// <summary>Every static field of the game's own classes back to its value in a new process.</summary>
