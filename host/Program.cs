@@ -18,7 +18,7 @@ public static class Program
         Console.WriteLine("Data folder: " + Engine.DataPath);
         Console.WriteLine("Scene: " + Engine.ActiveScene);
         LoadPreLoad();
-        bool reached = Engine.RunUntil(() => Engine.ActiveScene == "Prologue" || Engine.ActiveScene == "Main", 60 * 120);
+        bool reached = Engine.RunUntil(() => Engine.ActiveScene != "PreLoad" && Engine.ActiveScene != "Loading", 60 * 120);
         Engine.Run(30);
         Console.WriteLine(reached ? "First screen: " + Engine.ActiveScene : "Still in " + Engine.ActiveScene + " after 120 s");
         Labels();
@@ -160,6 +160,8 @@ public static class Program
         var popups = Global.loadedObjects.Concat(GameEngine.loadedObjects ?? new System.Collections.Generic.List<GameObject>());
         Console.WriteLine("Popups: " + string.Join(", ", popups.Where(p => p != null && p.activeInHierarchy).Select(p => p.name)));
         Labels();
+        Console.WriteLine("Playing: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<AudioSource>()
+            .Where(a => a.isPlaying && a.enabled && a.clip != null).Select(a => a.name + ": " + a.clip.name)));
         var live = Engine.All.Where(go => go.activeInHierarchy).ToList();
         string Names(Func<GameObject, bool> which) => string.Join(", ", live.Where(which).GroupBy(go => go.name)
             .Select(g => g.Count() > 1 ? g.Key + " (" + g.Count() + ")" : g.Key));
