@@ -42,20 +42,6 @@ namespace StellarFox.Tests
             foreach (var pid in items.Keys.ToList()) items[pid] -= span.Ticks;
         }
 
-        /// <summary>The prefab at a Resources path as its file holds it: the script T on its root.</summary>
-        static T Prefab<T>(string path) where T : Component => Resources.Load<GameObject>(path).GetComponent<T>();
-
-        /// <summary>n parts of the kind T under an object (a prefab's or scene object's children), named name_i.</summary>
-        static T[] Parts<T>(Component owner, string name, int n) where T : Component =>
-            Enumerable.Range(0, n).Select(i =>
-            {
-                var go = Engine.SceneObject(name + "_" + i);
-                go.transform.SetParent(owner.transform, false);
-                return go.AddComponent<T>();
-            }).ToArray();
-
-        static PopupManager ScenePopupManager() => Engine.SceneObject("PopupManager").AddComponent<PopupManager>();
-
         static GameObject Top() => Global.loadedObjects[Global.loadedObjects.Count - 1];
 
         static string Text(GameObject popup, string child) => popup.transform.FindChild(child).GetComponent<UILabel>().text;
@@ -63,11 +49,23 @@ namespace StellarFox.Tests
         /// <summary>Stamina lowered to n as playing stages does (each use stamps the time).</summary>
         static void PlayDownTo(int n) { while (Data.pData.GetStamina() > n) Data.UseStamina(); }
 
-        /// <summary>The stamina popup prefab: its timer script with the five stamina slots.</summary>
-        static void StaminaPopupPrefab()
+        /// <summary>The player taps to start and picks chapter 1's card: its stage list opens, its buttons come one by one.</summary>
+        static void ChapterOneStages()
         {
-            var timer = Prefab<StaminaTimer>("Prefabs/Popups/StaminaPopup");
-            timer.Stamina = Parts<UISprite>(timer, "Stamina", 5);
+            var main = MainScene.mainScene;
+            main.TouchStart();
+            main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(60);
+        }
+
+        /// <summary>The stage list's button of stage n tapped: Loading opens the stage.</summary>
+        static GameEngine OpenStage(int n)
+        {
+            UnityEngine.Object.FindObjectsOfType<LevelButton>().Single(b => b.stageNum == n - 1).transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene", 600));
+            Engine.Run(5, 0.1f);
+            return GameEngine.engine;
         }
 
         static int Seconds(string mmss) { var p = mmss.Split(':'); return int.Parse(p[0]) * 60 + int.Parse(p[1]); }
@@ -86,10 +84,7 @@ namespace StellarFox.Tests
             Assert.Equal(4, Data.pData.GetStamina());                          // two whole intervals of 600 s
             Assert.InRange(Data.staminaCooltime, 295 * TimeSpan.TicksPerSecond, 300 * TimeSpan.TicksPerSecond);
 
-            StaminaPopupPrefab();
-            Prefab<LackStaminaTimer>("Prefabs/Popups/LackStamina");
-            var pm = ScenePopupManager();
-            Engine.Run(2);
+            var pm = PopupManager.popupManager;
             pm.StaminaStatus();
             Engine.Run(2);
             var popup = GameObject.Find("StaminaPopup(Clone)").GetComponent<StaminaTimer>();
@@ -152,23 +147,13 @@ namespace StellarFox.Tests
 
         // ---- job 14: shop ---------------------------------------------------------------------------------------------
 
-        /// <summary>The shop popup prefab: the special-items and donation pages carry their scripts.</summary>
-        static void ShopPrefab()
-        {
-            var info = Prefab<PopupInformation>("Prefabs/Popups/ShopPopup");
-            info.ShopMenu[3].AddComponent<SpecialItems>();
-            info.ShopMenu[4].AddComponent<Donation>();
-        }
-
         static ShopGoods[] Rows(UIGrid grid) => grid.transform.Cast<Transform>().Select(t => t.GetComponent<ShopGoods>()).ToArray();
 
         [Fact]
         public void ShopSellsStaminaAndSolutionsForGemsOnceTheQuestionIsAnswered()
         {
             Boot();
-            ShopPrefab();
-            var pm = ScenePopupManager();
-            Engine.Run(2);
+            var pm = PopupManager.popupManager;
             PlayDownTo(3);
             Data.pData.AddCash(100);
 
@@ -217,9 +202,7 @@ namespace StellarFox.Tests
         public void RealMoneyGoodsEndInThePaymentFailedNoticeUnlessTheStoreWasPaid()
         {
             Boot();
-            ShopPrefab();
-            var pm = ScenePopupManager();
-            Engine.Run(2);
+            var pm = PopupManager.popupManager;
             pm.Shop(3);
             Engine.Run(2);
             var shop = GameObject.Find("ShopPopup(Clone)").GetComponent<PopupInformation>();
@@ -259,11 +242,8 @@ namespace StellarFox.Tests
         public void InfiniteStaminaBoughtInTheShopLastsADayAndThePackageForGood()
         {
             Boot();
-            ShopPrefab();
-            MenuScenes.Main();
             var pm = PopupManager.popupManager;
-            var stamina = Engine.SceneObject("Stamina").AddComponent<StaminaUI>();
-            Engine.Run(2);
+            var stamina = Scene<StaminaUI>();
             Assert.True(stamina.NormalUI.activeSelf);
             pm.Shop(0);
             Engine.Run(2);
@@ -318,22 +298,10 @@ namespace StellarFox.Tests
 
         // ---- job 15: ads --------------------------------------------------------------------------------------------
 
-        /// <summary>Scene "Main" with the rewarded-video button and its badge.</summary>
-        static ADButtonAlarm MainWithAdButton()
-        {
-            MenuScenes.Main();
-            var alarm = Engine.SceneObject("btn_ShowAD").AddComponent<ADButtonAlarm>();
-            Engine.Run(2);
-            return alarm;
-        }
-
         [Fact]
         public void RewardedVideosPayGemsAndRefillStaminaThroughHandleReward()
         {
             Boot();
-            ShopPrefab();
-            StaminaPopupPrefab();
-            MainWithAdButton();
             var pm = PopupManager.popupManager;
 
             pm.Shop(3);
@@ -370,8 +338,7 @@ namespace StellarFox.Tests
         {
             PlayerPrefs.SetInt("RewardCap", 1);
             Boot();
-            ShopPrefab();
-            var alarm = MainWithAdButton();
+            var alarm = Scene<ADButtonAlarm>();
             var pm = PopupManager.popupManager;
             BuyPaid(pm, Data.strISpid);
             PlayDownTo(3);
@@ -391,14 +358,12 @@ namespace StellarFox.Tests
         public void AdRemovalUpsellFailsUnpaidAndGoesBackToTheStageList()
         {
             Boot();
-            Open("ADScene");
-            Engine.SceneObject("UI_Camera");
-            Engine.SceneObject("FadeBlack");
-            ScenePopupManager();
-            var upsell = Engine.SceneObject("AD_BuyPopup").AddComponent<AD_Popup>();
-            Global.nADNextScene = 0;
-            Global.nMode = Global.Mode.Game;
+            ClearChapter(0, 3);
+            ChapterOneStages();
+            OpenStage(7).Exit();                                               // leaving stage 1-7 shows the upsell
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "ADScene", 120));
             Engine.Run(2);
+            var upsell = Scene<AD_Popup>();
             Assert.Equal(Global.Strings[19][92], upsell.txt_Title.text);
             Assert.False(Global.isShowBanner);
 
@@ -417,21 +382,9 @@ namespace StellarFox.Tests
 
         // ---- job 12: daily reward and attendance card -------------------------------------------------------------------
 
-        /// <summary>The daily reward popup and the five-stamp attendance card as their prefabs hold them.</summary>
-        static void DailyPrefabs()
+        /// <summary>The daily reward popup, a second after the title is tapped or the chapter list is opened again.</summary>
+        static DailyReward DailyRewardPopup()
         {
-            Prefab<DailyReward>("Prefabs/Popups/DailyRewardPopup");
-            var card = Prefab<DailyRewardCheck>("Prefabs/Popups/DailyEventCheckPopup");
-            card.Checker = Parts<UISprite>(card, "Stamp", 5);
-            card.CheckPanel = Parts<UISprite>(card, "Day", 5);
-            card.Shine.SetActive(false);
-        }
-
-        /// <summary>Scene "Main" opened from the stage list (mainState 1): the daily reward shows after a second.</summary>
-        static DailyReward OpenMainForTheDailyReward()
-        {
-            Global.mainState = 1;
-            MenuScenes.Main();
             Engine.RunSeconds(1.5f);
             var popup = GameObject.Find("DailyRewardPopup(Clone)");
             return popup == null ? null : popup.GetComponent<DailyReward>();
@@ -441,9 +394,9 @@ namespace StellarFox.Tests
         public void DailyRewardIsGivenOnceADayAndDoubledByTheAd()
         {
             Boot();
-            DailyPrefabs();
             UnityEngine.Random.Seed(1);
-            var reward = OpenMainForTheDailyReward();
+            MainScene.mainScene.TouchStart();                                  // the day's first visit
+            var reward = DailyRewardPopup();
             bool gems = reward.Gem.activeSelf;
             Assert.Equal(gems ? "x 50" : "x 1", gems ? reward.GemEA.text.Substring(0, 4) : reward.SolutionEA.text);
 
@@ -464,7 +417,7 @@ namespace StellarFox.Tests
             Assert.NotEqual("Img_Stamp_Red", card.Checker[1].spriteName);
 
             Open("Main");                                                      // back to Main the same day
-            Assert.Null(OpenMainForTheDailyReward());
+            Assert.Null(DailyRewardPopup());
             Assert.Equal(1, Data.pData.getCurrentRewardCount(1));
             Dump();
             Assert.Empty(Engine.Exceptions);
@@ -474,11 +427,10 @@ namespace StellarFox.Tests
         public void FifthAttendanceStampGivesTheEndMeSkinOnce()
         {
             Boot();
-            DailyPrefabs();
+            MainScene.mainScene.TouchStart();
             for (int day = 1; day <= 5; day++)
             {
-                Open("Main");
-                OpenMainForTheDailyReward().GetDailyReward();
+                DailyRewardPopup().GetDailyReward();
                 Engine.Run(2);
                 Assert.Equal(day == 5, Data.pData.isSkinPurchased(1));
                 var card = GameObject.Find("DailyEventCheckPopup(Clone)").GetComponent<DailyRewardCheck>();
@@ -490,9 +442,9 @@ namespace StellarFox.Tests
                     Assert.Equal(Global.Strings[18][2] + " " + Global.Strings[0][96], Text(GameObject.Find("GetDailyReward(Clone)"), "txt_Description"));
                 }
                 ClockPasses(TimeSpan.FromDays(1));
+                Open("Main");                                                  // the next day, back to the chapter list
             }
-            Open("Main");
-            OpenMainForTheDailyReward().GetDailyReward();                      // day six: no card, no second skin
+            DailyRewardPopup().GetDailyReward();                               // day six: no card, no second skin
             Engine.Run(2);
             Assert.Null(GameObject.Find("DailyEventCheckPopup(Clone)"));
             Assert.Equal(6, Data.pData.getCurrentRewardCount(1));
@@ -507,16 +459,10 @@ namespace StellarFox.Tests
         public void ChapterAndDailyMapStarRewardsAreClaimedOncePerTier()
         {
             Boot();
-            Prefab<ChapterRewardPopup>("Prefabs/Popups/ChapterReward");
-            Prefab<ChapterRewardPopup>("Prefabs/Popups/DailyChallengeReward");
             for (int level = 0; level < 7; level++)
                 Data.pData.SetLevelClear(0, level, 3, 0);                      // 21 stars in chapter 1
-            Global.LevelType = 0;
-            Global.selectedChapter = 1;
-            Open("LevelSelect");
-            ScenePopupManager();
-            var panel = Engine.SceneObject("ChapterReward_Panel").AddComponent<ChapterReward>();
-            Engine.Run(2);
+            ChapterOneStages();
+            var panel = Scene<ChapterReward>();
             Assert.Equal("21/54", panel.TotalStar.text);
             Assert.Equal("Btn_ChapReward_Getable", panel.Reward_1.normalSprite);
             panel.Reward_2.OnClick();                                          // 36 not reached
@@ -538,19 +484,22 @@ namespace StellarFox.Tests
             Player_IO.Save();
             Restart();                                                         // claimed, also after a restart
             Boot();
-            Open("LevelSelect");
-            ScenePopupManager();
-            panel = Engine.SceneObject("ChapterReward_Panel").AddComponent<ChapterReward>();
-            Engine.Run(2);
+            ChapterOneStages();
+            panel = Scene<ChapterReward>();
             Assert.False(panel.Reward_1.gameObject.activeSelf);
             Assert.True(panel.Reward_2.gameObject.activeSelf);
 
-            Global.LevelType = 2;                                              // the day's custom maps: 15 of 45 stars
-            Data.pData.SetDailyStar(3, "a");
+            Data.pData.SetDailyStar(3, "a");                                   // the day's custom maps: 15 of 45 stars
             Data.pData.SetDailyStar(12, "b");
-            panel.gameObject.SetActive(false);
-            panel.gameObject.SetActive(true);
+            Scene<LevelManager>().Back();                                      // to the chapter list, the editor tab, the daily maps
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main", 120));
             Engine.Run(2);
+            var main = MainScene.mainScene;
+            main.ChangeGameMode(main.btn_Mapeditor.gameObject);
+            main.CustomMapLevelSelect(main.MapEditorButtons[3].gameObject);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(2);
+            panel = Scene<ChapterReward>();
             Assert.Equal("15/45", panel.TotalStar.text);
             panel.Reward_1.OnClick();
             Engine.Run(2);
@@ -569,27 +518,13 @@ namespace StellarFox.Tests
 
         // ---- job 16: free solution ----------------------------------------------------------------------------------
 
-        /// <summary>One of the four promoted games in Main's free-solution popup.</summary>
-        static FreeSolutionPopup Promo(MainScene main, string game, FreeSolutionPopup.rewardType kind, int ea)
-        {
-            var item = Engine.SceneObject(game + "_Item");
-            item.transform.SetParent(main.FreeSolution_Popup.transform, false);
-            var promo = item.AddComponent<FreeSolutionPopup>();
-            promo.Games.name = game;
-            promo.reward = kind;
-            promo.rewardEA = ea;
-            return promo;
-        }
-
         [Fact]
         public void PromotedGameLinkGrantsItsGemsOrSolutionOnce()
         {
             Boot();
-            var main = MenuScenes.Main();
-            main.FreeSolution_Popup.SetActive(false);
-            var gems = Promo(main, "ColorDash", FreeSolutionPopup.rewardType.gem, 30);
-            var hint = Promo(main, "LolRanDe", FreeSolutionPopup.rewardType.hint, 1);
-            Engine.Run(2);
+            var main = MainScene.mainScene;
+            var gems = main.FreeSolution_Popup.transform.Find("ColorDash_Item").GetComponent<FreeSolutionPopup>();   // two of the promoted games
+            var hint = main.FreeSolution_Popup.transform.Find("LolRanDe_Item").GetComponent<FreeSolutionPopup>();
             main.FreeSolution();
             Engine.Run(2);
             Assert.Equal("x 30", gems.txt_Get.text);
@@ -621,17 +556,12 @@ namespace StellarFox.Tests
         public void FoxRoomSellsSkinTwoForThreeHundredGemsAndSelectsIt()
         {
             Boot();
-            var get = Prefab<GetSkinPopup>("Prefabs/Popups/GetSkin");
-            get.Fox = Parts<Transform>(get, "Fox", 3).Select(t => t.gameObject).ToArray();
-            foreach (var fox in get.Fox) fox.SetActive(false);
-            Open("FoxRoom");
-            Engine.SceneObject("UI_Camera");
-            ScenePopupManager();
-            var room = Engine.SceneObject("FoxRoom").AddComponent<FoxRoom>();
-            room.Skins = Parts<SkinData>(room, "Skin", 3);
-            for (int i = 0; i < 3; i++) { room.Skins[i].SkinNum = i; room.Skins[i].bSelling = i == 2; }
+            MainScene.mainScene.TouchStart();
+            MainScene.mainScene.FoxRoom();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "FoxRoom", 120));
             Engine.Run(2);
-            var center = Engine.SceneObject("CenterCollider").AddComponent<BoxCollider2D>();
+            var room = Scene<FoxRoom>();
+            var center = GameObject.Find("CenterCollider").GetComponent<BoxCollider2D>();
 
             room.NextSkin();
             room.Skins[1].SendMessage("OnTriggerEnter2D", center);
@@ -704,9 +634,7 @@ namespace StellarFox.Tests
         public void AdRemovalTakesTheBannerOffTheTitleScreenForItsOwner()
         {
             Boot();
-            ShopPrefab();
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = MainScene.mainScene;
             Assert.True(MyAdsManager.BannerShowing);                           // not bought: the title banner shows
             BuyPaid(PopupManager.popupManager, "stellarfox_item_perfect_package_sale");
             Assert.True(Data.pData.PurchasedGame());
@@ -716,44 +644,36 @@ namespace StellarFox.Tests
             main.TouchStart();                                                 // the title goes, with its banner
             Engine.Run(2);
             Open("Main");                                                      // the next visit of the title screen
-            MenuScenes.Main();
             Engine.Run(2);
             Assert.False(MyAdsManager.BannerShowing);
             Dump();
             Assert.Empty(Engine.Exceptions);
         }
 
-        /// <summary>Stage 1-1 opened as the stage list and loading screen open it; the fox released and lost, then a
-        /// fresh retry.</summary>
-        static void PlayOneOneAndRetry()
+        /// <summary>Stage 1-1 opened from the stage list; the fox released and lost, then a fresh retry.</summary>
+        static GameEngine PlayOneOneAndRetry()
         {
-            Global.nMode = Global.Mode.Game;
-            Global.LevelType = 0;
-            Global.selectedChapter = 1;
-            Global.selectedLevel = 1;
-            Global.activeLevel = (Level_EX)Level_IO.LoadLevel_Game("1_1");
-            Open("GameScene");
-            var engine = PlayScenes.GameScene();
-            Engine.Run(5, 0.1f);
+            var engine = OpenStage(1);
             engine.TogglePlay();
             Engine.Run(3);
             GameEngine.Fox.position = new Vector3(5, -25, 0);
             Engine.Run(3);
             engine.Restart_Fresh();
             Engine.RunSeconds(1.5f, 0.05f);
+            return engine;
         }
 
         [Fact]
         public void RetryShowsAnInterstitialExceptToTheAdRemovalOwner()
         {
             Boot();
-            PlayOneOneAndRetry();
+            ChapterOneStages();
+            var engine = PlayOneOneAndRetry();
             Assert.Equal(1, MyAdsManager.Shown.Count(a => a.type == eMyAdsTypes.INTER));
 
-            Open("Main");
-            ShopPrefab();
-            MenuScenes.Main();
-            Engine.Run(2);
+            engine.Exit();                                                     // back to the stage list, where the shop opens too
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(60);
             BuyPaid(PopupManager.popupManager, "stellarfox_item_perfect_package_sale");
             Assert.True(Data.pData.PurchasedGame());
             MyAdsManager.Shown.Clear();
