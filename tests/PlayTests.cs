@@ -16,9 +16,8 @@ namespace StellarFox.Tests
         {
             Boot();
             Data.pData.SetLevelClear(0, 1, 2, 0);
-            Choose(1, 2);
-            Open("Loading");
-            var loading = PlayScenes.Loading();
+            Select(2);
+            var loading = Scene<Loading>();
             Engine.Frame();
 
             Assert.Equal("1 - 2", loading.stageNum.text);
@@ -33,26 +32,27 @@ namespace StellarFox.Tests
         public void LoadingShowsACustomMapsMakerAndSendsANewMapToTheEditor()
         {
             Boot();
-            Global.nMode = Global.Mode.CustomMap_Play;
+            var main = Scene<MainScene>();                                   // a new map: the editor
+            main.TouchStart();
+            main.LoadEditor();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Loading", 120));
+            Engine.Frame();
+            Assert.Equal(Global.Strings[19][1], Scene<Loading>().stageNum.text);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "MapEditor", 120));
+
+            Global.nMode = Global.Mode.CustomMap_Play;                       // a daily map someone made
             Global.LevelType = 2;
             Global.C_Type = Global.CustomMapLevelSelectType.DailyMap;
             Global.nMapEditorDifficulty = 2;
             GameEngine.CurrentCustomMapData = new MapData("m1", "u1", "Fox Hill", "Mina", "KR");
             Data.pData.SetDailyStar(2, "m1");
             Open("Loading");
-            var loading = PlayScenes.Loading();
+            var loading = Scene<Loading>();
             Engine.Frame();
             Assert.Equal(("Fox Hill", "Mina", "KR"), (loading.Custom_MapName.text, loading.Custom_UserName.text, loading.Custom_Country.spriteName));
             Assert.Equal(Global.Strings[0][75], loading.txt_Difficulties.text);
             Assert.Equal("Img_Star_CustomLevel", loading.stars[1].spriteName);
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene", 120));
-
-            Global.nMode = Global.Mode.MapEditor_New;
-            Open("Loading");
-            loading = PlayScenes.Loading();
-            Engine.Frame();
-            Assert.Equal(Global.Strings[19][1], loading.stageNum.text);
-            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "MapEditor", 120));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -61,7 +61,7 @@ namespace StellarFox.Tests
         [Fact]
         public void PlayingStageOneOneClearsItAndSavesTheStarsOnce()
         {
-            var engine = Play(1, 1);
+            var engine = Play(1);
             Assert.Equal(3, GameEngine.gMapObjects.Count(o => o.name == "Star(Clone)_3"));
             Assert.Equal(new Vector3(23, -8, 0), GameEngine.GoalTrigger.position);
 
@@ -110,7 +110,7 @@ namespace StellarFox.Tests
         [Fact]
         public void FailingThenRetryingDirtyAndFreshOffersTheHintThatAnAdUnlocks()
         {
-            var engine = Play(1, 18);
+            var engine = Play(18);
             Stroke(engine, 0, 6, 14);
             int dots = GameEngine.gStrokes[0].Count;
             var glow = GameObject.Find("GoalEffects").transform.Find("Glow").GetComponent<SpriteRenderer>();
@@ -161,7 +161,7 @@ namespace StellarFox.Tests
             level.addObject(20, 10, 2);
             Choose(1, 11, level);
             Open("GameScene");
-            var engine = PlayScenes.GameScene();
+            var engine = Scene<GameEngine>();
             Engine.Run(3);
             var goal = GameEngine.GoalTrigger.GetComponent<CircleCollider2D>();
             Assert.False(goal.enabled);
@@ -181,7 +181,7 @@ namespace StellarFox.Tests
         [Fact]
         public void ClearingAStageTakesOneStaminaAndTheResultShowsIt()
         {
-            var engine = Play(1, 18);
+            var engine = Play(18);
             Clear(engine);
             Engine.RunSeconds(5, 0.1f);
             Assert.Equal(4, Data.pData.GetStamina());
@@ -193,7 +193,7 @@ namespace StellarFox.Tests
         [Fact]
         public void DrawingWithAnEmptyInkWarnsAndDrawsNothing()
         {
-            var engine = Play(1, 18);
+            var engine = Play(18);
             for (int i = 0; i < 3; i++) Stroke(engine, 2, 6, 9);
             Assert.Equal(0, GameEngine.ink_cnt[2]);
             engine.notEnoughStroke.SetActive(false);
@@ -208,7 +208,7 @@ namespace StellarFox.Tests
         [Fact]
         public void TheRetryChoiceIsAskedUntilRememberedThenTakenAtOnce()
         {
-            var engine = Play(1, 18);
+            var engine = Play(18);
             Stroke(engine, 0, 6, 14);
             engine.RetryMode();                                               // strokes drawn: fresh or dirty?
             Assert.True(engine.SelectRetry.activeSelf);
@@ -236,7 +236,7 @@ namespace StellarFox.Tests
         [Fact]
         public void RetryWithoutStaminaAsksForStaminaInstead()
         {
-            var engine = Play(1, 18);
+            var engine = Play(18);
             for (int i = 0; i < 5; i++) Data.UseStamina();
             Fall(engine);
             engine.Restart_Fresh();
@@ -251,7 +251,7 @@ namespace StellarFox.Tests
         [Fact]
         public void PauseMenuShowsAndSavesTheSoundTogglesAndResumes()
         {
-            var engine = Play(1, 18);
+            var engine = Play(18);
             engine.HomeButton();
             Assert.True(engine.HomePopup.activeSelf);
             Assert.Equal(0, Time.timeScale);
@@ -280,7 +280,7 @@ namespace StellarFox.Tests
             Choose(1, 18);
             Global.nMode = Global.Mode.MapEditor_Play;
             Open("GameScene");
-            var engine = PlayScenes.GameScene();
+            var engine = Scene<GameEngine>();
             Engine.Run(3);
             engine.TogglePlay();
             Engine.Run(3);
@@ -312,7 +312,7 @@ namespace StellarFox.Tests
         [Fact]
         public void TheCameraKeepsTheFoxInViewFromPlayToTheGoalAndDrawsAgainAtItsSizeAfterARetry()
         {
-            var engine = Play(1, 1);
+            var engine = Play(1);
             var cam = engine.LevelCam;
             engine.TogglePlay();
             Engine.RunSeconds(3, 0.05f);
@@ -329,7 +329,7 @@ namespace StellarFox.Tests
             Choose(1, 1);                                                     // a level 60 wide: followed to its end
             Global.activeLevel.setWidth(60);
             Open("GameScene");
-            engine = PlayScenes.GameScene();
+            engine = Scene<GameEngine>();
             Engine.Run(60, 0.1f);
             engine.TogglePlay();
             Engine.RunSeconds(3, 0.05f);
@@ -354,7 +354,7 @@ namespace StellarFox.Tests
             Choose(1, 1);
             Global.activeLevel.setWidth(60);
             Open("GameScene");
-            var engine = PlayScenes.GameScene();
+            var engine = Scene<GameEngine>();
             Engine.Run(60, 0.1f);                                             // the view pans in from the level's end
 
             engine.GameSpeed();
@@ -387,15 +387,13 @@ namespace StellarFox.Tests
         [Fact]
         public void NextLevelOpensStageOneTwoWithItsGuideStroke()
         {
-            var engine = Play(1, 1);
+            var engine = Play(1);
             Clear(engine);
             int loads = Loads("GameScene");
             engine.NextLevel(engine.nextButton);
             Assert.True(Engine.RunUntil(() => Loads("GameScene") > loads, 120));
             Assert.Equal((1, 2), (Global.selectedChapter, Global.selectedLevel));
             Assert.Equal(2, PlayerPrefs.GetInt("LatestPlayStage"));
-
-            PlayScenes.GameScene();
             Engine.Run(3);
             Assert.Equal(new Vector3(26, -8, 0), GameEngine.GoalTrigger.position);
             var guide = GameEngine.gStrokes[0];                               // drawn for the player from (9.15,-15.42) to (23.65,-2.09)
@@ -408,8 +406,7 @@ namespace StellarFox.Tests
         [Fact]
         public void NextChapterAfterTheLastStageNoticesTheChallengeThenTellsTheStory()
         {
-            var engine = Play(1, 18);
-            for (int level = 0; level < 17; level++) Data.pData.SetLevelClear(0, level, 3, 0);
+            var engine = Play(18);                                            // stages 1-17 cleared before it
             Clear(engine);
             engine.NextLevel(engine.nextButton);
             Engine.RunSeconds(1, 0.05f);
@@ -430,7 +427,7 @@ namespace StellarFox.Tests
         public void TheFirstClearOfStageEighteenAsksForAReviewAndYesOpensTheStorePage()
         {
             Application.OpenedURLs.Clear();
-            Clear(Play(1, 18));
+            Clear(Play(18));
             var question = GameObject.Find("QuestionPopup(Clone)").GetComponent<PopupInformation>();
             Assert.Equal(Global.Strings[0][111], question.transform.FindChild("txt_Description").GetComponent<UILabel>().text);
             question.btn_Yes.OnClick();
@@ -445,7 +442,7 @@ namespace StellarFox.Tests
         public void AfterARetryTheHintButtonPromptsAndAHintItemShowsTheSolution()
         {
             PlayerPrefs.SetString("HintTutorial", "True");                   // the hint tutorial was seen before
-            var engine = Play(1, 18);
+            var engine = Play(18);
             engine.Restart_Fresh();
             Engine.RunSeconds(31, 0.5f);
             var prompt = engine.menuButtons[2].transform.FindChild("txtBox").FindChild("txt_UseHint").GetComponent<UILabel>();
@@ -474,15 +471,28 @@ namespace StellarFox.Tests
 
         static int Loads(string scene) => Engine.LogLines.Count(l => l == "Scene: " + scene);
 
-        /// <summary>Starts the game and opens a story stage as the level select and loading screen do.</summary>
-        GameEngine Play(int chapter, int level)
+        /// <summary>Starts a stage of chapter 1 as a player does, on a save where the stages before it are cleared: tap to
+        /// start, the chapter's card, the stage's button in the level select, and the loading screen opens it.</summary>
+        GameEngine Play(int level)
         {
             Boot();
-            Choose(chapter, level);
-            Open("GameScene");
-            var engine = PlayScenes.GameScene();
+            Select(level);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene", 120));
             Engine.Run(5, 0.1f);
-            return engine;
+            return Scene<GameEngine>();
+        }
+
+        static void Select(int level)
+        {
+            for (int l = 0; l < level - 1; l++) Data.pData.SetLevelClear(0, l, 3, 0);
+            var main = Scene<MainScene>();
+            main.TouchStart();
+            main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(60);                                                   // the 18 buttons come one by one
+            var stage = Object.FindObjectsOfType<LevelButton>().Single(b => b.stageNum == level - 1);
+            stage.transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Loading", 120));
         }
 
         static Vector3 Screen(float x, float y) => Camera.main.WorldToScreenPoint(new Vector3(x, y, 0));
