@@ -86,6 +86,7 @@ public static class Scenes
         var shop = Prefab<PopupInformation>("Prefabs/Popups/ShopPopup");
         shop.ShopMenu[3].AddComponent<SpecialItems>();
         shop.ShopMenu[4].AddComponent<Donation>();
+        shop.gameObject.AddComponent<CheckNetwork>();                   // the shop needs the network: closed when it is lost
         var setting = Prefab<PopupInformation>("Prefabs/Popups/SettingPopup");
         string[] languages = { "한국어", "English", "日本語" };
         for (int i = 0; i < 3; i++) setting.Setting_btn_Languages[i].tag = languages[i];

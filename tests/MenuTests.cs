@@ -17,31 +17,35 @@ namespace StellarFox.Tests
         void BootWithChapterOneCleared()
         {
             Boot();
-            MenuScenes.ClearChapter(0, 2);
+            ClearChapter(0, 2);
             Restart();
             Boot();
         }
 
-        // ---- job 2: prologue, stories, credits ----
-
-        /// <summary>A button of the settings' story list (num 1 the prologue, 2-5 the chapter stories), shown.</summary>
-        static StoryChapter StoryButton(int num)
+        /// <summary>The title tapped: the chapter list, once the popups that open with it (the update notice, the day's
+        /// reward and its attendance card) are closed as the player closes them.</summary>
+        static MainScene ChapterList()
         {
-            var go = Engine.SceneObject("Story_" + num);
-            go.SetActive(false);
-            var button = go.AddComponent<StoryChapter>();
-            button.num = num;
-            go.SetActive(true);
-            return button;
+            var main = MainScene.mainScene;
+            main.TouchStart();
+            Engine.RunSeconds(1.5f);
+            Scene<DailyReward>()?.GetDailyReward();
+            Engine.Run(1);
+            Scene<DailyRewardCheck>()?.Close();
+            Scene<UpdateNoticePopup>()?.CloseButton.OnClick();
+            Engine.Run(2);
+            return main;
         }
+
+        // ---- job 2: prologue, stories, credits ----
 
         [Fact]
         public void PrologueShowsItsSixCaptionsFromTheStringTableAndEndsInMain()
         {
             Boot(prologueDone: false);
             Assert.Equal("Prologue", Engine.ActiveScene);
-            var prologue = MenuScenes.Prologue();
-            var next = MenuScenes.Part<ToggleNext>("btn_Next");
+            var prologue = Scene<Prologue>();
+            var next = Scene<ToggleNext>();
             Engine.Run(2);
 
             var captions = new List<string>();
@@ -64,11 +68,12 @@ namespace StellarFox.Tests
         public void StoryListPlaysAnUnlockedStoryWithItsCaptionsMarksItSeenAndReturnsToTheMenu()
         {
             BootWithChapterOneCleared();
-            Data.pData.UnlockChapter(1, 0);                             // as the main menu does for a cleared chapter 1
-            MenuScenes.Main();
-            Engine.Run(2);
-            var locked = StoryButton(3);                                // the story list's buttons of chapters 2 and 3
-            var story2 = StoryButton(2);
+            ChapterList();                                              // the chapter list unlocks chapter 2
+            PopupManager.popupManager.Settings();
+            var setting = GameObject.Find("SettingPopup(Clone)").GetComponent<PopupInformation>();
+            setting.Setting_btn_Story.OnClick();
+            var locked = setting.SettingMenu[3].transform.Find("Story_3").GetComponent<StoryChapter>();   // chapters 2 and 3
+            var story2 = setting.SettingMenu[3].transform.Find("Story_2").GetComponent<StoryChapter>();
             Assert.False(locked.Unlock);
             Assert.Equal("Btn_Area3_Locked", locked.GetComponent<UISprite>().spriteName);
             Assert.True(story2.Unlock);
@@ -80,7 +85,8 @@ namespace StellarFox.Tests
             story2.SendMessage("OnClick");
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "StoryScene", 120));
 
-            var story = MenuScenes.Story(out var captions);
+            var story = Scene<StoryScene>();
+            var captions = Scene<StoryStringManager>();
             Engine.Run(150);
             Assert.Equal(story2.ChapterName.text, story.ChapterName.text);
             Assert.True(story.Stories[0].activeSelf);
@@ -107,11 +113,9 @@ namespace StellarFox.Tests
         public void CreditsRollTheirTextsAndCloseBackToTheMenu()
         {
             Boot();
-            MenuScenes.Main();
-            Engine.Run(2);
             PopupManager.popupManager.Credit();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Credit", 120));
-            var credit = MenuScenes.Credit();
+            var credit = Scene<CreditManager>();
             Engine.RunSeconds(2);
 
             Assert.Equal(Table(9, 1, 6), credit.Credits.Select(c => c.text));
@@ -128,11 +132,9 @@ namespace StellarFox.Tests
         public void PrologueReplayedFromTheMenuSkipsBackToTheChapterList()
         {
             Boot();
-            MenuScenes.Main();
-            Engine.Run(2);
             PopupManager.popupManager.ViewStory(0);
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Prologue", 120));
-            var prologue = MenuScenes.Prologue();
+            var prologue = Scene<Prologue>();
             Engine.Run(2);
             prologue.Skip();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Prologue", 300));
@@ -150,7 +152,7 @@ namespace StellarFox.Tests
         {
             BootWithChapterOneCleared();
             Assert.Equal("Main", Engine.ActiveScene);
-            var main = MenuScenes.Main();
+            var main = MainScene.mainScene;
             Engine.Run(30);
             Assert.Equal(Global.Strings[0][34], main.txt_tapToStart.text);
             Assert.Same(SoundManager.audioResource[67], MainSound.BGM.clip);   // Lobby_BGM
@@ -178,16 +180,14 @@ namespace StellarFox.Tests
         public void ChallengeTabOpensOnlyAfterChapterOneAndUnlocksByAdventureChapters()
         {
             Boot();
-            Global.mainState = 1;                                       // back on the chapter list
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = ChapterList();
 
             main.ChangeGameMode(main.btn_Challenge.gameObject);
             Assert.Equal(0, Global.LevelType);
             var notice = GameObject.Find("NoticePopup(Clone)");
             Assert.Equal(Global.Strings[0][58], notice.transform.Find("txt_Description").GetComponent<UILabel>().text);
 
-            MenuScenes.ClearChapter(0, 3);
+            ClearChapter(0, 3);
             main.ChangeGameMode(main.btn_Challenge.gameObject);
             Assert.Equal(1, Global.LevelType);
             Assert.Equal(1, PlayerPrefs.GetInt("LevelType"));
@@ -212,9 +212,7 @@ namespace StellarFox.Tests
         public void LockedOrOffCentreChapterCardsDoNotOpenTheLevelSelect()
         {
             Boot();
-            Global.mainState = 1;
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = ChapterList();
 
             main.OnClickChapter(main.chapters[1].GetComponent<ChapterInformation>());
             Engine.Run(60);
@@ -235,9 +233,10 @@ namespace StellarFox.Tests
             Boot();
             Data.pData.UseStamina();
             Data.pData.UseStamina();                                    // 3 of 5
-            Global.mainState = 1;
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            Player_IO.Save();
+            Restart();
+            Boot();
+            var main = MainScene.mainScene;
             Assert.Equal(new[] { .5f, .5f, 1f, 1f, 1f }, main.staminas.Select(s => s.color.a));
             Assert.False(main.staminas[1].transform.Find("Glow").gameObject.activeSelf);
 
@@ -252,9 +251,7 @@ namespace StellarFox.Tests
             Player_IO.Save();
             Restart();
             Boot();
-            Global.mainState = 1;
-            main = MenuScenes.Main();
-            Engine.Run(2);
+            main = MainScene.mainScene;
             Assert.True(main.overStamina.activeSelf);
             Assert.Equal("+3", main.staminaText.text);
             Assert.Equal(-43f, main.staminaGrid.localPosition.x);
@@ -265,9 +262,7 @@ namespace StellarFox.Tests
         public void SmallMenuButtonsOpenTheFoxRoomTheEditorThePopupAndTheLinks()
         {
             Boot();
-            Global.mainState = 1;
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = ChapterList();
             var sfx = Global.SFX.Played;
 
             main.FreeSolution();
@@ -290,20 +285,23 @@ namespace StellarFox.Tests
             Assert.Equal(4, Global.mainState);
             Assert.Equal("Main", Engine.BuildScenes[Global.nPreviousScene]);
 
-            Open("Main");
-            main = MenuScenes.Main();
+            Scene<BackButton>().SendMessage("Back");                    // the fox room's back button
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main", 120));
             Engine.Run(2);
+            main = MainScene.mainScene;
             main.LoadEditor();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
             Assert.Equal("Loading", Engine.ActiveScene);
             Assert.Equal((Global.Mode.MapEditor_New, 5, "None"), (Global.nMode, Global.mainState, Global.sCurrentFile));
             Assert.Equal(45, Global.activeLevel.width);
-            MenuScenes.Loading();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Loading", 120));
             Assert.Equal("MapEditor", Engine.ActiveScene);
 
-            Open("Main");
-            MenuScenes.Main().ExitGame();
+            Engine.Run(2);
+            MapEditor.mapEditor.Exit();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main", 120));
+            Engine.Run(2);
+            MainScene.mainScene.ExitGame();
             Assert.True(Application.quitRequested);
             Application.quitRequested = false;
         }
@@ -312,18 +310,14 @@ namespace StellarFox.Tests
         public void CentredChapterCardAndItsDotAreHighlightedAndLabelsComeFromTheStringTables()
         {
             Boot();
-            Global.mainState = 1;
-            var main = MenuScenes.Main();
-            var labels = MenuScenes.Part<StringManager>("StringManager");
-            labels.MainSceneString = Enumerable.Range(0, 3).Select(i => MenuScenes.Part<UILabel>("txt_Mode_" + i)).ToArray();
-            labels.MapEditorChapterName = Enumerable.Range(0, 2).Select(i => MenuScenes.Part<UILabel>("txt_MapEditor_" + i)).ToArray();
-            var snapping = MenuScenes.Part<ScrollSnapping>("CenterTrigger");
-            Engine.Run(2);
+            var main = ChapterList();
+            var labels = Scene<StringManager>();
+            var snapping = Scene<ScrollSnapping>();
             Assert.Equal(Table(3, 1, 3), labels.MainSceneString.Select(l => l.text));
             Assert.Equal(Table(19, 1, 2), labels.MapEditorChapterName.Select(l => l.text));
             Assert.Equal(Global.Strings[19][112], labels.latestLevel.text);
 
-            var card = main.chapters[2].gameObject.AddComponent<BoxCollider2D>();
+            var card = main.chapters[2].GetComponent<BoxCollider2D>();
             snapping.SendMessage("OnTriggerEnter2D", card);             // the scroll brings chapter 3 to the centre
             Engine.RunSeconds(1.1f);
             Assert.True(card.transform.Find("SelectParticle").GetComponent<ParticleSystemRenderer>().enabled);
@@ -340,12 +334,20 @@ namespace StellarFox.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
+        /// <summary>A first start: the prologue skipped, into the title.</summary>
+        MainScene FirstRunTitle()
+        {
+            Boot(prologueDone: false);
+            Scene<Prologue>().Skip();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main", 300));
+            Engine.Frame();
+            return MainScene.mainScene;
+        }
+
         [Fact]
         public void FirstRunTapToStartLoadsTheTutorialStageOneOne()
         {
-            Boot(prologueDone: false);
-            Open("Main");                                               // the prologue ends in Main
-            var main = MenuScenes.Main();
+            var main = FirstRunTitle();
             Engine.RunSeconds(10);
             Assert.False(main.startCollider.enabled);                   // not before the title animation ends
             Engine.RunSeconds(1.5f);
@@ -355,7 +357,6 @@ namespace StellarFox.Tests
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Loading", 120));
             Assert.Equal("1_1", Global.sCurrentFile);
             Assert.True(Global.activeLevel.PlayerExists());
-            MenuScenes.Loading();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Loading", 120));
             Assert.Equal("GameScene", Engine.ActiveScene);
             Assert.Equal((1, 1, 0), (Global.selectedChapter, Global.selectedLevel, Global.LevelType));
@@ -365,10 +366,18 @@ namespace StellarFox.Tests
         [Fact]
         public void FirstRunStartColliderStaysOffOnceTheChapterListIsShown()
         {
-            Boot(prologueDone: false);
-            Global.mainState = 1;                                       // back from the tutorial stage, not cleared
-            Open("Main");
-            var main = MenuScenes.Main();
+            FirstRunTitle();
+            Engine.RunSeconds(11.5f);
+            MainScene.mainScene.TouchStart();                           // the tutorial stage, left uncleared
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene", 300));
+            Engine.Run(2);
+            GameEngine.engine.Exit();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(2);
+            Scene<LevelManager>().Back();                               // back on the chapter list
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main", 120));
+            Engine.Frame();
+            var main = MainScene.mainScene;
             Engine.RunSeconds(12);
 
             Assert.False(main.startCollider.enabled);
@@ -379,16 +388,13 @@ namespace StellarFox.Tests
         // ---- job 4: level select ----
 
         /// <summary>From the chapter list into the level select of chapter 1.</summary>
-        LevelManager OpenChapterOne()
+        static LevelManager OpenChapterOne()
         {
-            Global.mainState = 1;
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = ChapterList();
             main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
-            var levels = MenuScenes.LevelSelect();
             Engine.Run(60);                                             // the 18 buttons come one by one
-            return levels;
+            return Scene<LevelManager>();
         }
 
         [Fact]
@@ -436,12 +442,12 @@ namespace StellarFox.Tests
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "LevelSelect", 120));
             Assert.Equal("Prologue", Engine.ActiveScene);
             Assert.True(Global.bViewPrologue);
-            MenuScenes.Prologue().Skip();
+            Scene<Prologue>().Skip();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Prologue", 300));
             Assert.Equal("LevelSelect", Engine.ActiveScene);
 
-            levels = MenuScenes.LevelSelect();
             Engine.Run(2);
+            levels = Scene<LevelManager>();
             levels.Back();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "LevelSelect", 120));
             Assert.Equal("Main", Engine.ActiveScene);
@@ -453,14 +459,8 @@ namespace StellarFox.Tests
         public void UGuiLevelListMakesAButtonPerLevelFileAndPlaysTheClickedOne()
         {
             Boot();
-            Open("LevelSelect");
-            var list = Engine.SceneObject("LevelList").AddComponent<LevelSelect>();
-            var prefab = Resources.Load<GameObject>("LevelButton");     // the button prefab: a Button with its Text
-            prefab.AddComponent<UnityEngine.UI.Button>();
-            prefab.transform.Find("Text").gameObject.AddComponent<UnityEngine.UI.Text>();
-            list.LevelButton = prefab;
-            list.Panel = MenuScenes.Part<RectTransform>("Panel");
-            Engine.Run(2);
+            OpenChapterOne();
+            var list = Scene<LevelSelect>();
 
             var buttons = list.Panel.GetComponentsInChildren<UnityEngine.UI.Button>();
             Assert.Equal(LevelLoader.GetTotalLevels(), buttons.Length);
@@ -469,13 +469,11 @@ namespace StellarFox.Tests
             Engine.Run(1);
             Assert.Equal("GameScene", Engine.ActiveScene);
             Assert.Equal(("1_2", 2), (Global.sCurrentFile, Global.selectedLevel));
-            PlayScenes.GameScene();
             Engine.Run(5, 0.1f);
             Assert.Equal(new Vector3(26, -8, 0), GameEngine.GoalTrigger.position);  // 1_2's map
 
-            Open("LevelSelect");
-            list = Engine.SceneObject("LevelList").AddComponent<LevelSelect>();
-            list.LevelButton = prefab;
+            GameEngine.engine.Exit();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
             Engine.Run(1);
             GameObject.Find("Back Button").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
             Engine.Run(1);
@@ -489,8 +487,9 @@ namespace StellarFox.Tests
             var (w, h) = (Screen.width, Screen.height);
             try
             {
-                var back = MenuScenes.Part<LevelSelectBackPos>("btn_Back");
-                Engine.Run(1);
+                Boot();
+                OpenChapterOne();
+                var back = Scene<LevelSelectBackPos>();
                 Assert.Equal(0f, back.transform.position.y, 3);         // 16:9
                 Screen.SetResolution(1024, 768, true);
                 Engine.Run(1);
@@ -501,29 +500,28 @@ namespace StellarFox.Tests
 
         // ---- job 9: tutorials ----
 
-        /// <summary>GameScene of adventure stage 1-level, its tutorial manager and the (idle) engine, after one frame.</summary>
+        /// <summary>Adventure stage 1-level started from the level select: its tutorial manager and engine, the title shown.</summary>
         static (Tutorial, GameEngine) TutorialStage(int level)
         {
-            Global.LevelType = 0;
-            Global.selectedChapter = 1;
-            Global.selectedLevel = level;
-            Global.nMode = Global.Mode.Game;
-            Open("GameScene");
-            var tuto = MenuScenes.TutorialManager();
-            var engine = MenuScenes.IdleEngine(tuto);
-            GameEngine.bTutorial = true;                                // the stage has a tutorial (GameEngine.CreateBackground)
-            Engine.Run(1);
-            return (tuto, engine);
+            OpenChapterOne();
+            UnityEngine.Object.FindObjectsOfType<LevelButton>().Single(b => b.stageNum == level - 1)
+                .transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene", 300));
+            Engine.Run(2);
+            return (Scene<Tutorial>(), GameEngine.engine);
         }
+
+        static void TapTheTitle() => GameObject.Find("LoadingFrame").GetComponent<UIButton>().OnClick();
 
         [Fact]
         public void StagePageTutorialPagesThroughItsTextsAndTheFirstHintTutorialIsSavedAsSeen()
         {
             Boot();
+            Data.pData.SetLevelClear(0, 3, 1, 0);                       // stage 4 cleared: stage 5 open
             var (tuto, engine) = TutorialStage(5);
             Assert.True(tuto.buttons[4].gameObject.activeSelf);          // the tutorial's replay button
 
-            engine.FadeoutTitle(MenuScenes.Part<TweenAlpha>("Title").gameObject);   // tapping the stage title
+            TapTheTitle();
             Assert.True(tuto.tutoPanel.activeSelf);
             Assert.Same(tuto.tutoPanel, GameEngine.loadedObjects.Last());
             Assert.False(engine.bDraw);
@@ -563,15 +561,11 @@ namespace StellarFox.Tests
         public void AnimatedTutorialOfStageOneOneUnlocksToolsPhaseByPhaseAndEnds()
         {
             Boot();
-            var prefab = Resources.Load<GameObject>("Prefabs/Tutorials/Tutorial_1-1");   // its seven phase panels
-            var panel = prefab.AddComponent<TutorialPanel>();
-            panel.Tutorials = Enumerable.Range(0, 7).Select(i => prefab.transform.Find("Phase_" + i).gameObject).ToArray();
-            panel.Tutorial_text = Enumerable.Range(0, 7).Select(i => prefab.transform.Find("Phase_" + i + "/txt").GetComponent<UILabel>()).ToArray();
             var (tuto, engine) = TutorialStage(1);
             Assert.True(tuto.bAnimationTuto);
             Assert.All(tuto.buttons, b => Assert.False(b.enabled));     // every tool locked
 
-            engine.FadeoutTitle(MenuScenes.Part<TweenAlpha>("Title").gameObject);
+            TapTheTitle();
             Engine.Run(1);
             var shown = GameObject.Find("Tutorial_1-1(Clone)").GetComponent<TutorialPanel>();
             Assert.Equal(Table(16, 1, 7), shown.Tutorial_text.Select(t => t.text));
@@ -595,11 +589,7 @@ namespace StellarFox.Tests
         public void ChallengeTutorialAppearsOnceChapterOneIsClearedAndIsSavedAsSeen()
         {
             BootWithChapterOneCleared();
-            var prefab = Resources.Load<GameObject>("Prefabs/Popups/ChallengeTutorial");
-            prefab.AddComponent<ChallengeTutorial>();
-            Global.mainState = 1;                                       // back on the chapter list
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = ChapterList();
 
             var popup = GameObject.Find("ChallengeTutorial(Clone)").GetComponent<ChallengeTutorial>();
             Assert.Equal(Global.Strings[16][25], popup.txt_Tuto_1.text);
@@ -618,9 +608,7 @@ namespace StellarFox.Tests
             Assert.Equal("True", PlayerPrefs.GetString("ChallengeTutorial"));
             Restart();
             Boot();
-            Global.mainState = 1;
-            MenuScenes.Main();
-            Engine.Run(2);
+            ChapterList();
             Assert.Null(GameObject.Find("ChallengeTutorial(Clone)"));
             Assert.Empty(Engine.Exceptions);
         }
@@ -629,9 +617,8 @@ namespace StellarFox.Tests
         public void PrototypeAnimationTutorialShowsItsTextThenPointsAtPlay()
         {
             Boot();
-            var anim = MenuScenes.Part<AnimationTutorial>("AnimationTutorial");
-            anim.buttons = Enumerable.Range(0, 6).Select(i => MenuScenes.Part<UIButton>("Button_" + i)).ToArray();
-            anim.indicator.gameObject.SetActive(false);
+            TutorialStage(1);
+            var anim = Scene<AnimationTutorial>();
             anim.StartTutorial_1();
             Assert.Equal("여우는 중력에 의해서 움직여요.", anim.text.text);
             Assert.False(anim.buttons[0].enabled);
@@ -648,10 +635,7 @@ namespace StellarFox.Tests
         public void TapToStartShowsTheUpdateNoticeUntilDoNotAskIsTicked()
         {
             Boot();
-            var prefab = Resources.Load<GameObject>("Prefabs/Popups/UpdateNoticePopup");
-            prefab.AddComponent<UpdateNoticePopup>();
-            var main = MenuScenes.Main();
-            Engine.Run(2);
+            var main = MainScene.mainScene;
             main.TouchStart();
             Engine.Run(2);
 
@@ -671,9 +655,7 @@ namespace StellarFox.Tests
 
             Restart();
             Boot();
-            main = MenuScenes.Main();
-            Engine.Run(2);
-            main.TouchStart();
+            MainScene.mainScene.TouchStart();
             Engine.Run(2);
             Assert.Null(GameObject.Find("UpdateNoticePopup(Clone)"));
             Assert.Empty(Engine.Exceptions);
@@ -683,29 +665,19 @@ namespace StellarFox.Tests
         public void NetworkPopupClosesAfterTwoFailedChecksAndOnlineCategoriesNeedTheNetwork()
         {
             Boot();
-            MenuScenes.Main();
-            Engine.Run(2);
-            GameObject Popup()                                          // a popup that needs the network, as opened
-            {
-                var popup = Engine.SceneObject("ShopPopup(Clone)");
-                MenuScenes.Part<ButtonSFX>("btn_Close", popup.transform).gameObject.AddComponent<UIButton>();
-                popup.AddComponent<CheckNetwork>();
-                Global.loadedObjects.Add(popup);
-                return popup;
-            }
-
-            var online = Popup();
+            var dailyMap = MainScene.mainScene.MapEditorButtons[3].gameObject;
+            PopupManager.popupManager.Shop(0);                          // a popup that needs the network
             Engine.RunSeconds(16);
-            Assert.NotNull(GameObject.Find("ShopPopup(Clone)"));
+            var shop = GameObject.Find("ShopPopup(Clone)");
+            Assert.NotNull(shop);
             Assert.Null(GameObject.Find("NoticePopup(Clone)"));
-            UnityEngine.Object.Destroy(online);
-            Global.loadedObjects.Clear();
-            Engine.Run(1);
+            shop.GetComponent<PopupInformation>().Shop_btn_Exit.OnClick();
+            Engine.RunSeconds(0.5f);
 
+            PopupManager.popupManager.Shop(0);
             Environment.SetEnvironmentVariable("STELLARFOX_OFFLINE", "1");
             try
             {
-                Popup();
                 Engine.RunSeconds(6);
                 Assert.NotNull(GameObject.Find("ShopPopup(Clone)"));     // one failed check is not enough
                 Engine.RunSeconds(5);
@@ -714,14 +686,14 @@ namespace StellarFox.Tests
                 Assert.Equal(Global.Strings[0][25], notice.transform.Find("txt_Description").GetComponent<UILabel>().text);
                 Assert.Single(Global.loadedObjects);
 
-                MainScene.mainScene.CustomMapLevelSelect(Engine.SceneObject("DailyMap"));
+                MainScene.mainScene.CustomMapLevelSelect(dailyMap);
                 Engine.Run(60);
                 Assert.Equal("Main", Engine.ActiveScene);
                 Assert.Equal(2, Global.loadedObjects.Count);            // a second disconnect notice
             }
             finally { Environment.SetEnvironmentVariable("STELLARFOX_OFFLINE", null); }
 
-            MainScene.mainScene.CustomMapLevelSelect(Engine.SceneObject("DailyMap"));
+            MainScene.mainScene.CustomMapLevelSelect(dailyMap);
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
             Assert.Equal("LevelSelect", Engine.ActiveScene);
             Assert.Equal((Global.Mode.CustomMap_Play, Global.CustomMapLevelSelectType.DailyMap), (Global.nMode, Global.C_Type));
