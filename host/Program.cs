@@ -51,9 +51,21 @@ public static class Program
             case "drag": Drag(Point(w[1], w[2]), Point(w[3], w[4])); break;
             case "hit": Hit(Named(w[1]), Named(w[2])); Engine.Frame(); break;
             case "type": Named(w[1]).GetComponent<UIInput>().value = string.Join(" ", w.Skip(2)); Engine.Frame(); break;
-            case "wait": Engine.RunSeconds(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
+            case "wait": Wait(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
             case "show": Show(); break;
             default: throw new ArgumentException("commands: tap NAME[:n], call OBJECT METHOD [ARG], drag X1 Y1 X2 Y2, hit OBJECT OTHER, type NAME TEXT, wait SECONDS, show, quit");
+        }
+    }
+
+    /// <summary>Time passes as on the device: frames at 60 a second, with the device's clock (stamina, rewards) moving too.</summary>
+    static void Wait(float seconds)
+    {
+        var start = DateTime.Now;
+        for (int frame = 1; frame <= (int)Math.Round(seconds * 60); frame++)
+        {
+            Engine.Frame();
+            var due = start.AddSeconds(frame / 60.0) - DateTime.Now;
+            if (due > TimeSpan.Zero) System.Threading.Thread.Sleep(due);
         }
     }
 
