@@ -166,7 +166,12 @@ public static class Scenes
 
     static void MainMenu()
     {
-        Menu();
+        var popups = Menu();
+        popups.pop_LevelSolution.SetActive(false);                      // the sister project's shop: its window closed, a
+        var tabs = popups.Shop_TopMenu;                                 // highlight on each tab, the shop a scene of its own
+        foreach (var tab in new[] { tabs.Shop_btn_LevelSolution, tabs.Shop_btn_Stamina, tabs.Shop_btn_Gem, tabs.Shop_btn_Special, tabs.Shop_btn_Donation })
+            tab.GetComponent<UIButton>().tweenTarget.GetComponent<UITexture>();
+        Object.DestroyImmediate(Engine.SceneObject("ShopUI"));
         var main = Part<MainScene>("MainScene");
         main.chapters = new UIButton[5];
         main.chapterRating = new UILabel[5];
@@ -391,7 +396,11 @@ public static class Scenes
     static void ShopUI()
     {
         Menu();
-        Engine.SceneObject("ShopUI");
+        var shop = Part<PopupInformation>("ShopUI");                    // the shop, its stamina row: 3 points for 10 gems
+        var row = Part<ShopGoods>("StaminaGoods_0", shop.transform);
+        row.Goods_Price = 10;
+        row.Goods_CashPlus = 3;
+        shop.StaminaGoods = new System.Collections.Generic.List<ShopGoods> { row };
         var manager = Part<TempManager>("TempManager");                 // the back key's exit question
         manager.ExitPopup = Hidden(Engine.SceneObject("ExitPopup"));
         manager.ExitPopup.transform.SetParent(manager.transform, false);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -6,7 +7,6 @@ using Assets.Scripts;
 using Firebase.Database;
 using UnityEngine;
 using Xunit;
-using static StellarFox.Tests.CustomMapScenes;
 
 namespace StellarFox.Tests
 {
@@ -34,7 +34,7 @@ namespace StellarFox.Tests
             ed.RotateBrush();
             Tap(11, -10);
 
-            ed.ToggleObjectMode(Engine.SceneObject("btn_ObjectMode").transform);
+            ed.ToggleObjectMode(GameObject.Find("btn_ObjectMode").transform);
             Place(ed, "Obj_Fox", 0, -9);
             Place(ed, "Obj_Goal", 10, -9);
             Place(ed, "Obj_Star", 2, -8);
@@ -64,9 +64,9 @@ namespace StellarFox.Tests
             ed.RemoveObject();
 
             ed.ToggleSettings();
-            ed.ChangeBackground(Engine.SceneObject("List_Background_4"));   // under water: gravity 0.3, drag 0.5
+            ed.ChangeBackground(GameObject.Find("List_Background_4"));   // under water: gravity 0.3, drag 0.5
             ed.slider_clones.value = 1f; ed.ChangeClones();
-            ed.ChangeInkCount_Plus(Engine.SceneObject("Ink_Plus_1"));
+            ed.ChangeInkCount_Plus(GameObject.Find("Ink_Plus_1"));
             ed.ToggleSettings();
             ed.GridOnOff(ed.MenuButtons[2]);
             ed.SFXOnOff(ed.MenuButtons[1]);
@@ -112,7 +112,7 @@ namespace StellarFox.Tests
             Boot();
             var ed = OpenEditor();
             ed.ToggleSettings();
-            ed.ToggleObjectMode(Engine.SceneObject("btn_ObjectMode").transform);
+            ed.ToggleObjectMode(GameObject.Find("btn_ObjectMode").transform);
             Place(ed, "Obj_Fox", 0, -9);
             Place(ed, "Obj_Goal", 10, -9);
             Place(ed, "Obj_Star", 2, -8);
@@ -152,7 +152,7 @@ namespace StellarFox.Tests
             ed.slider_mapsize.value = 0.5f; ed.ChangeMapSize();
             ed.ToggleSettings();
             Engine.Frame();
-            ed = Editor();
+            ed = Scene<MapEditor>();
             Engine.Run(2);
             Assert.Equal(90, Global.activeLevel.width);
             ed.ToggleCamera();                                        // the camera pans over the wider map
@@ -168,8 +168,7 @@ namespace StellarFox.Tests
             Assert.NotNull(Global.activeLevel.FindObject_type(64, 12, 1));
 
             ed.NewMapPopup();                                         // a new map: the work in progress is dropped
-            ClickAfterUpdate(ed.NewMap);
-            Editor();
+            ClickAfterUpdate(ed, ed.NewMap);
             Engine.Run(2);
             Assert.Equal(45, Global.activeLevel.width);
             Assert.False(Global.activeLevel.PlayerExists() || File.Exists(MapFile("WIP.xml")));
@@ -206,9 +205,8 @@ namespace StellarFox.Tests
                 AsAnotherPlayer(() =>
                 {
                     Assert.Equal("Loading", Engine.ActiveScene);          // the linked map, downloaded, is played
-                    LoadingScene();
                     Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene"));
-                    var engine = PlayScenes.GameScene();
+                    var engine = Scene<GameEngine>();
                     Engine.Run(5);
                     Assert.Equal(("Fox Valley", "Foxy"), (engine.txt_StageName_Custom.text, engine.txt_Creator.text));
                     ClearStage(engine);
@@ -231,7 +229,7 @@ namespace StellarFox.Tests
             BuildAndPublish("Fox Valley");
             AsAnotherPlayer(() =>
             {
-                var lm = OpenList(Global.CustomMapLevelSelectType.NewMaps);
+                var lm = OpenList("LatestMap");
                 var row = Assert.Single(Rows(lm));
                 Assert.Equal(("Fox Valley", "Foxy", "KR", "0"), (row.MapName.text, row.Creator.text, row.Country.spriteName, row.PlayTime.text));
 
@@ -245,9 +243,8 @@ namespace StellarFox.Tests
 
                 lm.LoadLevel_CustomMap();                            // played: Loading, then the level
                 Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Loading"));
-                LoadingScene();
                 Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene"));
-                var engine = PlayScenes.GameScene();
+                var engine = Scene<GameEngine>();
                 Engine.Run(5);
                 ClearStage(engine);
                 Assert.True(engine.ResultClear.activeSelf);
@@ -263,7 +260,7 @@ namespace StellarFox.Tests
                 Assert.Equal(3L, user.Child("star").Value);
                 Assert.Equal(map.Key, user.Child("clearmap/0/mapid").Value);
 
-                lm = OpenList(Global.CustomMapLevelSelectType.Favorites);   // the favourite is listed, with its likes
+                lm = OpenList("Favorites");   // the favourite is listed, with its likes
                 row = Assert.Single(Rows(lm));
                 Assert.Equal(("Fox Valley", "1", "100%"), (row.MapName.text, row.Like.text, row.Rating.text));
                 Assert.True(row.Favorite);
@@ -276,7 +273,7 @@ namespace StellarFox.Tests
         {
             Boot();
             Seed("Map A"); Seed("Map B");
-            var lm = OpenList(Global.CustomMapLevelSelectType.NewMaps);
+            var lm = OpenList("LatestMap");
             var rows = Rows(lm);
             Click(Row(rows, "Map A")); lm.FavoriteMap();
             Click(Row(rows, "Map B")); lm.FavoriteMap();
@@ -284,7 +281,7 @@ namespace StellarFox.Tests
             Assert.Equal(new[] { Row(rows, "Map B").mapid }, Global.userData.favorites.Select(f => f.mapid));
             Assert.Equal(Row(rows, "Map B").mapid, Store("users/" + Data.pData.GetUUID() + "/favorites/0/mapid").Value);
 
-            lm = OpenList(Global.CustomMapLevelSelectType.Favorites);
+            lm = OpenList("Favorites");
             Assert.Equal(new[] { "Map B" }, Rows(lm).Select(r => r.MapName.text));
             Assert.Empty(Engine.Exceptions);
         }
@@ -294,13 +291,13 @@ namespace StellarFox.Tests
         {
             Boot();
             Seed("Cave");
-            var lm = OpenList(Global.CustomMapLevelSelectType.NewMaps);
+            var lm = OpenList("LatestMap");
             var row = Rows(lm).Single();
             Click(row);                                               // downloaded
             Assert.True(File.Exists(MapFile(row.mapid)));
             Global.activeLevel = new Level_EX();
 
-            lm = OpenList(Global.CustomMapLevelSelectType.NewMaps);  // the list again: the map is on the device
+            lm = OpenList("LatestMap");  // the list again: the map is on the device
             Click(Rows(lm).Single());
             Assert.True(Global.activeLevel.PlayerExists());
             Assert.True(Global.bPreviewMap);
@@ -312,7 +309,7 @@ namespace StellarFox.Tests
         {
             Boot();
             string id = Seed("Sunrise");
-            var lm = OpenList(Global.CustomMapLevelSelectType.DailyMap);  // the first visit of the day resets the daily stars
+            var lm = OpenList("DailyMap");  // the first visit of the day resets the daily stars
             Assert.Equal(new[] { "Sunrise" }, Rows(lm).Select(r => r.MapName.text));
             var reset = (string)Store("daily/time").Value;
             Assert.Equal(reset, Data.pData.GetDailyResetTimeString());
@@ -323,12 +320,12 @@ namespace StellarFox.Tests
             Assert.InRange((new TimeSpan(left.Hours, left.Minutes, left.Seconds) - shown).TotalSeconds, -2, 2);
 
             Data.pData.SetDailyStar(2, id);                          // stars earned today stay while the day lasts
-            lm = OpenList(Global.CustomMapLevelSelectType.DailyMap);
+            lm = OpenList("DailyMap");
             Assert.Equal("Img_Star_CustomLevel", Rows(lm).Single().Stars[1].spriteName);
 
             string tomorrow = DateTime.ParseExact(reset, "yyyyMMddHHmmss", null).AddDays(1).ToString("yyyyMMddHHmmss");
             FirebaseDatabase.DefaultInstance.RootReference.Child("daily/time").SetValueAsync(tomorrow);   // the next day on the server
-            lm = OpenList(Global.CustomMapLevelSelectType.DailyMap);
+            lm = OpenList("DailyMap");
             Assert.NotEqual("Img_Star_CustomLevel", Rows(lm).Single().Stars[0].spriteName);
             Assert.Equal(0, Data.pData.GetDailyStar(id));
             Assert.Equal(tomorrow, Data.pData.GetDailyResetTimeString());
@@ -342,17 +339,17 @@ namespace StellarFox.Tests
             Seed("Mine", playcount: 1, maker: Data.pData.GetUUID());
             Seed("Popular", playcount: 9);
             string quiet = Seed("Quiet", playcount: 2);
-            var lm = OpenList(Global.CustomMapLevelSelectType.MyMap);
+            var lm = OpenList("MyMap");
             Assert.Equal(new[] { "Mine" }, Rows(lm).Select(r => r.MapName.text));
             Assert.Equal("(1/40)", lm.TitlePanel_Default.transform.Find("txt_ListEA").GetComponent<UILabel>().text);
 
-            lm = OpenList(Global.CustomMapLevelSelectType.Ranking);  // most played on top, with the first badge
+            lm = OpenList("GloryHall");  // most played on top, with the first badge
             var rows = Rows(lm);
             Assert.Equal(new[] { "Popular", "Quiet", "Mine" }, rows.Select(r => r.MapName.text));
             Assert.True(rows[0].Ranking[0].activeSelf && rows[1].Ranking[1].activeSelf && rows[2].Ranking[2].activeSelf);
 
             Singleton<DBHelper>.Instance.PlayCountup(quiet);         // today's plays rank the daily list
-            lm.DailyRanking(Engine.SceneObject("btn_Daily"));
+            lm.DailyRanking(GameObject.Find("btn_Daily"));
             Engine.Frame();
             Assert.Equal(new[] { "Quiet" }, Rows(lm).Select(r => r.MapName.text));
             Assert.Equal("1", Rows(lm).Single().PlayTime.text);
@@ -367,7 +364,7 @@ namespace StellarFox.Tests
             Seed("Fresh one");
             Seed("Hard one", playcount: 4, perfect: 0);
             Global.nMapEditorDifficulty = 0;
-            var lm = OpenList(Global.CustomMapLevelSelectType.Random);
+            var lm = OpenList("RandomLevel");
             Assert.Equal(new[] { "Easy one" }, Rows(lm).Select(r => r.MapName.text));
             lm.SelectDifficulties(lm.DifficultyButtons[2].gameObject);
             Engine.Frame();
@@ -385,7 +382,7 @@ namespace StellarFox.Tests
             Boot();
             Seed("Meadow");
             for (int i = 0; i < 5; i++) Data.pData.UseStamina();
-            var lm = OpenList(Global.CustomMapLevelSelectType.NewMaps);
+            var lm = OpenList("LatestMap");
             Assert.All(lm.staminas, s => Assert.Equal(0.5f, s.color.a));
             Data.pData.AddStamina();                                 // two points come in while the list is open:
             Data.timeSinceLastSave -= TimeSpan.FromMinutes(10).Ticks;   // one given, then one back with the clock
@@ -411,15 +408,50 @@ namespace StellarFox.Tests
         /// <summary>The editor from the main menu (MainScene.LoadEditor: a new map that picks up the work in progress).</summary>
         static MapEditor OpenEditor()
         {
-            Global.nMode = Global.Mode.MapEditor_New;
-            Global.activeLevel = new Level_EX();
-            Global.activeLevel.Init();
-            Global.sCurrentFile = "None";
-            Open("MapEditor");
-            var ed = Editor();
+            Menu().LoadEditor();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "MapEditor"));
             Engine.Run(2);
-            return ed;
+            return Scene<MapEditor>();
         }
+
+        /// <summary>The main menu, once it has started: tapped to start where the title shows, then on its map-editor tab
+        /// (through the update notice, which points there, where it opens).</summary>
+        static MainScene Menu()
+        {
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main"));
+            Engine.Run(2);
+            var main = Scene<MainScene>();
+            if (main.startCollider.enabled) { main.TouchStart(); Engine.Frame(); }
+            var notice = Scene<UpdateNoticePopup>();
+            if (notice != null) notice.NoticeImage.OnClick(); else main.ChangeGameMode(main.btn_Mapeditor.gameObject);
+            return main;
+        }
+
+        /// <summary>The palette button of that name (objects panel for "Obj_…", brushes panel for the rest).</summary>
+        static GameObject PaletteButton(string name) =>
+            MapEditor.mapEditor.panels[name.StartsWith("Obj_") ? 2 : 1].transform.Find(name).gameObject;
+
+        /// <summary>A tap on the grid cell at world (x, y): press, a frame, release, a frame.</summary>
+        static void Tap(int x, int y) { Press(x, y); Release(x, y); }
+
+        static void Press(int x, int y) { Input.PressMouse(Screen(x, y)); Engine.Frame(); }
+
+        static void Drag(int x, int y) { Input.MoveMouse(Screen(x, y)); Engine.Frame(); }
+
+        static void Release(int x, int y) { Input.ReleaseMouse(Screen(x, y)); Engine.Frame(); }
+
+        // the screen point inside the cell that the editor's (int) casts take to world (x, y)
+        static Vector3 Screen(int x, int y) =>
+            Camera.main.WorldToScreenPoint(new Vector3(x + (x < 0 ? -0.4f : 0.4f), y + (y < 0 ? -0.4f : 0.4f)));
+
+        /// <summary>A button click that arrives after the scripts' Update of the next frame (as NGUI's event camera may deliver it).</summary>
+        static void ClickAfterUpdate(MonoBehaviour on, Action click)
+        {
+            on.StartCoroutine(AfterUpdate(click));
+            Engine.Frame();
+        }
+
+        static IEnumerator AfterUpdate(Action click) { yield return null; click(); }
 
         static void Place(MapEditor ed, string button, int x, int y)
         {
@@ -448,13 +480,12 @@ namespace StellarFox.Tests
         GameEngine BuildAndPublish(string name)
         {
             Boot();
-            Global.GetCustomMapUserData();                           // as the main menu does on start
             var ed = OpenEditor();
             ed.ToggleSettings();
             Press(0, -10);
             for (int x = 1; x <= 10; x++) Drag(x, -10);
             Release(10, -10);
-            ed.ToggleObjectMode(Engine.SceneObject("btn_ObjectMode").transform);
+            ed.ToggleObjectMode(GameObject.Find("btn_ObjectMode").transform);
             Place(ed, "Obj_Fox", 0, -9);
             Place(ed, "Obj_Goal", 10, -9);
             foreach (var x in new[] { 2, 4, 6 }) Place(ed, "Obj_Star", x, -8);
@@ -463,13 +494,12 @@ namespace StellarFox.Tests
             ed = OpenEditor();
             ed.TogglePlay();
             Engine.Frame();
-            var engine = PlayScenes.GameScene();
+            var engine = Scene<GameEngine>();
             Engine.Run(5);
             ClearStage(engine);
             Assert.True(engine.Clear_MapEditor.activeSelf);
             engine.ChangeCountry();
-            var flag = Engine.SceneObject("KR");
-            flag.AddComponent<SelectCountry>().SendMessage("OnClick");
+            engine.flagSetting.transform.Find("KR").SendMessage("OnClick");
             engine.PublishMap();                                     // a new player: the name first
             Assert.Equal(engine.SetUserName_MapEditor, GameEngine.loadedObjects.Last());
             engine.ChangeUserName();
@@ -502,16 +532,20 @@ namespace StellarFox.Tests
             return key;
         }
 
-        /// <summary>The custom-map list from the main menu (MainScene.CustomMapLevelSelect).</summary>
-        static LevelManager OpenList(Global.CustomMapLevelSelectType type)
+        /// <summary>The custom-map list from the main menu (MainScene.CustomMapLevelSelect); from a played map or a list,
+        /// back to the menu first (the result's exit, past an ad, then the list's back button).</summary>
+        static LevelManager OpenList(string button)
         {
-            if (Global.userData == null) Global.GetCustomMapUserData();
-            Global.nMode = Global.Mode.CustomMap_Play;
-            Global.C_Type = type;
-            Open("LevelSelect");
-            var lm = LevelSelect();
+            if (Engine.ActiveScene == "GameScene") Scene<GameEngine>().Exit();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "GameScene"));
             Engine.Run(2);
-            return lm;
+            if (Engine.ActiveScene == "ADScene") { Scene<AD_Popup>().Exit(); Engine.Run(3); }
+            if (Engine.ActiveScene == "LevelSelect") Scene<LevelManager>().Back();
+            var main = Menu();
+            main.CustomMapLevelSelect(main.MapEditorButtons.Single(b => b.name == button).gameObject);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect"));
+            Engine.Run(2);
+            return Scene<LevelManager>();
         }
 
         static List<CustomLevelButton> Rows(LevelManager lm) => lm.CustomMapButtons.Select(b => b.GetComponent<CustomLevelButton>()).ToList();
@@ -535,7 +569,6 @@ namespace StellarFox.Tests
             try
             {
                 Boot();
-                Global.GetCustomMapUserData();
                 play();
             }
             finally { SystemInfo.deviceUniqueIdentifier = "stand-in-device-0001"; }

@@ -24,30 +24,15 @@ namespace StellarFox.Tests
             ToastMessage.Shown.Clear();
             UnityEngine.Purchasing.StandInStore.Reset();
             Application.quitRequested = false;
-            Engine.SceneLoaded += LoadSceneObjects;
         }
 
         void IDisposable.Dispose()
         {
-            Engine.SceneLoaded -= LoadSceneObjects;
             SocialStandIn.Reset();
             UniAndroidPermission.AllowRequests = true;
             if (!UniAndroidPermission.IsPermitted(AndroidPermission.WRITE_EXTERNAL_STORAGE))
                 UniAndroidPermission.RequestPremission(AndroidPermission.WRITE_EXTERNAL_STORAGE, null, null);
             Dispose();
-        }
-
-        /// <summary>The objects a menu scene file holds that these jobs use, put there as Unity loads the scene.</summary>
-        static void LoadSceneObjects(string scene)
-        {
-            if (scene == "Main" || scene == "LevelSelect" || scene == "GameScene")
-            {
-                Engine.SceneObject("UI_Camera");
-                Engine.SceneObject("FadeBlack");
-                Engine.SceneObject("PopupManager").AddComponent<PopupManager>();
-            }
-            else if (scene == "PreLoad")
-                Program.LoadPreLoad();
         }
 
         /// <summary>The main menu with its popup manager, after a start.</summary>
@@ -61,16 +46,6 @@ namespace StellarFox.Tests
         static PopupInformation Popup(string name) => GameObject.Find(name + "(Clone)").GetComponent<PopupInformation>();
 
         static UILabel Label(PopupInformation popup, string child) => popup.transform.Find(child).GetComponent<UILabel>();
-
-        // The setting popup prefab as its file holds it: the language buttons are tagged with the language names and the
-        // story list page is the child "StoryChapters".
-        static void SettingPopupPrefab()
-        {
-            var prefab = Resources.Load<GameObject>("Prefabs/Popups/SettingPopup").GetComponent<PopupInformation>();
-            string[] names = { "한국어", "English", "日本語" };
-            for (int i = 0; i < 3; i++) prefab.Setting_btn_Languages[i].tag = names[i];
-            prefab.SettingMenu[3].name = "StoryChapters";
-        }
 
         /// <summary>The game's account server on this machine: answers each page with the JSON the test gives.</summary>
         sealed class AccountServer : IDisposable
@@ -140,7 +115,6 @@ namespace StellarFox.Tests
         public void SettingsSaveTheMusicSwitchAndAChosenLanguageReloadsTheTable()
         {
             PlayerPrefs.SetInt("Language", 1);
-            SettingPopupPrefab();
             var popups = Main();
             popups.Settings();
             var setting = Popup("SettingPopup");
@@ -201,9 +175,7 @@ namespace StellarFox.Tests
         [Fact]
         public void OptionsPagesKeepTheNameAndTheCountryAndOpenAStoryFromTheList()
         {
-            SettingPopupPrefab();
             var popups = Main();
-            Global.GetCustomMapUserData();              // as MainScene.Start does
             popups.Settings();
             var setting = Popup("SettingPopup");
             System.Threading.Thread.Sleep(1100);        // a second of play
@@ -228,25 +200,22 @@ namespace StellarFox.Tests
             setting.Setting_btn_Country.OnClick();
             var countries = setting.SettingMenu[5];
             Assert.True(countries.activeSelf);
-            var korea = new GameObject("KR");
-            korea.transform.SetParent(countries.transform);
-            korea.AddComponent<SelectCountry>().SendMessage("OnClick");
+            countries.transform.Find("KR").SendMessage("OnClick");
             Engine.RunSeconds(0.5f);
             Assert.Equal("KR", setting.CountryFlag.GetComponent<UISprite>().spriteName);
             Assert.False(countries.activeSelf);
             Assert.Equal("KR", Global.userData.country);
 
             setting.Setting_btn_Story.OnClick();
-            var prologue = Engine.SceneObject("btn_Prologue");      // a chapter button of the list
-            prologue.transform.SetParent(setting.SettingMenu[3].transform);
-            prologue.AddComponent<StoryChapter>().num = 1;
-            prologue.SendMessage("OnClick");
+            setting.SettingMenu[3].transform.Find("Story_1").SendMessage("OnClick");     // the list's prologue
             Engine.RunSeconds(1f);
             Assert.Equal("Prologue", Engine.ActiveScene);
             Assert.True(Global.bViewPrologue && Global.bViewStoryPopup);
 
-            Open("Main");                               // back from the prologue, the menu opens the settings again
-            PopupManager.popupManager.Settings();
+            Engine.Run(2);
+            Scene<Prologue>().Skip();                   // back from the prologue, the menu opens the settings again
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "Main"));
+            Engine.Run(2);
             Assert.True(Popup("SettingPopup").SettingMenu[3].activeSelf);
             Assert.Empty(Engine.Exceptions);
         }
@@ -352,7 +321,7 @@ namespace StellarFox.Tests
             Engine.RunSeconds(0.3f);
             Assert.Null(GameObject.Find("ExitPopup(Clone)"));
 
-            popups.NoticePopup(new GameObject("btn_MapEditor"));
+            popups.NoticePopup(GameObject.Find("btn_MapEditor"));
             var notice = Popup("NoticePopup");
             Assert.Equal(Global.Strings[0][10], Label(notice, "txt_Description").text);
             notice.btn_Yes.OnClick();
@@ -369,7 +338,7 @@ namespace StellarFox.Tests
             Engine.RunSeconds(0.3f);
             Assert.Empty(Global.loadedObjects);
 
-            popups.PromotionLink(new GameObject("btn_Promotion_2"));
+            popups.PromotionLink(GameObject.Find("btn_Promotion_2"));
             popups.UpdateSoonPopup();
             popups.ConnectReview(Popup("NoticePopup").gameObject);     // a review button closes its popup
             Engine.RunSeconds(0.3f);
@@ -467,15 +436,14 @@ namespace StellarFox.Tests
             var popups = Main();
             var menu = popups.Shop_TopMenu;
             UITexture Highlight(GameObject tab) => tab.GetComponent<UIButton>().tweenTarget.GetComponent<UITexture>();
-            Highlight(menu.Shop_btn_LevelSolution);     // each tab's highlight texture
-            Highlight(menu.Shop_btn_Gem).enabled = false;
-            popups.pop_LevelSolution.SetActive(false);  // the shop window starts closed
-            UnityEngine.Object.DestroyImmediate(new GameObject("ShopUI"));     // and the menu has no "ShopUI" object
-            popups.ShopSceneTab(0);
+            popups.ShopSceneTab(0);                     // the closed shop window opens on the first tab
             Assert.True(popups.pop_LevelSolution.activeSelf);
             Assert.Equal(1f, menu.Shop_btn_LevelSolution.GetComponent<UIPlaySound>().volume);
             Assert.False(Highlight(menu.Shop_btn_LevelSolution).enabled);
             Assert.True(Highlight(menu.Shop_btn_Gem).enabled);
+            popups.ShopSceneTab(1);                     // then the second: its highlights change
+            Assert.False(Highlight(menu.Shop_btn_Gem).enabled);
+            Assert.True(Highlight(menu.Shop_btn_Donation).enabled);
             Assert.Equal("00:00:00", menu.Shop_lb_PlayRemainTime.text);
             Engine.RunSeconds(0.6f);
             Assert.Equal("ShopUI", Engine.ActiveScene);
@@ -485,12 +453,11 @@ namespace StellarFox.Tests
         [Fact]
         public void ShopUIStaminaGoodsShowWhatWasBoughtAndASpecialGoodGetsTheStoresAnswer()
         {
-            var popups = Main();
-            var shop = Engine.SceneObject("WindowPopup").AddComponent<PopupInformation>();     // the "ShopUI" shop window
-            var goods = Engine.SceneObject("StaminaGoods_0").AddComponent<ShopGoods>();
-            goods.Goods_Price = 10;
-            goods.Goods_CashPlus = 3;
-            shop.StaminaGoods = new List<ShopGoods> { goods };
+            Main().ShopSceneTab(0);
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "ShopUI"));
+            Engine.Run(2);
+            var popups = PopupManager.popupManager;
+            var shop = GameObject.Find("ShopUI").GetComponent<PopupInformation>();     // the "ShopUI" shop: 3 stamina for 10 gems
             Data.pData.AddCash(10);
             int stamina = Data.pData.Stamina;
             popups.BuyStaminaByGoods(0, shop, null);
@@ -510,9 +477,8 @@ namespace StellarFox.Tests
         public void ConfirmDialogAsksTwiceOnCancelAndClosesOnOk()
         {
             var popups = Main();
-            var confirm = Engine.SceneObject("ConfirmPopup").AddComponent<PopupInformation>();
-            confirm.btn_No.transform.SetParent(confirm.transform);
-            Global.loadedObjects.Add(confirm.gameObject);
+            popups.UnlockQuestionPopup(2, 100, 0);      // an open question gets the exit confirmation's buttons
+            var confirm = Popup("QuestionPopup");
             popups.Confirm(1, confirm);
 
             confirm.Confirm_btn_Cancel.GetComponent<UIButton>().OnClick();
@@ -520,7 +486,7 @@ namespace StellarFox.Tests
             Assert.Single(confirm.Confirm_btn_Ok.GetComponent<UIButton>().onClick);
             confirm.Confirm_btn_Ok.GetComponent<UIButton>().OnClick();
             Engine.RunSeconds(0.3f);
-            Assert.Null(GameObject.Find("ConfirmPopup"));
+            Assert.Null(GameObject.Find("QuestionPopup(Clone)"));
             Assert.Empty(Global.loadedObjects);
             Assert.Empty(Engine.Exceptions);
         }
@@ -529,16 +495,18 @@ namespace StellarFox.Tests
         public void InTheLevelAClosedRewardGivesDrawingBackAndALanguageChoiceIsAppliedAndSaved()
         {
             Main();
-            var level = new Level_EX();                 // a stage with the fox alone
-            level.Init();
-            level.addObject(4, 10, 0);
-            Global.activeLevel = level;
-            Global.nMode = Global.Mode.Game;
-            Global.LevelType = 0;
-            Global.selectedChapter = 2;
-            Global.selectedLevel = 2;
-            Open("GameScene");
-            var engine = PlayScenes.GameScene();
+            Data.pData.SetLevelClear(0, 0, 3, 0);       // stage 1-1 cleared: stage 1-2 is played from the chapter list
+            var main = Scene<MainScene>();
+            main.TouchStart();
+            Engine.Frame();
+            Scene<UpdateNoticePopup>().CloseButton.OnClick();     // the update notice closed
+            main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect"));
+            Engine.Run(60);                             // the stage buttons come one by one
+            var stage = UnityEngine.Object.FindObjectsOfType<LevelButton>().Single(b => b.stageNum == 1);
+            stage.transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene"));
+            var engine = Scene<GameEngine>();
             Engine.Run(5);
             var popups = PopupManager.popupManager;
             popups.bGem = true;                         // a reward shown in the level gives the drawing back when closed
@@ -547,7 +515,8 @@ namespace StellarFox.Tests
             Popup("GetPopup").btn_Yes.OnClick();
             Assert.True(engine.bDraw);
 
-            var languages = Engine.SceneObject("LanguageList").AddComponent<PopupInformation>();
+            popups.Settings();                          // the language list of the settings
+            var languages = Popup("SettingPopup");
 
             popups.SelectLanguage(languages.Setting_btn_Languages[2], languages, 2);
             Assert.Equal(3, Global.Language);
