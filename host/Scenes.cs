@@ -41,6 +41,14 @@ public static class Scenes
 
     static GameObject Hidden(GameObject go) { go.SetActive(false); return go; }
 
+    /// <summary>An effect: a prefab of its own (not a child of the one that spawns it) with the script that removes it.</summary>
+    static GameObject Effect<T>(string name) where T : Component
+    {
+        var effect = Resources.Load<GameObject>("Prefabs/Effects/" + name);
+        effect.GetComponent<T>();
+        return effect;
+    }
+
     /// <summary>The UI root of a menu scene, its fade and its popup manager.</summary>
     static PopupManager Menu()
     {
@@ -135,6 +143,8 @@ public static class Scenes
             player.magnetEffect.GetComponent<Magnet>();
             player.magnetEffect.GetComponent<Collider2D>().isTrigger = true;
             player.shieldEffect.SetActive(false);
+            player.StarGetEffect = Effect<EffectDestroy>("StarGetEffect");
+            player.DeathEffect = Effect<EffectDestroy>("DeathEffect");
         }
         Global.WaterOrb.GetComponent<Orb>();
         Global.ReviveStar.GetComponent<ReviveStar>();
@@ -142,7 +152,7 @@ public static class Scenes
         Global.SpringBall.GetComponent<StayObject_Sound>().clip = Resources.Load<AudioClip>("Audio/SFX/SpringBallSound");
         Global.Birds1.GetComponent<EnvironEffect>();
         Global.Birds2.GetComponent<EnvironEffect>();
-        foreach (var ink in inks) Resources.Load<Transform>("Prefabs/" + ink).GetComponent<Destroy>();
+        foreach (var ink in inks) Resources.Load<Transform>("Prefabs/" + ink).GetComponent<Destroy>().eraseEffect = Effect<EffectDestroy>("EraseEffect");
         // the stage backgrounds: their ambience (faded in from silence), music and effects
         foreach (var name in new[] { "StartBackground", "Background" }.Concat(Enumerable.Range(1, 5).Select(i => "Tuto_Background_" + i))
             .Concat(Enumerable.Range(2, 4).Select(i => "Background_" + i)))
@@ -240,7 +250,7 @@ public static class Scenes
     static void LevelSelect()
     {
         Menu();
-        Levels();
+        Levels().chargeStaminaEffect = Effect<EffectDestroyNoneInGame>("ChargeStaminaEffect");
         Part<ChapterReward>("ChapterReward_Panel");
         Part<LevelSelectBackPos>("btn_Back");
         var list = Part<LevelSelect>("LevelList", Engine.SceneObject("Canvas").transform);   // the uGUI list of the stages

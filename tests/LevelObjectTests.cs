@@ -8,19 +8,6 @@ namespace StellarFox.Tests
     /// <summary>Job 8: the level objects that GameEngine.PlaceObject builds, met by the fox as the engine reports it.</summary>
     public class LevelObjectTests : World
     {
-        // the level objects' prefabs as their files hold them: the fox with its magnet field (off until picked up), the orbs
-        // and the revive star with their scripts, the yellow bar with its clone trigger
-        static void ObjectPrefabs()
-        {
-            var player = Global.Player.GetComponent<Player>();
-            player.magnetEffect.SetActive(false);
-            player.magnetEffect.GetComponent<Magnet>();
-            player.shieldEffect.SetActive(false);
-            Global.WaterOrb.GetComponent<Orb>();
-            Global.ReviveStar.GetComponent<ReviveStar>();
-            Global.YellowBar.Find("YellowTrigger");
-        }
-
         // a chapter-2 stage as the level select starts it: GameScene on the level, the title card tapped away
         static GameEngine OpenLevel(Level_EX level)
         {
@@ -29,15 +16,11 @@ namespace StellarFox.Tests
             Global.LevelType = 0;
             Global.selectedChapter = 2;
             Global.selectedLevel = 2;
-            ObjectPrefabs();
             Open("GameScene");
-            var engine = PlayScenes.GameScene();
             Engine.Run(5);
-            var card = Engine.SceneObject("LoadingFrame");
-            engine.FadeoutTitle(card);
-            engine.RemoveLoadingFrame(card);                 // the card's fade-out tween finished
-            Engine.Frame();
-            return engine;
+            GameObject.Find("LoadingFrame").GetComponent<UIButton>().OnClick();
+            Engine.RunSeconds(1.1f);                         // the card fades away
+            return GameEngine.engine;
         }
 
         static void Play(GameEngine engine)
@@ -97,13 +80,9 @@ namespace StellarFox.Tests
             Assert.True(fire.enableEmission);                                   // the foxfire sparks while a stroke is drawn
             Input.ReleaseMouse(ScreenAt(new Vector3(6, -5))); Engine.Frame();
             Assert.False(fire.enableEmission);
-            var canvas = Engine.SceneObject("StrokeCanvas");                    // the stroke-to-sprite experiment on its object
-            new GameObject("RenderCamera").AddComponent<Camera>().transform.SetParent(canvas.transform);
-            var strokeCanvas = canvas.AddComponent<StrokeCanvas>();
-            strokeCanvas.ink = engine.ink;
-            var trail = Engine.SceneObject("InkTrail").AddComponent<InkTest>().GetComponent<TrailRenderer>();
-            Engine.Frame();
-            Assert.Same(strokeCanvas.rt, canvas.GetComponentInChildren<Camera>().targetTexture);
+            var strokeCanvas = Scene<StrokeCanvas>();                           // the stroke-to-sprite experiment
+            var trail = Scene<InkTest>().GetComponent<TrailRenderer>();
+            Assert.Same(strokeCanvas.rt, strokeCanvas.GetComponentInChildren<Camera>().targetTexture);
             strokeCanvas.DrawStroke(new Vector3(7, -5), 3);                     // a yellow dot joins the stroke just drawn
             var dot = GameEngine.gStrokes[0].Last();
             Assert.Equal(("YellowInk(Clone)_0", 8), (dot.name, dot.layer));

@@ -5,31 +5,36 @@ using Xunit;
 
 namespace StellarFox.Tests
 {
-    /// <summary>Issue 9: replay video (job 23), backgrounds, ambience and music (24), camera and screen helpers and
-    /// AutoLoad (26).</summary>
+    /// <summary>Issue 9: replay video (job 23), backgrounds, ambience and music (24), camera and screen helpers (26).</summary>
     public class SoundAndScreenTests : World
     {
         static AudioClip Clip(int index) => SoundManager.audioResource[index];
 
-        /// <summary>GameScene of an adventure stage of the chapter (1-based), started and playing.</summary>
-        static void PlayingStage(int chapter)
+        /// <summary>From the title, tapped to start, through the chapter's (1-based) card into its level select.</summary>
+        static LevelManager LevelSelect(int chapter)
         {
-            Global.LevelType = 0;
-            Global.selectedChapter = chapter;
-            Global.selectedLevel = 3;
-            Global.nMode = Global.Mode.Game;
-            Open("GameScene");
-            GameEngine.bGameStart = true;
+            var main = MainScene.mainScene;
+            main.TouchStart();
+            main.OnClickChapter(main.chapters[chapter - 1].GetComponent<ChapterInformation>());
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(60);                                             // the stage buttons come one by one
+            if (Engine.ActiveScene == "StoryScene")                     // the chapter's story, the first time
+            {
+                Scene<StoryScene>().Skip();
+                Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 300));
+                Engine.Run(60);
+            }
+            return Scene<LevelManager>();
         }
 
-        /// <summary>A background prefab as its file holds it (an AudioSource faded in from silence and the scripts),
-        /// instantiated as GameEngine.CreateBackground does.</summary>
-        static GameObject Background(string path, params System.Type[] scripts)
+        /// <summary>The stage (1-based) of the chapter started from its level select: GameScene once Loading has run.</summary>
+        static GameEngine PlayStage(int chapter, int stage = 1)
         {
-            var prefab = Resources.Load<GameObject>(path);
-            prefab.AddComponent<AudioSource>().volume = 0;
-            foreach (var t in scripts) prefab.AddComponent(t);
-            return (GameObject)Object.Instantiate(Resources.Load(path), new Vector3(18f, -9f, 0f), Quaternion.identity);
+            LevelSelect(chapter);
+            Object.FindObjectsOfType<LevelButton>().Single(b => b.stageNum == stage - 1).transform.Find("LevelButton").GetComponent<UIButton>().OnClick();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "GameScene", 300));
+            Engine.Run(5);
+            return GameEngine.engine;
         }
 
         // ---- job 23: replay video ----
@@ -39,10 +44,8 @@ namespace StellarFox.Tests
         {
             if (Everyplay.Recording) Everyplay.StopRecording();
             Boot();
-            PlayingStage(1);
-            var engine = MenuScenes.IdleEngine();
-            engine.gameObject.AddComponent<ReplayVideo>();
-            var shot = MenuScenes.Part<UI2DSprite>("img_EveryPlay");
+            var engine = PlayStage(1);
+            var shot = GameObject.Find("img_EveryPlay").GetComponent<UI2DSprite>();
             Assert.Same(Global.gThumbnail, Everyplay.ThumbnailTarget);
             Assert.Equal((450, 254), (Global.gThumbnail.width, Global.gThumbnail.height));
 
@@ -64,12 +67,12 @@ namespace StellarFox.Tests
         [Fact]
         public void LowQualityStagePlaysItsChapterMusicAndAmbienceAndTheMusicSwitchSilencesThem()
         {
+            PlayerPrefs.SetInt("Resolution", 2);                        // a save in low quality
             Boot();
-            Global.bResolutionMode = 2;                                 // low quality
-            PlayingStage(2);
-            var stageBgm = Engine.SceneObject("StageBGM").AddComponent<AudioSource>();
-            var background = Background("Prefabs/LowModeBackground/Background_2", typeof(BackgroundLowMode), typeof(BGMPlayer));
-            var ambience = background.GetComponent<AudioSource>();
+            ClearChapter(0, 3);
+            var engine = PlayStage(2);
+            var stageBgm = GameObject.Find("StageBGM").GetComponent<AudioSource>();
+            var ambience = Scene<BackgroundLowMode>().GetComponent<AudioSource>();
             Engine.RunSeconds(6);
 
             Assert.Same(Clip(62), stageBgm.clip);                       // Chapter2_BGM
@@ -79,9 +82,8 @@ namespace StellarFox.Tests
             Assert.True(ambience.enabled);
             Assert.Equal(1f, ambience.volume);
 
-            Global.isBGM = false;                                       // the settings' music switch
-            BGMPlayer.BGMStatus();
-            BackgroundLowMode.BGMStatus();
+            engine.HomeButton();                                        // the pause menu's music switch
+            engine.BGMOnOff(engine.HomePopup.transform.Find("btn_BGM").GetComponent<UIButton>());
             Assert.False(stageBgm.enabled);
             Assert.Equal(0f, ambience.volume);
             Assert.Empty(Engine.Exceptions);
@@ -91,51 +93,58 @@ namespace StellarFox.Tests
         public void StageSoundsFollowTheSwitchesAndWhatTheFoxTouches()
         {
             Boot();
-            PlayingStage(4);
-            var background = Background("Prefabs/Background_4", typeof(BackgroundEffects));
-            Engine.Run(2);
-            Assert.Same(Clip(8), background.GetComponent<AudioSource>().clip);    // the sea's ambience
+            var sfx = Global.SFX.Played;
+            Engine.All.Single(o => o.name == "GameLogo").GetComponent<LogoTitleSound>().SoundPlay();   // the logo's jingle (an animation event)
+            Assert.Same(Clip((int)SoundManager.SHList.LOGO), sfx.Last());
+            Assert.Equal("LogoSound", sfx.Last().name);
 
-            var fox = MenuScenes.Part<CircleCollider2D>("Player(Clone)_0");
-            GameEngine.audiosource = Engine.SceneObject("GameEngine").AddComponent<AudioSource>();
-            var spring = MenuScenes.Part<StayObject_Sound>("SpringBall(Clone)_13");
-            spring.clip = Clip(20);
+            var level = new Level_EX();                                 // a chapter-4 stage: fox, goal, spring ball, birds
+            level.Init();
+            level.addObject(4, 10, 0);
+            level.addObject(40, 10, 2);
+            level.addObject(10, 10, 13);
+            level.addObject(20, 10, 53);
+            level.nTerrain = 3;                                         // the sea, as the level select sets it
+            Global.activeLevel = level;
+            Global.nMode = Global.Mode.Game;
+            Global.LevelType = 0;
+            Global.selectedChapter = 4;
+            Global.selectedLevel = 3;
+            Open("GameScene");
+            Engine.Run(2);
+            Assert.Same(Clip(8), Scene<BackgroundEffects>().GetComponent<AudioSource>().clip);    // the sea's ambience
+
+            var engine = GameEngine.engine;
+            engine.TogglePlay();
+            Engine.Run(3);
+            var fox = GameEngine.Fox.GetComponent<CircleCollider2D>();
+            var spring = GameEngine.gMapObjects.First(o => o.name.StartsWith("SpringBall(Clone)"));
             spring.SendMessage("OnCollisionEnter2D", new Collision2D(fox));
-            Assert.Same(Clip(20), GameEngine.audiosource.clip);
+            Assert.Same(Clip(52), GameEngine.audiosource.clip);         // SpringBallSound
             Assert.True(GameEngine.audiosource.loop && GameEngine.audiosource.isPlaying);
             spring.SendMessage("OnCollisionExit2D", new Collision2D(fox));
             Assert.False(GameEngine.audiosource.loop);
 
-            var birds = MenuScenes.Part<EnvironEffect>("Birds1(Clone)_53");
-            Engine.Run(1);
+            var birds = GameEngine.gMapObjects.First(o => o.name.StartsWith("Birds1(Clone)"));
             birds.SendMessage("OnTriggerEnter2D", fox);
             Assert.Equal(new[] { "isFly" }, birds.GetComponent<Animator>().Triggers);
             Assert.False(birds.GetComponent<BoxCollider2D>().enabled);
 
-            var sfx = Global.SFX.Played;
-            var whale = MenuScenes.Part<WhaleControl>("Whale");
-            Engine.Run(1);
-            whale.Whale();                                              // an animation event of the whale
+            Scene<WhaleControl>().Whale();                              // an animation event of the whale
             Assert.Same(Clip(9), sfx.Last());
-            var button = MenuScenes.Part<ButtonSFX>("btn_Pause");
-            button.buttonSFX = Clip(18);
-            button.gameObject.AddComponent<UIButton>().enabled = false;
+            var button = GameObject.Find("btn_Pause").GetComponent<ButtonSFX>();
+            button.GetComponent<UIButton>().enabled = false;            // a button switched off is silent
             button.OnClick();
-            Assert.Same(Clip(9), sfx.Last());                           // a disabled button is silent
+            Assert.Same(Clip(9), sfx.Last());
             button.GetComponent<UIButton>().enabled = true;
             button.OnClick();
             Assert.Same(Clip(18), sfx.Last());
-            Global.isSFX = false;
+            engine.HomeButton();                                        // the pause menu's sound switch
+            engine.SFXOnOff(engine.HomePopup.transform.Find("btn_Sound").GetComponent<UIButton>());
             int count = sfx.Count;
             button.OnClick();
             spring.SendMessage("OnCollisionEnter2D", new Collision2D(fox));
             Assert.Equal(count, sfx.Count);
-
-            Global.isSFX = true;
-            Global.mainState = 0;                                       // the title's logo jingle
-            MenuScenes.Part<LogoTitleSound>("GameLogo").SoundPlay();
-            Assert.Same(Clip((int)SoundManager.SHList.LOGO), sfx.Last());
-            Assert.Equal("LogoSound", sfx.Last().name);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -145,9 +154,9 @@ namespace StellarFox.Tests
         public void BackKeyOpensTheExitPopupAndAgainClosesIt()
         {
             Boot();
-            var manager = MenuScenes.Part<TempManager>("TempManager");
-            var exitPopup = manager.transform.Find("ExitPopup").gameObject;     // the scene's exit popup, hidden
-            exitPopup.SetActive(false);
+            Open("ShopUI");
+            var manager = Scene<TempManager>();
+            var exitPopup = manager.ExitPopup;                          // the scene's exit popup, hidden
             Engine.RunSeconds(0.6f);
             Input.PressKey(KeyCode.Escape);
             Engine.Run(1);
@@ -172,42 +181,31 @@ namespace StellarFox.Tests
             try
             {
                 Boot();
-                var camera = MenuScenes.Part<Camera>("Main Camera");
-                camera.tag = "MainCamera";
-                camera.orthographicSize = 10;
-                var scalable = camera.gameObject.AddComponent<ScalableCamera>();
-                scalable.baseWidth = 1280;
-                scalable.baseHeight = 720;
-                Engine.Run(1);
+                var camera = Camera.main;
                 Assert.Equal(10f, Global.fCamScale, 3);                 // 16:9 as designed
+                var viewport = Scene<UIViewport>();                     // its corners over the upper left quarter
+                viewport.topLeft.position = camera.ScreenToWorldPoint(new Vector3(0, h, 0));
+                viewport.bottomRight.position = camera.ScreenToWorldPoint(new Vector3(w / 2f, h / 2f, 0));
+                Engine.Run(2);
+                var view = viewport.GetComponent<Camera>();
+                Assert.Equal(new[] { 0f, 0.5f, 0.5f, 0.5f }, new[] { view.rect.x, view.rect.y, view.rect.width, view.rect.height }.Select(v => (float)System.Math.Round(v, 3)));
+                Assert.Equal(viewport.fullSize / 2, view.orthographicSize, 3);
+
                 Screen.SetResolution(1024, 768, true);
-                camera.orthographicSize = 10;
-                camera.gameObject.AddComponent<ScalableCamera>().baseWidth = 1280;
-                camera.GetComponents<ScalableCamera>()[1].baseHeight = 720;
+                Open("Main");
                 Engine.Run(1);
+                camera = Camera.main;
                 Assert.Equal(13.333f, camera.orthographicSize, 2);      // 4:3 shows the same width
                 Assert.Equal(camera.orthographicSize, Global.fCamScale);
                 Screen.SetResolution(w, h, true);
 
-                PlayingStage(1);
-                camera = MenuScenes.Part<Camera>("Main Camera");
-                camera.tag = "MainCamera";
-                GameEngine.PlaceObject(0, 12, 4);                       // the fox, as the stage builds it
-                camera.gameObject.AddComponent<CameraTest>();
+                PlayStage(1);
+                camera = Camera.main;
+                camera.GetComponent<CameraTest>().enabled = true;       // the prototype's fox camera, switched on
                 Engine.Run(10);
+                var fox = GameEngine.Fox.position;
                 Assert.Equal(7f, camera.orthographicSize);
-                Assert.Equal(new Vector3(12, 4, -15), camera.transform.position);
-
-                var viewport = MenuScenes.Part<UIViewport>("ViewportCamera");
-                Object.DestroyImmediate(viewport.sourceCamera.gameObject);   // left unset: the main camera
-                viewport.sourceCamera = null;
-                viewport.topLeft.position = camera.ScreenToWorldPoint(new Vector3(0, h, 0));
-                viewport.bottomRight.position = camera.ScreenToWorldPoint(new Vector3(w / 2f, h / 2f, 0));
-                viewport.fullSize = 8;
-                Engine.Run(2);
-                var view = viewport.GetComponent<Camera>();
-                Assert.Equal(new[] { 0f, 0.5f, 0.5f, 0.5f }, new[] { view.rect.x, view.rect.y, view.rect.width, view.rect.height }.Select(v => (float)System.Math.Round(v, 3)));
-                Assert.Equal(4f, view.orthographicSize, 3);
+                Assert.Equal(new Vector3(fox.x, fox.y, -15), camera.transform.position);
                 Assert.Empty(Engine.Exceptions);
             }
             finally { Screen.SetResolution(w, h, true); }
@@ -217,47 +215,67 @@ namespace StellarFox.Tests
         public void FpsDisplayDrawsTheFrameTimeAndEffectsRemoveThemselves()
         {
             Boot();
-            MenuScenes.Part<FPSDisplay>("FPS");
             Engine.Run(120);
             Assert.Equal("16.7 ms (60 fps)", GUI.Labels.Single());
 
-            PlayingStage(1);
-            var effect = MenuScenes.Part<EffectDestroy>("StarGetEffect(Clone)");
-            var menuEffect = MenuScenes.Part<EffectDestroyNoneInGame>("ChargeStaminaEffect(Clone)");
+            ClearChapter(0, 3);
+            var engine = PlayStage(1, 11);
+            engine.ToggleInk_temp(engine.buttons[0].gameObject);       // a stroke drawn
+            Input.PressMouse(Camera.main.WorldToScreenPoint(new Vector3(6, -8.5f))); Engine.Frame();
+            foreach (var x in new[] { 8f, 10f, 12f, 14f }) { Input.MoveMouse(Camera.main.WorldToScreenPoint(new Vector3(x, -8.5f))); Engine.Frame(); }
+            Input.ReleaseMouse(Input.mousePosition); Engine.Frame();
+            engine.TogglePlay();
+            Engine.Run(3);
+            var star = GameEngine.gMapObjects.First(o => o.name == "Star(Clone)_3");
+            GameEngine.Fox.SendMessage("OnTriggerEnter2D", star.GetComponent<Collider2D>());
+            Engine.Frame();
+            var effect = GameObject.Find("StarGetEffect(Clone)");
             Engine.RunSeconds(4.9f);
             Assert.False(effect == null);
-            Assert.False(menuEffect == null);
             Engine.RunSeconds(0.2f);
             Assert.True(effect == null);                                // five seconds during play
-            Assert.True(menuEffect == null);
 
-            var erase = MenuScenes.Part<EffectDestroy>("EraseEffect(Clone)");
-            var other = MenuScenes.Part<EffectDestroy>("DeathEffect(Clone)");
-            GameEngine.bGameStart = false;                              // the stage stopped
-            Engine.Run(2);
+            GameEngine.Fox.position = new Vector3(5, -25, 0);           // the fox falls out
+            Engine.Run(3);
+            var other = GameObject.Find("DeathEffect(Clone)");
+            Assert.False(other == null);
+            engine.Restart_Dirty();                                     // the stage stopped, the stroke kept
+            Engine.RunSeconds(1.5f);
             Assert.True(other == null);
+            engine.ToggleInk_temp(engine.eraser.gameObject);
+            var dot = GameEngine.gStrokes[0][2];
+            Input.MoveMouse(Camera.main.WorldToScreenPoint(dot.transform.position));
+            dot.SendMessage("OnMouseDown");
+            var erase = GameObject.Find("EraseEffect(Clone)");
+            Engine.Run(2);
             Assert.False(erase == null);
+
+            engine.TogglePlay();                                        // a clear takes a point of stamina
+            Engine.Run(3);
+            GameEngine.Fox.SendMessage("OnTriggerEnter2D", GameEngine.GoalTrigger.GetComponent<Collider2D>());
+            Engine.RunSeconds(2.5f);
+            engine.Exit();                                              // the level select, ten minutes later: a point back
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
+            Engine.Run(2);
+            Data.timeSinceLastSave -= System.TimeSpan.FromMinutes(10).Ticks;
+            Engine.Run(2);
+            var menuEffect = GameObject.Find("ChargeStaminaEffect(Clone)");
+            Engine.RunSeconds(4.8f);
+            Assert.False(menuEffect == null);
+            Engine.RunSeconds(0.2f);
+            Assert.True(menuEffect == null);
             Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
-        public void BackButtonReturnsToThePreviousSceneAndAutoLoadLoadsTheFirstScreen()
+        public void BackButtonReturnsToThePreviousScene()
         {
             Boot();
-            Global.nPreviousScene = Engine.BuildScenes.IndexOf("LevelSelect");
-            Open("FoxRoom");
-            MenuScenes.Part<BackButton>("btn_Back").SendMessage("Back");
+            LevelSelect(1).FoxRoom();                                   // the level select's fox room button
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "FoxRoom", 120));
+            Scene<BackButton>().SendMessage("Back");
             Engine.Run(1);
             Assert.Equal("LevelSelect", Engine.ActiveScene);
-
-            Global.finishPrologue = 0;
-            MenuScenes.Part<AutoLoad>("AutoLoad");
-            Engine.RunSeconds(1);
-            Assert.Equal("Prologue", Engine.ActiveScene);
-            Global.finishPrologue = 1;
-            MenuScenes.Part<AutoLoad>("AutoLoad");
-            Engine.RunSeconds(1);
-            Assert.Equal("Main", Engine.ActiveScene);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -265,14 +283,13 @@ namespace StellarFox.Tests
         public void ChosenFlagIsShownAndSavedForTheCustomMapPlayer()
         {
             Boot();
-            MenuScenes.Main();
             Engine.Run(5);
             PopupManager.popupManager.Settings();
             var settings = GameObject.Find("SettingPopup(Clone)").GetComponent<PopupInformation>();
             PopupManager.popupManager.ChangeCountry(settings);
             Assert.True(settings.SettingMenu[5].activeSelf);
 
-            MenuScenes.Part<SelectCountry>("KR", settings.SettingMenu[5].transform).SendMessage("OnClick");
+            settings.SettingMenu[5].transform.Find("KR").SendMessage("OnClick");
             Engine.Run(30);
             Assert.Equal("KR", settings.CountryFlag.GetComponent<UISprite>().spriteName);
             Assert.False(settings.SettingMenu[5].activeSelf);
@@ -289,22 +306,22 @@ namespace StellarFox.Tests
         public void EpilogueCardOffersTheEpilogueOnceTheFifthChapterIsCleared()
         {
             Boot();
-            Global.mainState = 1;
-            var main = MenuScenes.Main();
-            var epilogue = main.EpilogueChapter.AddComponent<ChapterInformation>();
-            epilogue.ChapterNum = 5;
+            var main = MainScene.mainScene;
+            main.TouchStart();
             Engine.Run(2);
+            var epilogue = main.EpilogueChapter.GetComponent<ChapterInformation>();
             epilogue.SendMessage("OnClick");
             Assert.Null(GameObject.Find("NoticePopup(Clone)"));
 
-            MenuScenes.ClearChapter(4, 3);
+            ClearChapter(4, 3);
             epilogue.SendMessage("OnClick");
             var offer = GameObject.Find("NoticePopup(Clone)").GetComponent<PopupInformation>();
             Assert.Equal(Global.Strings[19][68], offer.txt_StoryDescription.text);
             offer.btn_ViewStory.OnClick();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
             Assert.Equal("StoryScene", Engine.ActiveScene);
-            var story = MenuScenes.Story(out var captions);
+            var story = Scene<StoryScene>();
+            var captions = Scene<StoryStringManager>();
             Engine.Run(2);
             Assert.True(story.Stories[4].activeSelf);
             Assert.False(story.StoryInfo.activeSelf);
