@@ -255,6 +255,8 @@ namespace StellarFox.Tests
             GameEngine.Fox.SendMessage("OnTriggerEnter2D", GameEngine.GoalTrigger.GetComponent<Collider2D>());
             Engine.RunSeconds(2.5f);
             engine.Exit();                                              // the level select, ten minutes later: a point back
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "GameScene", 120));
+            if (Engine.ActiveScene == "ADScene") { Engine.Run(2); Scene<AD_Popup>().Exit(); }   // one exit in ten offers ad removal first
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
             Engine.Run(2);
             Data.timeSinceLastSave -= System.TimeSpan.FromMinutes(10).Ticks;
