@@ -182,7 +182,7 @@ public static class Scenes
         var tabs = popups.Shop_TopMenu;                                 // highlight on each tab, the shop a scene of its own
         foreach (var tab in new[] { tabs.Shop_btn_LevelSolution, tabs.Shop_btn_Stamina, tabs.Shop_btn_Gem, tabs.Shop_btn_Special, tabs.Shop_btn_Donation })
             tab.GetComponent<UIButton>().tweenTarget.GetComponent<UITexture>();
-        Object.DestroyImmediate(Engine.SceneObject("ShopUI"));
+        Object.DestroyImmediate(Engine.SceneObject("ShopUI"));          // the menu holds no "ShopUI": the stand-in makes none
         var main = Part<MainScene>("MainScene");
         main.chapters = new UIButton[5];
         main.chapterRating = new UILabel[5];
