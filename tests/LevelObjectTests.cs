@@ -11,11 +11,7 @@ namespace StellarFox.Tests
         // a chapter-2 stage as the level select starts it: GameScene on the level, the title card tapped away
         static GameEngine OpenLevel(Level_EX level)
         {
-            Global.activeLevel = level;
-            Global.nMode = Global.Mode.Game;
-            Global.LevelType = 0;
-            Global.selectedChapter = 2;
-            Global.selectedLevel = 2;
+            Choose(2, 2, level);
             Open("GameScene");
             Engine.Run(5);
             GameObject.Find("LoadingFrame").GetComponent<UIButton>().OnClick();

@@ -460,15 +460,6 @@ namespace StellarFox.Tests
 
         // ---- helpers ----
 
-        static void Choose(int chapter, int level, Level_EX layout = null)
-        {
-            Global.nMode = Global.Mode.Game;
-            Global.LevelType = 0;
-            Global.selectedChapter = chapter;
-            Global.selectedLevel = level;
-            Global.activeLevel = layout ?? (Level_EX)Level_IO.LoadLevel_Game(chapter + "_" + level);
-        }
-
         static int Loads(string scene) => Engine.LogLines.Count(l => l == "Scene: " + scene);
 
         /// <summary>Starts a stage of chapter 1 as a player does, on a save where the stages before it are cleared: tap to

@@ -105,11 +105,7 @@ namespace StellarFox.Tests
             level.addObject(10, 10, 13);
             level.addObject(20, 10, 53);
             level.nTerrain = 3;                                         // the sea, as the level select sets it
-            Global.activeLevel = level;
-            Global.nMode = Global.Mode.Game;
-            Global.LevelType = 0;
-            Global.selectedChapter = 4;
-            Global.selectedLevel = 3;
+            Choose(4, 3, level);
             Open("GameScene");
             Engine.Run(2);
             Assert.Same(Clip(8), Scene<BackgroundEffects>().GetComponent<AudioSource>().clip);    // the sea's ambience

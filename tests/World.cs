@@ -49,6 +49,17 @@ namespace StellarFox.Tests
         /// <summary>The script of that kind in the open scene, as the host's scene put it in (or the game made it).</summary>
         protected static T Scene<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
+        /// <summary>A story stage chosen as the level select chooses one (its layout, or the stage's own file); then the test
+        /// opens GameScene.</summary>
+        protected static void Choose(int chapter, int level, Assets.Scripts.Level_EX layout = null)
+        {
+            Global.nMode = Global.Mode.Game;
+            Global.LevelType = 0;
+            Global.selectedChapter = chapter;
+            Global.selectedLevel = level;
+            Global.activeLevel = layout ?? (Assets.Scripts.Level_EX)Assets.Scripts.Level_IO.LoadLevel_Game(chapter + "_" + level);
+        }
+
         /// <summary>A save on which every stage of the chapter (0-based) is cleared with the given stars.</summary>
         protected static void ClearChapter(int chapter, short stars, int levelType = 0)
         {
