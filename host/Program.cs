@@ -8,7 +8,8 @@ using UnityEngine;
 
 // Does Unity's part: loads "PreLoad" and every scene the game opens afterwards (Scenes: their objects, as the scene
 // files would hold them), runs the frame loop and prints each scene change and the game's log. Once the game reaches its
-// first screen it takes a player's input from standard input, one command a line, until "quit" or the end of input.
+// first screen it takes a player's input from standard input, one command a line, until "quit" or the end of input,
+// where the device closes the game; it ends too once the game itself quits.
 public static class Program
 {
     public static int Main(string[] args)
@@ -23,7 +24,7 @@ public static class Program
         Console.WriteLine(reached ? "First screen: " + Engine.ActiveScene : "Still in " + Engine.ActiveScene + " after 120 s");
         Labels();
         string line;
-        while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
         {
             if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
             Console.WriteLine("> " + line.Trim());
@@ -31,6 +32,7 @@ public static class Program
             catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is IndexOutOfRangeException)
             { Console.WriteLine("! " + ex.Message); }
         }
+        if (!Application.quitRequested) Engine.Quit();                 // the device closes the game
         return reached ? 0 : 1;
     }
 
@@ -46,14 +48,20 @@ public static class Program
     {
         switch (w[0])
         {
-            case "tap": Tap(Named(w[1])); Engine.Frame(); break;
+            case "tap": Tap(Named(string.Join(" ", w.Skip(1)))); Engine.Frame(); break;
             case "call": Call(Named(w[1]), w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); Engine.Frame(); break;
             case "drag": Drag(Point(w[1], w[2]), Point(w[3], w[4])); break;
-            case "hit": Hit(Named(w[1]), Named(w[2])); Engine.Frame(); break;
+            case "hit": Hit(Named(w[1]), Named(w[2]), w.Length > 3 ? w[3] : "enter"); Engine.Frame(); break;
+            case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1])); Engine.Frame(); break;
+            case "pause": Engine.Pause(true); Engine.Frame(); break;
+            case "resume": Engine.Pause(false); Engine.Frame(); break;
+            case "network": Environment.SetEnvironmentVariable("STELLARFOX_OFFLINE", w[1] == "off" ? "1" : null); Engine.Frame(); break;
+            case "scroll": Scroll(Named(w[1]).transform, float.Parse(w[2], CultureInfo.InvariantCulture)); Engine.Frame(); break;
             case "type": Named(w[1]).GetComponent<UIInput>().value = string.Join(" ", w.Skip(2)); Engine.Frame(); break;
             case "wait": Wait(float.Parse(w[1], CultureInfo.InvariantCulture)); break;
             case "show": Show(); break;
-            default: throw new ArgumentException("commands: tap NAME[:n], call OBJECT METHOD [ARG], drag X1 Y1 X2 Y2, hit OBJECT OTHER, type NAME TEXT, wait SECONDS, show, quit");
+            default: throw new ArgumentException("commands: tap NAME[:n], call OBJECT METHOD [ARG], drag X1 Y1 X2 Y2, hit OBJECT OTHER [enter|stay|exit], " +
+                "scroll LIST DX, type NAME TEXT, key KEY, pause, resume, network off|on, wait SECONDS, show, quit");
         }
     }
 
@@ -85,14 +93,22 @@ public static class Program
 
     static string FullName(GameObject go) => go.transform.parent == null ? go.name : FullName(go.transform.parent.gameObject) + "/" + go.name;
 
-    static bool Handles(GameObject go, string method) =>
-        go.GetComponents<MonoBehaviour>().Any(c => c.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null);
+    static bool Handles(GameObject go, string method) => go.GetComponents<MonoBehaviour>().Any(c => Handles(c, method));
+
+    static bool Handles(MonoBehaviour script, string method) =>
+        script.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null;
 
     /// <summary>NGUI sends a tapped widget OnClick; a tapped object of the world gets the mouse's messages.</summary>
     static void Tap(GameObject go)
     {
-        if (Handles(go, "OnClick")) { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); return; }
+        if (go.GetComponents<MonoBehaviour>().Any(c => c is UIButton b ? b.onClick.Count > 0 : Handles(c, "OnClick")))
+        { go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); return; }
         foreach (var button in go.GetComponents<UnityEngine.UI.Button>()) { button.onClick.Invoke(); return; }   // uGUI's click
+        if (!Handles(go, "OnMouseDown") && !Handles(go, "OnMouseUp"))
+        {
+            Console.WriteLine("! nothing takes a tap on " + go.name + ": its scene wires it to a method, which call OBJECT METHOD reaches");
+            return;
+        }
         Input.MoveMouse(Camera.main.WorldToScreenPoint(go.transform.position));
         go.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
@@ -142,20 +158,44 @@ public static class Program
         Engine.Frame();
     }
 
-    /// <summary>The engine's report of a contact: to each object, the other's collider, as a trigger if either is one.</summary>
-    static void Hit(GameObject a, GameObject b)
+    /// <summary>The engine's report of a contact (its start, a frame of it, or its end): to each object, the other's
+    /// collider, as a trigger if either is one.</summary>
+    static void Hit(GameObject a, GameObject b, string kind)
     {
+        string phase = kind == "enter" ? "Enter" : kind == "stay" ? "Stay" : kind == "exit" ? "Exit" : throw new ArgumentException("hit OBJECT OTHER [enter|stay|exit]");
         Collider2D ca = a.GetComponent<Collider2D>(), cb = b.GetComponent<Collider2D>();
         if (ca.isTrigger || cb.isTrigger)
         {
-            a.SendMessage("OnTriggerEnter2D", cb, SendMessageOptions.DontRequireReceiver);
-            b.SendMessage("OnTriggerEnter2D", ca, SendMessageOptions.DontRequireReceiver);
+            a.SendMessage("OnTrigger" + phase + "2D", cb, SendMessageOptions.DontRequireReceiver);
+            b.SendMessage("OnTrigger" + phase + "2D", ca, SendMessageOptions.DontRequireReceiver);
         }
         else
         {
-            a.SendMessage("OnCollisionEnter2D", new Collision2D(cb), SendMessageOptions.DontRequireReceiver);
-            b.SendMessage("OnCollisionEnter2D", new Collision2D(ca), SendMessageOptions.DontRequireReceiver);
+            a.SendMessage("OnCollision" + phase + "2D", new Collision2D(cb), SendMessageOptions.DontRequireReceiver);
+            b.SendMessage("OnCollision" + phase + "2D", new Collision2D(ca), SendMessageOptions.DontRequireReceiver);
         }
+    }
+
+    /// <summary>A finger drags an NGUI scroll view's list DX across and lets go: the list and its panel's clipping move
+    /// with it, then the list centres its child nearest the panel's centre (UICenterOnChild). The card that leaves the
+    /// centre and the one that comes to it leave and meet the trigger standing there.</summary>
+    public static void Scroll(Transform list, float dx)
+    {
+        var panel = list.GetComponent<UIPanel>();
+        Transform Centred() => list.Cast<Transform>().Where(c => c.gameObject.activeSelf)
+            .OrderBy(c => Math.Abs(c.localPosition.x - panel.clipOffset.x)).FirstOrDefault();
+        var before = Centred();
+        list.localPosition += new Vector3(dx, 0, 0);
+        panel.clipOffset -= new Vector2(dx, 0);
+        var after = Centred();
+        if (after == null) return;
+        float back = panel.clipOffset.x - after.localPosition.x;
+        list.localPosition += new Vector3(back, 0, 0);
+        panel.clipOffset -= new Vector2(back, 0);
+        var centre = Engine.All.FirstOrDefault(go => go.activeInHierarchy && go.name == Scenes.CentreTrigger);
+        if (centre == null || before == after) return;
+        if (before != null) Hit(before.gameObject, centre, "exit");
+        Hit(after.gameObject, centre, "enter");
     }
 
     static void Labels()
@@ -173,7 +213,7 @@ public static class Program
         Console.WriteLine("Popups: " + string.Join(", ", popups.Where(p => p != null && p.activeInHierarchy).Select(p => p.name)));
         Labels();
         Console.WriteLine("Playing: " + string.Join(", ", UnityEngine.Object.FindObjectsOfType<AudioSource>()
-            .Where(a => a.isPlaying && a.enabled && a.clip != null).Select(a => a.name + ": " + a.clip.name)));
+            .Where(a => a.isPlaying && a.enabled && a.clip != null && a.volume > 0).Select(a => a.name + ": " + a.clip.name)));
         var live = Engine.All.Where(go => go.activeInHierarchy).ToList();
         string Names(Func<GameObject, bool> which) => string.Join(", ", live.Where(which).GroupBy(go => go.name)
             .Select(g => g.Count() > 1 ? g.Key + " (" + g.Count() + ")" : g.Key));

@@ -7,6 +7,8 @@ using UnityEngine;
 public static class Scenes
 {
     static readonly string[] inks = { "BlackInk", "BlueInk", "RedInk", "YellowInk", "GreenInk", "OrangeInk" };
+    /// <summary>The main menu's trigger at its lists' centre, where the centred card meets it.</summary>
+    public const string CentreTrigger = "CenterTrigger";
 
     /// <summary>Engine.SceneLoaded: the objects of the scene that the game opened.</summary>
     public static void Load(string scene)
@@ -99,7 +101,7 @@ public static class Scenes
         string[] languages = { "한국어", "English", "日本語" };
         for (int i = 0; i < 3; i++) setting.Setting_btn_Languages[i].tag = languages[i];
         setting.SettingMenu[3].name = "StoryChapters";                  // the story list: the prologue and the chapters' stories
-        foreach (var story in Parts<StoryChapter>("Story", 5, setting.SettingMenu[3].transform, 1)) story.num = int.Parse(story.name.Substring(6));
+        foreach (var story in Parts<StoryChapter>("Story", 6, setting.SettingMenu[3].transform, 1)) story.num = int.Parse(story.name.Substring(6));
         foreach (var country in new[] { "KR", "US", "JP" }) Part<SelectCountry>(country, setting.SettingMenu[5].transform);
         Prefab<DailyReward>("Prefabs/Popups/DailyRewardPopup");
         var card = Prefab<DailyRewardCheck>("Prefabs/Popups/DailyEventCheckPopup");
@@ -112,10 +114,13 @@ public static class Scenes
         skin.Fox = Parts<Transform>("Fox", 3, skin.transform).Select(t => Hidden(t.gameObject)).ToArray();
         Prefab<ChallengeTutorial>("Prefabs/Popups/ChallengeTutorial");
         Prefab<UpdateNoticePopup>("Prefabs/Popups/UpdateNoticePopup");
-        var tutorial = Resources.Load<GameObject>("Prefabs/Tutorials/Tutorial_1-1");   // its seven phase panels
-        var panel = tutorial.GetComponent<TutorialPanel>();
-        panel.Tutorials = Enumerable.Range(0, 7).Select(i => tutorial.transform.Find("Phase_" + i).gameObject).ToArray();
-        panel.Tutorial_text = Enumerable.Range(0, 7).Select(i => tutorial.transform.Find("Phase_" + i + "/txt").GetComponent<UILabel>()).ToArray();
+        foreach (var (stage, phases) in new[] { ("1-1", 7), ("1-2", 5), ("1-3", 3), ("1-4", 3), ("1-7", 2), ("1-9", 2), ("2-5", 2) })
+        {
+            var tutorial = Resources.Load<GameObject>("Prefabs/Tutorials/Tutorial_" + stage);   // its phase panels, each
+            var panel = tutorial.GetComponent<TutorialPanel>();                                   // hidden until its turn
+            panel.Tutorial_text = Enumerable.Range(0, phases).Select(i => tutorial.transform.Find("Phase_" + i + "/txt").GetComponent<UILabel>()).ToArray();
+            panel.Tutorials = Enumerable.Range(0, phases).Select(i => Hidden(tutorial.transform.Find("Phase_" + i).gameObject)).ToArray();
+        }
 
         var row = Resources.Load<GameObject>("Prefabs/CustomLevelButton");   // a custom map's row: 3 daily stars, 4 ranking badges
         var button = row.GetComponent<CustomLevelButton>();
@@ -195,7 +200,7 @@ public static class Scenes
         }
         main.EpilogueChapter.AddComponent<ChapterInformation>().ChapterNum = 5;
         main.MapEditorButtons = new[] { "Btn_MapEditor", "MyMap", "LatestMap", "DailyMap", "GloryHall", "RandomLevel", "Favorites" }
-            .Select(n => Part<UIButton>(n, main.MapEditorScroll)).ToArray();
+            .Select((n, i) => Card(n, i, main.MapEditorScroll)).ToArray();
         main.staminas = Parts<UISprite>("Stamina", 5, main.staminaGrid);
         main.chapterDots = Parts<TweenScale>("Dot", 7, main.DotsGrid.transform);
         main.tapToStart.GetComponent<TweenAlpha>().enabled = false;     // shown when the title animation ends
@@ -207,6 +212,7 @@ public static class Scenes
             promo.Games.name = game;
             promo.reward = kind;
             promo.rewardEA = ea;
+            promo.obj_AfterReward.SetActive(false);                    // shown once the reward is taken
         }
         main.btn_Adventure.name = "btn_Adventure";
         main.btn_Challenge.name = "btn_Challenge";
@@ -215,7 +221,12 @@ public static class Scenes
         var labels = Part<StringManager>("StringManager");
         labels.MainSceneString = Parts<UILabel>("txt_Mode", 3, labels.transform);
         labels.MapEditorChapterName = Parts<UILabel>("txt_MapEditor", 2, labels.transform);
-        Part<ScrollSnapping>("CenterTrigger").gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        Part<ScrollSnapping>(CentreTrigger).gameObject.AddComponent<BoxCollider2D>().isTrigger = true;   // meets the card at the lists' centre
+        foreach (var name in new[] { "btn_Promotion_1", "btn_Promotion_2" })   // the promoted games' store links
+        {
+            var promotion = Part<UIButton>(name);
+            EventDelegate.Add(promotion.onClick, () => popups.PromotionLink(promotion.gameObject));
+        }
         Part<StaminaUI>("Stamina");
         Part<ADButtonAlarm>("btn_ShowAD");
         Part<LogoTitleSound>("GameLogo");
@@ -231,12 +242,20 @@ public static class Scenes
 
     static UIButton Card(string name, int num, bool challenge, Transform scroll, out UILabel rating)
     {
-        var card = Part<UIButton>(name, scroll);
+        var card = Card(name, num, scroll);
         var info = card.gameObject.AddComponent<ChapterInformation>();
         info.ChapterNum = num;
         info.isChallenge = challenge;
-        card.gameObject.AddComponent<BoxCollider2D>();
         rating = Part<UILabel>("txt_Rating", Part<Transform>("Rating", card.transform));
+        return card;
+    }
+
+    /// <summary>Card n (from 0) of a scrolled list: 600 apart, as MainScene.ScrollPos moves the list a card at a time.</summary>
+    static UIButton Card(string name, int num, Transform scroll)
+    {
+        var card = Part<UIButton>(name, scroll);
+        card.transform.localPosition = new Vector3(600 * num, 0, 0);
+        card.gameObject.AddComponent<BoxCollider2D>();
         return card;
     }
 
@@ -259,6 +278,7 @@ public static class Scenes
         Levels().chargeStaminaEffect = Effect<EffectDestroyNoneInGame>("ChargeStaminaEffect");
         Part<ChapterReward>("ChapterReward_Panel");
         Part<LevelSelectBackPos>("btn_Back");
+        Part<ADButtonAlarm>("btn_ShowAD");
         var list = Part<LevelSelect>("LevelList", Engine.SceneObject("Canvas").transform);   // the uGUI list of the stages
         Object.DestroyImmediate(list.LevelButton);                     // a prefab, not an object of the scene
         list.LevelButton = Resources.Load<GameObject>("LevelButton");
@@ -314,6 +334,7 @@ public static class Scenes
             popup.SetActive(false);
         foreach (var country in new[] { "KR", "US", "JP" }) Part<SelectCountry>(country, engine.flagSetting.transform);
         engine.ChapterReward_Panel.gameObject.SetActive(false);
+        engine.ChapterReward_Panel.alpha = 0;                           // a hidden panel, faded in when it opens
         engine.ChapterReward_Panel.gameObject.AddComponent<ChapterReward>();
         engine.ChapterReward_Panel.name = "ChapterReward_Panel";
         popups.chapterRewardPopup = engine.ChapterReward_Panel.gameObject;
@@ -406,12 +427,13 @@ public static class Scenes
 
     static void ShopUI()
     {
-        Menu();
+        var popups = Menu();
         var shop = Part<PopupInformation>("ShopUI");                    // the shop, its stamina row: 3 points for 10 gems
         var row = Part<ShopGoods>("StaminaGoods_0", shop.transform);
         row.Goods_Price = 10;
         row.Goods_CashPlus = 3;
         shop.StaminaGoods = new System.Collections.Generic.List<ShopGoods> { row };
+        EventDelegate.Add(row.Goods_BuyButton.onClick, () => popups.BuyStaminaByGoods(0, shop, row.Goods_BuyButton));
         var manager = Part<TempManager>("TempManager");                 // the back key's exit question
         manager.ExitPopup = Hidden(Engine.SceneObject("ExitPopup"));
         manager.ExitPopup.transform.SetParent(manager.transform, false);

@@ -168,6 +168,7 @@ namespace StellarFox.Tests
             Assert.True(main.chapters[2].GetComponent<ChapterInformation>().isLock);
             Assert.Equal("Btn_Area3_Locked", main.chapters[2].GetComponent<UISprite>().spriteName);
 
+            Program.Scroll(main.chapterScroll, -600);                   // the list dragged to chapter 2
             main.OnClickChapter(main.chapters[1].GetComponent<ChapterInformation>());
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "Main", 120));
             Assert.Equal("LevelSelect", Engine.ActiveScene);
@@ -214,13 +215,13 @@ namespace StellarFox.Tests
             Boot();
             var main = ChapterList();
 
+            Program.Scroll(main.chapterScroll, -600);
             main.OnClickChapter(main.chapters[1].GetComponent<ChapterInformation>());
             Engine.Run(60);
             Assert.Equal("Main", Engine.ActiveScene);
             var lockPopup = GameObject.Find("AreaLockPopup(Clone)").GetComponent<PopupInformation>();
             Assert.Equal(Global.Strings[0][11], lockPopup.AreaLockStrings[4].text);
 
-            main.chapters[0].transform.position = new Vector3(300, 0, 0); // the card scrolled off the centre
             main.OnClickChapter(main.chapters[0].GetComponent<ChapterInformation>());
             Engine.Run(60);
             Assert.Equal("Main", Engine.ActiveScene);
@@ -312,13 +313,12 @@ namespace StellarFox.Tests
             Boot();
             var main = ChapterList();
             var labels = Scene<StringManager>();
-            var snapping = Scene<ScrollSnapping>();
             Assert.Equal(Table(3, 1, 3), labels.MainSceneString.Select(l => l.text));
             Assert.Equal(Table(19, 1, 2), labels.MapEditorChapterName.Select(l => l.text));
             Assert.Equal(Global.Strings[19][112], labels.latestLevel.text);
 
             var card = main.chapters[2].GetComponent<BoxCollider2D>();
-            snapping.SendMessage("OnTriggerEnter2D", card);             // the scroll brings chapter 3 to the centre
+            Program.Scroll(main.chapterScroll, -1150);                  // the scroll brings chapter 3 to the centre
             Engine.RunSeconds(1.1f);
             Assert.True(card.transform.Find("SelectParticle").GetComponent<ParticleSystemRenderer>().enabled);
             Assert.Equal(1.2f, card.transform.localScale.x, 3);
@@ -327,7 +327,7 @@ namespace StellarFox.Tests
             Assert.Equal(.5f, main.chapterDots[0].GetComponent<UISprite>().alpha);
             Assert.Equal(1f, main.chapterDots[0].transform.localScale.x);
 
-            snapping.SendMessage("OnTriggerExit2D", card);
+            Program.Scroll(main.chapterScroll, 1250);
             Engine.RunSeconds(0.6f);
             Assert.False(card.transform.Find("SelectParticle").GetComponent<ParticleSystemRenderer>().enabled);
             Assert.Equal(1f, card.transform.localScale.x, 3);
@@ -569,6 +569,7 @@ namespace StellarFox.Tests
             Engine.Run(1);
             var shown = GameObject.Find("Tutorial_1-1(Clone)").GetComponent<TutorialPanel>();
             Assert.Equal(Table(16, 1, 7), shown.Tutorial_text.Select(t => t.text));
+            Assert.Equal(new[] { true, false, false, false, false, false, false }, shown.Tutorials.Select(t => t.activeSelf));
             var unlocked = new List<int[]>();
             for (int phase = 1; phase < 7; phase++)
             {

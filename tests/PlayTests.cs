@@ -96,6 +96,7 @@ namespace StellarFox.Tests
 
             Assert.True(engine.ResultClear.activeSelf);
             Assert.Equal("Img_Star", engine.resultStarUI_3.spriteName);
+            Assert.True(engine.ChapterReward_Panel.gameObject.activeSelf);    // the chapter's stars went up: its rewards open
             Assert.Equal(1, PlayerPrefs.GetInt("TotalStagesCleared"));
             Assert.Empty(Engine.Exceptions);
 

@@ -460,7 +460,7 @@ namespace StellarFox.Tests
             var shop = GameObject.Find("ShopUI").GetComponent<PopupInformation>();     // the "ShopUI" shop: 3 stamina for 10 gems
             Data.pData.AddCash(10);
             int stamina = Data.pData.Stamina;
-            popups.BuyStaminaByGoods(0, shop, null);
+            shop.StaminaGoods[0].Goods_BuyButton.OnClick();             // the row's buy button, as the scene wires it
             var acquired = Popup("GetPopup");
             Assert.Equal(Global.Strings[0][18], acquired.txt_Item_Descript.text);
             Assert.True(acquired.Items[2].activeSelf);

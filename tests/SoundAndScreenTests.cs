@@ -15,6 +15,7 @@ namespace StellarFox.Tests
         {
             var main = MainScene.mainScene;
             main.TouchStart();
+            Program.Scroll(main.chapterScroll, -600 * (chapter - 1));
             main.OnClickChapter(main.chapters[chapter - 1].GetComponent<ChapterInformation>());
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 120));
             Engine.Run(60);                                             // the stage buttons come one by one

@@ -87,7 +87,8 @@ namespace UnityEngine
             return done();
         }
         public static void Pause(bool paused) => Broadcast("OnApplicationPause", paused);
-        internal static void Quit() { Write("Application.Quit"); Broadcast("OnApplicationQuit", null); }
+        /// <summary>The game is closed (by itself, or the device): OnApplicationQuit to every script.</summary>
+        public static void Quit() => Broadcast("OnApplicationQuit", null);
 
         internal static void Write(string line)
         {

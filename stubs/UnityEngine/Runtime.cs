@@ -90,7 +90,7 @@ namespace UnityEngine
         public static readonly List<string> OpenedURLs = new List<string>();
         public static void OpenURL(string url) { OpenedURLs.Add(url); Engine.Write("Application.OpenURL " + url); }
         public static bool quitRequested;
-        public static void Quit() { quitRequested = true; Engine.Quit(); }
+        public static void Quit() { quitRequested = true; Engine.Write("Application.Quit"); Engine.Quit(); }
         public static AsyncOperation LoadLevelAdditiveAsync(string name) => Engine.LoadScene(name, true);
         public static void LoadLevel(string name) => Engine.LoadScene(name, false);
     }
