@@ -81,6 +81,7 @@ namespace StellarFox.Tests
             Assert.Same(Clip(5), ambience.clip);                        // the woods at night
             Assert.True(ambience.enabled);
             Assert.Equal(1f, ambience.volume);
+            Assert.True(stageBgm.isPlaying && ambience.isPlaying);     // Play On Awake: enabled with a clip
 
             engine.HomeButton();                                        // the pause menu's music switch
             engine.BGMOnOff(engine.HomePopup.transform.Find("btn_BGM").GetComponent<UIButton>());

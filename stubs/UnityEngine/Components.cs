@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's built-in components (renderers, particles, animator, audio, camera, 2D physics).
-// They hold their values; nothing is drawn, played, simulated or collided by itself.
+// They hold their values; nothing is drawn, heard, simulated or collided by itself (an audio source with Play On Awake
+// starts its clip when enabled and active, as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -77,6 +78,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
+        public bool playOnAwake = true;
         public float volume = 1f;
         public float time;
         [SerializeField] bool playing;
@@ -89,6 +91,8 @@ namespace UnityEngine
         public void Pause() => playing = false;
         public void PlayOneShot(AudioClip c) => Played.Add(c);
         public void PlayOneShot(AudioClip c, float volumeScale) => Played.Add(c);
+        // Play On Awake: enabled and active with a clip, the source plays; disabled or deactivated, it stops
+        internal void Enabled(bool on) { if (!on) playing = false; else if (playOnAwake && clip != null) Play(); }
     }
 
     public class AudioListener : Behaviour

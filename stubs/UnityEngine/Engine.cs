@@ -188,6 +188,7 @@ namespace UnityEngine
                 Call(mb, "Awake");
                 if (mb.enabled && !mb.destroyed && mb.gameObject.activeInHierarchy) { Call(mb, "OnEnable"); QueueStart(mb); }
             }
+            else if (comp is AudioSource source && source.enabled) source.Enabled(true);
         }
 
         internal static void QueueStart(MonoBehaviour mb) { if (!mb.started && !startQueue.Contains(mb)) startQueue.Add(mb); }
@@ -208,6 +209,7 @@ namespace UnityEngine
             {
                 if (!c.awoken) Wake(c);
                 else if (c is MonoBehaviour mb && mb.enabled && !mb.destroyed) { Call(mb, "OnEnable"); QueueStart(mb); }
+                else if (c is AudioSource source && source.enabled) source.Enabled(true);
             }
             foreach (var ch in go.transform.children.ToList()) if (ch.gameObject.activeSelfField && !ch.gameObject.destroyed) Activated(ch.gameObject);
         }
@@ -221,6 +223,7 @@ namespace UnityEngine
                     if (mb.enabled) Call(mb, "OnDisable");
                     StopCoroutines(mb, x => true);
                 }
+                else if (c is AudioSource source) source.Enabled(false);
         }
 
         internal static void Reparented(GameObject go, bool wasActive)

@@ -204,6 +204,7 @@ namespace UnityEngine
                     if (value) { Engine.Call(mb, "OnEnable"); Engine.QueueStart(mb); }
                     else Engine.Call(mb, "OnDisable");
                 }
+                else if (go != null && go.activeInHierarchy && awoken && this is AudioSource source) source.Enabled(value);
             }
         }
     }
