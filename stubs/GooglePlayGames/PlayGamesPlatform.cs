@@ -1,6 +1,7 @@
 // Stand-in for Google Play Games for Unity (GooglePlayGames, GooglePlayGames.BasicApi): a plain sign-in service over the
 // stand-in's social platform. Sign-in gives the fixed local player of UnityEngine.SocialPlatforms.SocialStandIn (or fails
-// when a test sets SocialStandIn.SignInFails); scores, progress and screens are recorded there.
+// when a test sets SocialStandIn.SignInFails, or STELLARFOX_SIGNIN=declined at start-up); scores, progress and screens
+// are recorded there.
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using GooglePlayGames.BasicApi;

@@ -1,5 +1,6 @@
 // Stand-in for Simple Android Notifications (Assets.SimpleAndroidNotifications): local notifications are not shown here;
-// each one scheduled is kept in NotificationManager.Scheduled with its delay, and CancelAll empties that list.
+// each one scheduled is kept in NotificationManager.Scheduled with its delay, and CancelAll empties that list; each call
+// logs one line.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -36,6 +37,7 @@ namespace Assets.SimpleAndroidNotifications
                 SmallIconColor = smallIconColor, SmallIcon = smallIcon
             };
             Scheduled.Add(n);
+            Debug.Log("Notification scheduled in " + delay + ": " + title);
             return n.Id;
         }
 
@@ -43,6 +45,7 @@ namespace Assets.SimpleAndroidNotifications
         {
             CancelAllCount++;
             Scheduled.Clear();
+            Debug.Log("Notifications cancelled");
         }
     }
 }

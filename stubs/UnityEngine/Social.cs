@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's social API (UnityEngine.Social and UnityEngine.SocialPlatforms): a plain sign-in service.
-// Signing in succeeds with one fixed local player unless a test says it fails; scores, achievement progress and the
-// leaderboard/achievement screens asked for are recorded in SocialStandIn.
+// Signing in succeeds with one fixed local player unless a test says it fails, or the setting STELLARFOX_SIGNIN=declined
+// (environment variable) has the player decline each platform's first ask, the one at start-up; scores, achievement
+// progress and the leaderboard/achievement screens asked for are recorded in SocialStandIn (a screen opened is logged).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -68,8 +69,10 @@ namespace UnityEngine.SocialPlatforms
     public class StandInUser : ILocalUser
     {
         internal static int generation;   // SocialStandIn.Reset signs every player out
+        static readonly bool declineFirst = Environment.GetEnvironmentVariable("STELLARFOX_SIGNIN") == "declined";
         readonly string platform;
         int signedInGeneration = -1;
+        bool asked;
         public StandInUser(string platform) { this.platform = platform; }
 
         bool signedIn => signedInGeneration == generation;
@@ -79,7 +82,8 @@ namespace UnityEngine.SocialPlatforms
 
         public void Authenticate(Action<bool> callback)
         {
-            signedInGeneration = SocialStandIn.SignInFails ? -1 : generation;
+            signedInGeneration = SocialStandIn.SignInFails || declineFirst && !asked ? -1 : generation;
+            asked = true;
             SocialStandIn.SignIns.Add(platform + (signedIn ? ": signed in " + SocialStandIn.UserId : ": sign-in failed"));
             bool result = signedIn;
             Engine.Later(() => callback?.Invoke(result));   // a sign-in answers on a later frame
@@ -109,8 +113,9 @@ namespace UnityEngine.SocialPlatforms
             SocialStandIn.Progress.Add((name, achievementID, progress, ok));
             callback?.Invoke(ok);
         }
-        public void ShowLeaderboardUI() => SocialStandIn.ScreensShown.Add(name + ": leaderboards");
-        public void ShowAchievementsUI() => SocialStandIn.ScreensShown.Add(name + ": achievements");
+        public void ShowLeaderboardUI() => Show(name + ": leaderboards");
+        public void ShowAchievementsUI() => Show(name + ": achievements");
+        static void Show(string screen) { SocialStandIn.ScreensShown.Add(screen); Debug.Log("Screen opened: " + screen); }
     }
 
     /// <summary>Unity's default platform (in use before another is activated).</summary>
