@@ -470,6 +470,7 @@ namespace StellarFox.Tests
             popups.SpecialTabDiscount(shop);
             shop.Shop_Special.Special_det_05_btnBuy.GetComponent<UIButton>().OnClick();
             Assert.Equal((Data.specialShop[0].pid, "failed: PaymentDeclined"), Assert.Single(UnityEngine.Purchasing.StandInStore.Purchases));
+            Assert.Equal(Global.Strings[0][21], Label(Popup("NoticePopup"), "txt_Description").text);   // the payment failed
             Assert.Empty(Engine.Exceptions);
         }
 

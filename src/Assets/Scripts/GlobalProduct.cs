@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 
 // The sister project's product purchases (special goods of its "ShopUI" shop): buys a consumable from the store and tells
-// the receiver how it ended, with the messages "PurchaseSucceeded" / "PurchaseFailed" carrying the product id.
+// the receiver how it ended, with the messages "PurchaseSucceeded" / "PaymentFailedPopup" carrying the product id.
 public class GlobalProduct : IStoreListener
 {
     public static GlobalProduct PP = new GlobalProduct();
@@ -33,7 +33,7 @@ public class GlobalProduct : IStoreListener
         }
         else
         {
-            Answer("PurchaseFailed", productId);
+            Answer("PaymentFailedPopup", productId);
         }
     }
 
@@ -55,7 +55,7 @@ public class GlobalProduct : IStoreListener
 
     public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
-        Answer("PurchaseFailed", product.definition.id);
+        Answer("PaymentFailedPopup", product.definition.id);
     }
 
     void Answer(string message, string productId)
