@@ -1,68 +1,24 @@
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Purchasing;
 
-// The sister project's product purchases (special goods of its "ShopUI" shop): buys a consumable from the store and tells
-// the receiver how it ended, with the messages "PurchaseSucceeded" / "PaymentFailedPopup" carrying the product id.
-public class GlobalProduct : IStoreListener
+// The sister project's product purchases (special goods of its "ShopUI" shop): hands the product on to the game's own
+// store wrapper (Global.pUnityIAP) as the gem or special goods it is, answered by the receiver's PopupManager as the
+// shop's own purchases are (BillingSuccess / BillingSpecialSuccess, or the payment-failed popup).
+public class GlobalProduct
 {
     public static GlobalProduct PP = new GlobalProduct();
 
-    IStoreController controller;
-    readonly List<string> products = new List<string>();
-    GameObject receiver;
-
     public void BuyConsumable(string productId, GameObject receiver)
     {
-        this.receiver = receiver;
+        PopupManager popups = receiver.GetComponent<PopupManager>();
+        int gem = Data.gemShop.FindIndex(item => item.pid == productId);
 
-        if (controller == null || !products.Contains(productId))
+        if (gem >= 0)
         {
-            products.Add(productId);
-            ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
-            foreach (string id in products)
-            {
-                builder.AddProduct(id, ProductType.Consumable);
-            }
-            UnityPurchasing.Initialize(this, builder);
-        }
-
-        if (controller != null)
-        {
-            controller.InitiatePurchase(productId);
+            Global.pUnityIAP.Buy_Item(gem, popups.BillingSuccess, popups.BillingFailed);
         }
         else
         {
-            Answer("PaymentFailedPopup", productId);
-        }
-    }
-
-    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
-    {
-        this.controller = controller;
-    }
-
-    public void OnInitializeFailed(InitializationFailureReason error)
-    {
-        controller = null;
-    }
-
-    public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
-    {
-        Answer("PurchaseSucceeded", e.purchasedProduct.definition.id);
-        return PurchaseProcessingResult.Complete;
-    }
-
-    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
-    {
-        Answer("PaymentFailedPopup", product.definition.id);
-    }
-
-    void Answer(string message, string productId)
-    {
-        if (receiver != null)
-        {
-            receiver.SendMessage(message, productId, SendMessageOptions.DontRequireReceiver);
+            Global.pUnityIAP.Buy_Item_Special(Data.specialShop.FindIndex(item => item.pid == productId), null, null, popups.BillingSpecialSuccess, popups.BillingSpecialFailed);
         }
     }
 }
