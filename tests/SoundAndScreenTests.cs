@@ -92,6 +92,17 @@ namespace StellarFox.Tests
         }
 
         [Fact]
+        public void TheLobbyMusicFadedOutForAStageIsPlayedAgainBackInTheLevelSelect()
+        {
+            Boot();
+            PlayStage(1).Exit();
+            Assert.True(Engine.RunUntil(() => Engine.ActiveScene == "LevelSelect", 300));
+            Engine.Run(2);
+            Assert.True(MainSound.BGM.enabled && MainSound.BGM.isPlaying);
+            Assert.Equal(1f, MainSound.BGM.volume);
+        }
+
+        [Fact]
         public void StageSoundsFollowTheSwitchesAndWhatTheFoxTouches()
         {
             Boot();

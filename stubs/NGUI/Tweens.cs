@@ -165,10 +165,13 @@ public class TweenVolume : UITweener
 
     AudioSource Source() => GetComponent<AudioSource>() ?? GetComponentInChildren<AudioSource>();
 
+    // a source faded to silence is switched off (the menus start the lobby music again when they find it off)
     protected override void Sample(float factor)
     {
         var source = Source();
-        if (source != null) source.volume = Mathf.Lerp(from, to, factor);
+        if (source == null) return;
+        source.volume = Mathf.Lerp(from, to, factor);
+        source.enabled = source.volume > 0.01f;
     }
 
     public static TweenVolume Begin(GameObject go, float duration, float targetVolume)
