@@ -182,16 +182,14 @@ public static class Program
     public static void Scroll(Transform list, float dx)
     {
         var panel = list.GetComponent<UIPanel>();
-        Transform Centred() => list.Cast<Transform>().Where(c => c.gameObject.activeSelf)
-            .OrderBy(c => Math.Abs(c.localPosition.x - panel.clipOffset.x)).FirstOrDefault();
-        var before = Centred();
-        list.localPosition += new Vector3(dx, 0, 0);
-        panel.clipOffset -= new Vector2(dx, 0);
-        var after = Centred();
+        Transform Nearest(float x) => list.Cast<Transform>().Where(c => c.gameObject.activeSelf)
+            .OrderBy(c => Math.Abs(c.localPosition.x - x)).FirstOrDefault();
+        var before = Nearest(panel.clipOffset.x);
+        var after = Nearest(panel.clipOffset.x - dx);                   // nearest the centre where the finger let go
         if (after == null) return;
-        float back = panel.clipOffset.x - after.localPosition.x;
-        list.localPosition += new Vector3(back, 0, 0);
-        panel.clipOffset -= new Vector2(back, 0);
+        float move = panel.clipOffset.x - after.localPosition.x;        // the drag and the centring, in one
+        list.localPosition += new Vector3(move, 0, 0);
+        panel.clipOffset -= new Vector2(move, 0);
         var centre = Engine.All.FirstOrDefault(go => go.activeInHierarchy && go.name == Scenes.CentreTrigger);
         if (centre == null || before == after) return;
         if (before != null) Hit(before.gameObject, centre, "exit");
