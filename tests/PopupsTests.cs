@@ -47,17 +47,20 @@ namespace StellarFox.Tests
 
         static UILabel Label(PopupInformation popup, string child) => popup.transform.Find(child).GetComponent<UILabel>();
 
-        /// <summary>The game's account server on this machine: answers each page with the JSON the test gives.</summary>
+        /// <summary>The game's account server on this machine: answers each page with the JSON the test gives (with the
+        /// status given, 200 unless said).</summary>
         sealed class AccountServer : IDisposable
         {
             readonly System.Net.HttpListener listener = new System.Net.HttpListener();
             readonly Dictionary<string, string> answers;
+            readonly int status;
             readonly string previous = Environment.GetEnvironmentVariable("STELLARFOX_SERVER_URL");
             public readonly System.Collections.Concurrent.ConcurrentQueue<string> Asked = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
-            public AccountServer(Dictionary<string, string> answers)
+            public AccountServer(Dictionary<string, string> answers, int status = 200)
             {
                 this.answers = answers;
+                this.status = status;
                 var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
                 free.Start();
                 int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
@@ -78,7 +81,7 @@ namespace StellarFox.Tests
                     string page = context.Request.Url.AbsolutePath.Trim('/');
                     Asked.Enqueue(page + "?" + Uri.UnescapeDataString(context.Request.Url.Query.TrimStart('?')));
                     byte[] body = System.Text.Encoding.UTF8.GetBytes(answers.TryGetValue(page, out var a) ? a : "");
-                    context.Response.StatusCode = answers.ContainsKey(page) ? 200 : 404;
+                    context.Response.StatusCode = answers.ContainsKey(page) ? status : 404;
                     context.Response.OutputStream.Write(body, 0, body.Length);
                     context.Response.Close();
                 }
@@ -408,6 +411,15 @@ namespace StellarFox.Tests
             Assert.Equal(saved, GoogleManager.pMyGPGS.CloudSaveData);
             Assert.Equal(gems + 500, Data.pData.GetCash());
             Assert.Empty(Engine.Exceptions);
+
+            using (new AccountServer(new Dictionary<string, string> { { "save/" + name + ".sav", "<html>Not Found</html>" } }, 404))
+            {
+                Global.SERVER_URL_SAVE = Global.GetServerURL() + "save/";
+                popups.EmailPasteButton();              // the save server answers an error page: the save stays as it is
+            }
+            Assert.Equal(gems + 500, Player_IO.Load().GetCash());
+            Assert.Equal(saved, GoogleManager.pMyGPGS.CloudSaveData);
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -426,6 +438,15 @@ namespace StellarFox.Tests
                 Assert.Equal("local.user@localhost", setting.GoogleAccount.text);
                 Assert.Equal("local.user@localhost", Global.GoogleID);
                 Assert.Equal("log_inout.php?key=&type=GOOGLE&token=local-user-0001&packagename=com.renrevia.lionsstar&lang=en", Assert.Single(server.Asked));
+
+                using (var failing = new AccountServer(new Dictionary<string, string> { { "log_inout.php", "Service Unavailable" } }, 503))
+                {
+                    setting.Setting_btn_Setting.OnClick();  // the server answers an error: the account stays as it was
+                    Engine.Run(2);
+                    Assert.Single(failing.Asked);
+                }
+                Assert.Equal("lion-7", Global.LionUUID);
+                Assert.Equal("lion-7", GoogleManager.pMyGPGS.CloudSaveData);
             }
             Assert.Empty(Engine.Exceptions);
         }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's WWW download. It never reaches an outside host: a file:// URL is read from disk and an
 // http(s) URL on this machine (localhost, 127.x, [::1]) is fetched; any other URL is only recorded and ends with an error.
-// The download is finished when the constructor returns (callers wait on isDone in a busy loop).
+// The download is finished when the constructor returns: a coroutine that yields it goes on at once. error is null
+// unless the download failed (or the server answered an error status, whose body is the text).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -9,7 +10,7 @@ using System.Net.Http;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         /// <summary>Every URL asked for, in order (stand-in record for tests).</summary>
         public static readonly List<string> Requests = new List<string>();
@@ -45,6 +46,9 @@ namespace UnityEngine
         }
 
         public bool isDone => true;
+        public override bool keepWaiting => !isDone;
         public string text => textField;
+        public string error => errorField;
+        public void Dispose() { }
     }
 }

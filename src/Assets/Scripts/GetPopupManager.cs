@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 // The sister project's login manager: the popup that asked for the login, and the login request to the game server
@@ -6,14 +7,15 @@ public static class GetPopupManager
 {
     public static PopupInformation Info;
 
-    public static void Register(string url)
+    public static IEnumerator Register(string url)
     {
         WWW www = new WWW(url);
-        while (!www.isDone) { }
+        yield return www;
 
-        if (!string.IsNullOrEmpty(www.text))
+        if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
         {
             Global.LionUUID = www.text.Trim();
         }
+        www.Dispose();
     }
 }

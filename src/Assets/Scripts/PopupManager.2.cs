@@ -1055,6 +1055,12 @@ public partial class PopupManager : MonoBehaviour
 
         while (!www.isDone) { Global.GoogleLoad = true; }
 
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Global.GoogleLoad = false;
+            return;
+        }
+
         StreamWriter writer = new StreamWriter(LoadPath + "/save/" + RestoreInfo.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value + ".sav");
         writer.Write(www.text);
         writer.Close();
@@ -1114,6 +1120,12 @@ public partial class PopupManager : MonoBehaviour
         WWW www = new WWW(Global.SERVER_URL_SAVE + searchFile + ".sav");
 
         while (!www.isDone) { Global.GoogleLoad = true; }
+
+        if (!string.IsNullOrEmpty(www.error))
+        {
+            Global.GoogleLoad = false;
+            return;
+        }
 
         StreamWriter writer = new StreamWriter(LoadPath + "/save/" + RestoreInfo.Restore_Ctrl_SMS_Name.GetComponent<UIInput>().value + ".sav");
         writer.Write(www.text);
@@ -1348,7 +1360,7 @@ public partial class PopupManager : MonoBehaviour
 
             string sURL = Global.GetServerURL() + "log_inout.php?key=" + global::Settings.pSSettings.Game_Api_Secret_Key + "&type=" + GlobalLinkLion.pLion.sLoginType + "&token=" + GlobalLinkLion.pLion.sCode + string.Format("&packagename={0}&lang={1}", "com.renrevia.lionsstar", Global.GameLanguageString[Global.Language]);
 
-            if (Global.bPlatformGooglePlay) GetPopupManager.Register(sURL);
+            if (Global.bPlatformGooglePlay) yield return StartCoroutine(GetPopupManager.Register(sURL));
 
             Global.UserName = account.GivenName;
             Global.GoogleID = account.Email;
