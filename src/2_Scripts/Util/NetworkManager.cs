@@ -6,8 +6,8 @@ using Assets.Scripts;
 // The game's account-server client (Global.pNetwork): links the save to the Google Play account and keeps a copy of it on the
 // game's own server (Global.GetServerURL(), a setting on this machine). A request is one WWW call to a page of the server with
 // its DataJson shape as JSON in "data", answered with a DataJson shape. The server's uuid of the account is kept in
-// PlayerPrefs "UUID". When the server does not answer, the request fails: nothing changes, the failure is logged, and the
-// caller's callback still runs.
+// PlayerPrefs "UUID". When the server does not answer, or answers an error, the request fails: nothing changes, the failure
+// is logged, and the caller's callback still runs.
 public class NetworkManager
 {
 	const int nDataVersion = 1;		// user_data(세이브 파일) 형식 버전
@@ -22,7 +22,8 @@ public class NetworkManager
 		data.gid = Global.pTP_GPS.Get_GPGS_ID();
 
 		Data_uuid answer = Request<Data_uuid>("check_login", data);
-		bAccount = answer != null && answer.uuid != 0;
+		if (answer != null)
+			bAccount = answer.uuid != 0;
 
 		if (callback != null)
 			callback();
@@ -101,7 +102,7 @@ public class NetworkManager
 		while (!www.isDone) { }
 
 		T answer = null;
-		if (!string.IsNullOrEmpty(www.text))
+		if (string.IsNullOrEmpty(www.error) && !string.IsNullOrEmpty(www.text))
 		{
 			try
 			{
@@ -112,6 +113,8 @@ public class NetworkManager
 				Debug.Log("NetworkManager " + page + ": " + e.Message);
 			}
 		}
+
+		www.Dispose();
 
 		if (answer == null)
 			Debug.Log("NetworkManager " + page + " failed");
