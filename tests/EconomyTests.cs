@@ -488,6 +488,14 @@ namespace StellarFox.Tests
             panel = Scene<ChapterReward>();
             Assert.False(panel.Reward_1.gameObject.activeSelf);
             Assert.True(panel.Reward_2.gameObject.activeSelf);
+            for (int level = 7; level < 12; level++)
+                Data.pData.SetLevelClear(0, level, 3, 0);                      // 36 stars when the panel is shown again:
+            panel.gameObject.SetActive(false);
+            panel.gameObject.SetActive(true);
+            panel.Reward_2.OnClick();                                          // the second reward, and no lack of stars
+            Engine.Run(2);
+            Assert.NotNull(GameObject.Find("ChapterReward(Clone)"));
+            Assert.Null(GameObject.Find("NoticePopup(Clone)"));
 
             Data.pData.SetDailyStar(3, "a");                                   // the day's custom maps: 15 of 45 stars
             Data.pData.SetDailyStar(12, "b");

@@ -43,6 +43,9 @@ public class ChapterReward : MonoBehaviour
         Goal_3.bitmapFont = Global.Fonts[Global.Language - 1];
 
         popup = GameObject.Find("PopupManager").GetComponent<PopupManager>();
+        Reward_1.onClick.Clear();
+        Reward_2.onClick.Clear();
+        Reward_3.onClick.Clear();
 
         if (Global.LevelType < 2)
         {
