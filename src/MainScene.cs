@@ -440,7 +440,7 @@ public class MainScene : MonoBehaviour
         {
             for (int i = 0; i < chapterDots.Length; i++)
             {
-                if (i > MapEditorButtons.Length)
+                if (i >= MapEditorButtons.Length)
                 {
                     chapterDots[i].gameObject.SetActive(false);
                 }
@@ -838,6 +838,11 @@ public class MainScene : MonoBehaviour
             {
                 staminas[n].color = new Color(1, 1, 1, 0.5f);
                 staminas[n].transform.FindChild("Glow").gameObject.SetActive(false);
+            }
+            for (int n = Data.staminaMax - Data.pData.GetStamina(); n < staminas.Length; n++)
+            {
+                staminas[n].color = new Color(1, 1, 1, 1);
+                staminas[n].transform.FindChild("Glow").gameObject.SetActive(true);
             }
         }
         else if (Data.pData.GetStamina() == Data.staminaMax)

@@ -71,6 +71,7 @@ public class AD_Popup : MonoBehaviour {
 		if (bAllowBackbutton) {
 			if (Input.GetKey (KeyCode.Escape)) {
 				if(!bBackPressed){
+					bBackPressed = true;
 					Exit();
 				}
 			}else{

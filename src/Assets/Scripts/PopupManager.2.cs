@@ -1285,11 +1285,11 @@ public partial class PopupManager : MonoBehaviour
 
                 if (CreditPositionY > 12550f)
                 {
+                    Done = true;
+
                     yield return new WaitForSeconds(2f);
                     
                     GameObject.Find("GameEngine").GetComponent<GameEngine>().Go("Main");
-
-                    Done = true;
                 }
 
 
@@ -1380,6 +1380,7 @@ public partial class PopupManager : MonoBehaviour
         bLoggedIn = false;
         while (!bFailed && !bLoggedIn)
         {
+            yield return null;
         }
         Debug.Log("Wait Finished");
 

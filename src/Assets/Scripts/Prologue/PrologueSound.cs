@@ -9,11 +9,13 @@ public class PrologueSound : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		BGM = GetComponent<AudioSource>();
 		if(!bCreated)
 		{
+			BGM = GetComponent<AudioSource>();
 			DontDestroyOnLoad(transform.gameObject);
 			bCreated = true;
 		}
+		else
+			Destroy(gameObject);
 	}
 }
