@@ -164,6 +164,7 @@ public static class Program
     {
         string phase = kind == "enter" ? "Enter" : kind == "stay" ? "Stay" : kind == "exit" ? "Exit" : throw new ArgumentException("hit OBJECT OTHER [enter|stay|exit]");
         Collider2D ca = a.GetComponent<Collider2D>(), cb = b.GetComponent<Collider2D>();
+        if (ca == null || cb == null) throw new ArgumentException((ca == null ? a : b).name + " has no 2D collider");
         if (ca.isTrigger || cb.isTrigger)
         {
             a.SendMessage("OnTrigger" + phase + "2D", cb, SendMessageOptions.DontRequireReceiver);
