@@ -153,7 +153,7 @@ public class ThirdParty_ADMob : MonoBehaviour
 		// AD. 광고 불러오기 실패시 
 		// Called when an ad request failed to load.
 		BannerView_AdMob.OnAdFailedToLoad += this.HandleAdFailedToLoad;
-		BannerView_AdMob.OnAdLoaded += this.HandleAdOpened;
+		BannerView_AdMob.OnAdOpening += this.HandleAdOpened;
 		// AD. 광고닫기시
 		// Called when the user returned from the app after an ad click.
 		BannerView_AdMob.OnAdClosed += this.HandleAdClosed;
