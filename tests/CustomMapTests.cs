@@ -139,6 +139,18 @@ namespace StellarFox.Tests
         }
 
         [Fact]
+        public void BrushesOpenedStraightFromTheSettingsAndClosedLeaveTheEditorPainting()
+        {
+            Boot();
+            var ed = OpenEditor();                                   // a new map opens on its settings
+            ed.ToggleBrushPanel();                                   // the brushes over them, then closed
+            ed.ToggleBrushPanel();
+            Tap(3, -10);
+            Assert.NotNull(Global.activeLevel.GetCell(7, 12));
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void EditorSavesKeepTheMapBeingEdited()
         {
             Boot();

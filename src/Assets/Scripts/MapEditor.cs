@@ -341,6 +341,8 @@ public class MapEditor : MonoBehaviour {
             {
                 if (Global.loadedObjects[Global.loadedObjects.Count - 1].name == panels[type].name)
                     Global.loadedObjects.RemoveAt(Global.loadedObjects.Count - 1);
+                else if (System.Array.IndexOf(panels, Global.loadedObjects[Global.loadedObjects.Count - 1]) >= 0)
+                    Global.loadedObjects[Global.loadedObjects.Count - 1] = panels[type];    // the open panel closes as this one opens
             }
             else
             {
