@@ -158,7 +158,10 @@ namespace StellarFox.Tests
             ed.ToggleSettings();
             Tap(3, -10);
             ed.Save();                                                // the first save, before any autosave
-            Assert.NotNull(((Level_EX)Level_IO.LoadLevel("WIP.xml")).FindObject_type(7, 12, 1));
+            Assert.NotNull(((Level_EX)Level_IO.LoadLevel(Global.sCurrentFile)).FindObject_type(7, 12, 1));
+            ed.AutoSave();                                            // saved again after the work in progress
+            ed.Save();
+            string saved = Global.sCurrentFile;
 
             ed.ToggleSettings();                                      // a wider map: the editor reopens on it
             ed.slider_mapsize.value = 0.5f; ed.ChangeMapSize();
@@ -184,6 +187,7 @@ namespace StellarFox.Tests
             Engine.Run(2);
             Assert.Equal(45, Global.activeLevel.width);
             Assert.False(Global.activeLevel.PlayerExists() || File.Exists(MapFile("WIP.xml")));
+            Assert.NotNull(((Level_EX)Level_IO.LoadLevel(saved))?.FindObject_type(7, 12, 1));   // the saved level stays
             Assert.Empty(Engine.Exceptions);
         }
 

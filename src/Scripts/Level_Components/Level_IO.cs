@@ -98,7 +98,10 @@ namespace Assets.Scripts
             {
                 FileInfo file1 = new FileInfo( filelocation + sFileName);
                 file1.Directory.Create();
-                file1.Delete();
+                if (sFileName == "WIP.xml")
+                    sFileName = userID + "_1.xml";  //A finished level gets a file of its own; the work in progress stays.
+                else
+                    file1.Delete();
                 Global.sCurrentFile = "None";
             }
             FileInfo file2 = new FileInfo(filelocation + sFileName);
