@@ -1,6 +1,7 @@
 // Stand-in for Firebase Realtime Database (Firebase.Database): one JSON tree kept in <data folder>/firebase/database.json,
 // read and written on every call, so that what one call stores another (or a later run) reads back. Every Task it returns
 // is already complete; values are what Firebase hands out (Dictionary<string, object>, List<object>, long, double, bool, string).
+// A transaction's handler runs first on the client's copy (none: null), then, as Firebase retries it, on the stored data.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -108,8 +109,13 @@ namespace Firebase.Database
             {
                 JToken root = Store.Load();
                 JToken current = Store.Get(root, path);
-                MutableData data = new MutableData(current == null ? null : current.DeepClone());
+                MutableData data = new MutableData(null);        // first run on what the client holds (no node is kept here)
                 TransactionResult result = transaction(data);
+                if (result.success && current != null)           // the server holds other data: run again on it, as Firebase does
+                {
+                    data = new MutableData(current.DeepClone());
+                    result = transaction(data);
+                }
                 if (result.success)
                 {
                     root = Store.Set(root, path, Store.FromValue(data.Value));

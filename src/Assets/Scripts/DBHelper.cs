@@ -221,7 +221,7 @@ public class DBHelper
                     Dictionary<string, object> daily = data.Value as Dictionary<string, object> ?? new Dictionary<string, object>();
                     string time = daily.ContainsKey("time") ? daily["time"] as string : null;
                     if (!NeedsNewDaily(time, daily.ContainsKey("maps")))
-                        return TransactionResult.Abort();
+                        return TransactionResult.Success(data);     // another client drew the set: kept as it is (an abort would fail the task)
                     if (time == null || DateTime.UtcNow >= ParseTime(time))
                     {
                         daily.Clear();
@@ -337,7 +337,7 @@ public class DBHelper
         {
             Dictionary<string, object> map = data.Value as Dictionary<string, object>;
             if (map == null)
-                return TransactionResult.Abort();
+                return TransactionResult.Success(data);     // not held here: Firebase runs it again on the stored map (none: stays none)
             change(map);
             map["difficulty"] = (int)Difficulty(ToInt(Field(map, "playcount")), ToInt(Field(map, "perfectclear")));
             data.Value = map;
