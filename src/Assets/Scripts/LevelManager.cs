@@ -605,7 +605,7 @@ public class LevelManager : MonoBehaviour
                 if (i == MapList.Count - 1)
                     CancelLoading();
 
-                if (i >= 40)
+                if (i >= 39)
                 {
                     CancelLoading();
                     break;

@@ -1000,7 +1000,7 @@ public class MapEditor : MonoBehaviour {
         {
             if (bMove)
             {
-                if (Object_Director.activeInHierarchy) Object_Director.SetActive(true);
+                if (Object_Director.activeInHierarchy) Object_Director.SetActive(false);
                 Debug.Log("Move Mode: " + map_x + ", " + map_y);
                 selectedObject.transform.position = new Vector3(x, y);
             }
