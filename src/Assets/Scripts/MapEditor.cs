@@ -341,6 +341,8 @@ public class MapEditor : MonoBehaviour {
             {
                 if (Global.loadedObjects[Global.loadedObjects.Count - 1].name == panels[type].name)
                     Global.loadedObjects.RemoveAt(Global.loadedObjects.Count - 1);
+                else if (System.Array.IndexOf(panels, Global.loadedObjects[Global.loadedObjects.Count - 1]) >= 0)
+                    Global.loadedObjects[Global.loadedObjects.Count - 1] = panels[type];    // the open panel closes as this one opens
             }
             else
             {
@@ -998,7 +1000,7 @@ public class MapEditor : MonoBehaviour {
         {
             if (bMove)
             {
-                if (Object_Director.activeInHierarchy) Object_Director.SetActive(true);
+                if (Object_Director.activeInHierarchy) Object_Director.SetActive(false);
                 Debug.Log("Move Mode: " + map_x + ", " + map_y);
                 selectedObject.transform.position = new Vector3(x, y);
             }
