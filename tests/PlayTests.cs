@@ -148,6 +148,21 @@ namespace StellarFox.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
+        [Fact]
+        public void ADirtyRestartThatRemakesTheFoxLeavesOnlyTheNewOne()
+        {
+            var engine = Play(18);
+            Stroke(engine, 0, 6, 14);
+            engine.TogglePlay();
+            Engine.Run(3);
+            engine.StartCoroutine("StartRestart_Dirty");                      // the retry that puts a new fox where the old one is
+            Engine.RunSeconds(1.5f, 0.05f);
+            var fox = Assert.Single(Engine.All, o => o.name.StartsWith("Player(Clone)"));
+            Assert.Same(fox.transform, GameEngine.Fox);
+            Assert.Same(GameEngine.Fox, Camera.main.GetComponent<CameraMove>().target);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         // ---- rules the jobs rest on ----
 
         [Fact]

@@ -754,8 +754,9 @@ public partial class GameEngine : MonoBehaviour
     Quaternion rot = Fox.transform.rotation;
     FoxFire.transform.position = pos;
     GameObject NewFox = Instantiate(Fox.gameObject, pos, rot) as GameObject;
+    NewFox.name = Fox.name;
 
-    Destroy(Fox);
+    Destroy(Fox.gameObject);
 
     Camera.main.GetComponent<CameraMove>().target = NewFox.transform;
 
