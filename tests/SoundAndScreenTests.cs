@@ -103,6 +103,29 @@ namespace StellarFox.Tests
         }
 
         [Fact]
+        public void MusicSwitchedOnInAFastStageBringsTheDayOrNightAmbience()
+        {
+            PlayerPrefs.SetString("BGM", "False");                      // a save with the music off
+            Boot();
+            ClearChapter(0, 3);
+            ClearChapter(1, 3);
+            Data.pData.SetLevelClear(2, 0, 3, 0);
+            var engine = PlayStage(3, 2);                               // area 3: a background with no weather
+            engine.TogglePlay();
+            engine.GameSpeed();
+            Engine.RunSeconds(1);
+            engine.HomeButton();                                        // music on, and back at triple speed at once
+            engine.BGMOnOff(engine.HomePopup.transform.Find("btn_BGM").GetComponent<UIButton>());
+            Engine.RunSeconds(0.5f);
+            engine.Back(engine.HomePopup);
+            Engine.RunSeconds(4);
+            var ambience = Scene<BackgroundEffects>().GetComponent<AudioSource>();
+            Assert.Equal("Background_3(Clone)", ambience.name);
+            Assert.True(ambience.enabled && ambience.isPlaying);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
         public void StageSoundsFollowTheSwitchesAndWhatTheFoxTouches()
         {
             Boot();

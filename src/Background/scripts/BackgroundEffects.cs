@@ -185,6 +185,7 @@ public class BackgroundEffects : MonoBehaviour
             }
         }
 
+        backgroundBGM.enabled = false;
         backgroundBGM.enabled = Global.isBGM;
         TweenVolume.Begin(backgroundBGM.gameObject, 5.0f, 1);
     }
