@@ -109,7 +109,7 @@ namespace Assets.Scripts
 			{
 				if(trigger == null)
 				{
-					triggermap.Add(new Trigger(obj, -1));
+					triggermap.Add(new Trigger(obj, -1) { type = trigger_type });
 				}
 				else
 				{
