@@ -60,6 +60,7 @@ public class StrokeCanvas : MonoBehaviour
 	{
 		if(bStroke)
 		{
+			if(texture != null) { Destroy(sprite); Destroy(texture); }
 			texture = new Texture2D(rend.sprite.texture.width,rend.sprite.texture.height);
 			sprite = Sprite.Create(texture,rend.sprite.rect,new Vector2(0.5f,0.5f));
 			bRender = true;

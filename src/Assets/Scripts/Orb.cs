@@ -50,7 +50,7 @@ public class Orb : MonoBehaviour {
                     for(int j = 0 ; j < linkedList.Count; ++j) {
                         if(type == 0) {
 
-                            if(Global.isSFX) {
+                            if(Global.isSFX && j == 0) {
                                 Global.SFX.PlayOneShot(SoundManager.audioResource[14]);
                             }
 
@@ -80,7 +80,7 @@ public class Orb : MonoBehaviour {
                             }
                         } else if(type == 1) {
 
-                            if(Global.isSFX) {
+                            if(Global.isSFX && j == 0) {
                                 Global.SFX.PlayOneShot(SoundManager.audioResource[37]);
                             }
 

@@ -40,6 +40,7 @@ public class Magnet : MonoBehaviour
 
     void FixedUpdate()
     {
+        pullObjects.RemoveAll(o => o.obj == null);
         foreach (MagnetizedObject mo in pullObjects) {
             try{
                 mo.pull(this.transform.position);

@@ -1147,6 +1147,8 @@ public class Player : MonoBehaviour
 
     private void KillFox()
     {
+        if (bDead)
+            return;
         GameEngine.audiosource.loop = false;
 
         Data.SaveData("TotalDeaths");

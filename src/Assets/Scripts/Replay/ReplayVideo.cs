@@ -69,6 +69,7 @@ public class ReplayVideo : MonoBehaviour {
 			newTexture.ReadPixels (new Rect (0, 0, Global.gThumbnail.width, Global.gThumbnail.height), 0, 0);
 			newTexture.Apply ();
 			RenderTexture.active = oldRenderTexture;
+			Destroy (renderTexture);
 			SPShareUtility.ShareMedia (caption, description, newTexture);
 		}
 	}
