@@ -11,7 +11,6 @@ using Firebase.Analytics;
 using MiniJSON;
 using Firebase.Database;
 using Assets.Scripts;
-using Security;
 using System.Security.Cryptography;
 
 public partial class GameEngine : MonoBehaviour {

@@ -1,6 +1,5 @@
 using Assets.Scripts;
 using Firebase.Database;
-using Stores;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
