@@ -1,4 +1,4 @@
-// Stand-in for the EasyMobile asset's namespace. GameEngine.4.cs imports it but uses none of its types, so only the
+// Stand-in for the EasyMobile asset's namespace. GameEngine.StageView.cs imports it but uses none of its types, so only the
 // namespace is given.
 namespace EasyMobile
 {

@@ -1,5 +1,5 @@
 // Stand-in for Unity UI's UnityEngine.EventSystems namespace. MapEditor.cs, Script/Title/PopupManager.cs and
-// Script/Main/GameEngine.cs import it but use none of its types, so only the namespace is given.
+// GameEngine.StageFlow.cs import it but use none of its types, so only the namespace is given.
 namespace UnityEngine.EventSystems
 {
     internal static class NamespaceMarker { }
