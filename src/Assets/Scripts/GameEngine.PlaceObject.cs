@@ -470,9 +470,9 @@ public partial class GameEngine : MonoBehaviour
 
                 if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
                 {
-                    int a = currentCell.Objects.Find(o => o.type == item).id;
-                    triggerMap.add(tObj.gameObject, a, true);
-                    tObj.name = tObj.name + "_" + a;
+                    int triggerId = currentCell.Objects.Find(o => o.type == item).id;
+                    triggerMap.add(tObj.gameObject, triggerId, true);
+                    tObj.name = tObj.name + "_" + triggerId;
                 }
                 gMapObjects.Add(tObj.gameObject);
                 break;
@@ -612,9 +612,9 @@ public partial class GameEngine : MonoBehaviour
 
                 if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
                 {
-                    int a = currentCell.Objects.Find(o => o.type == item).id;
-                    triggerMap.add(tObj.gameObject, a, true);
-                    tObj.name = tObj.name + "_" + a;
+                    int triggerId = currentCell.Objects.Find(o => o.type == item).id;
+                    triggerMap.add(tObj.gameObject, triggerId, true);
+                    tObj.name = tObj.name + "_" + triggerId;
                 }
                 gMapObjects.Add(tObj.gameObject);
                 break;
@@ -819,9 +819,9 @@ public partial class GameEngine : MonoBehaviour
 
                 if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
                 {
-                    int a = currentCell.Objects.Find(o => o.type == item).id;
-                    triggerMap.add(tObj.gameObject, a, true);
-                    tObj.name = tObj.name + "_" + a;
+                    int triggerId = currentCell.Objects.Find(o => o.type == item).id;
+                    triggerMap.add(tObj.gameObject, triggerId, true);
+                    tObj.name = tObj.name + "_" + triggerId;
                 }
                 gMapObjects.Add(tObj.gameObject);
                 break;

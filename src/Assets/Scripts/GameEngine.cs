@@ -585,31 +585,31 @@ public partial class GameEngine : MonoBehaviour
 			for (int idx = 0; idx < tutorialInkPos.Length; idx++)
 			{
 				int _type;
-				bool pos;
+				bool bEnd;
 
 				if (idx == 0)
 				{
 					_type = 0;
-					pos = false;
+					bEnd = false;
 				}
 				else if (idx == tutorialInkPos.Length - 1)
 				{
 					_type = 1;
-					pos = true;
+					bEnd = true;
 				}
 				else
 				{
 					_type = 2;
-					pos = false;
+					bEnd = false;
 				}
 
 				if (cCurve.Stack_DrawDots(tutorialInkPos[idx], _type))
 				{
 					for (int i = 0; i < cCurve.Curve.GetLength(0); i++)
 					{
-						Vector3 pos1 = new Vector3((float)cCurve.Curve[i, 0], (float)cCurve.Curve[i, 1], 0);
+						Vector3 pos = new Vector3((float)cCurve.Curve[i, 0], (float)cCurve.Curve[i, 1], 0);
 
-						checkTouch(pos1, (float)cCurve.Curve[i, 2], (float)cCurve.Curve[i, 3], pos);
+						checkTouch(pos, (float)cCurve.Curve[i, 2], (float)cCurve.Curve[i, 3], bEnd);
 					}
 				}
 			}

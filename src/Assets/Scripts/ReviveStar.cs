@@ -14,9 +14,9 @@ public class ReviveStar : MonoBehaviour
     {
         if (Global.nMode == Global.Mode.Play || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
         {
-            Trigger cmain = GameEngine.triggerMap.getTriggerbyType(81);
-            if (cmain != null)
-            { linkedList = cmain.getList(); }
+            Trigger reviveTrigger = GameEngine.triggerMap.getTriggerbyType(81);
+            if (reviveTrigger != null)
+            { linkedList = reviveTrigger.getList(); }
         }
     }
 

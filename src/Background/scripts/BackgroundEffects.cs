@@ -429,32 +429,32 @@ public class BackgroundEffects : MonoBehaviour
                 if(sunmoon.transform.eulerAngles.z <= 360 && sunmoon.transform.eulerAngles.z > 180) {
                     bDay = true;
                     bNight = false;
-                    Color daycolor = moonLight.color;
-                    Color nightcolor = sunLight.color;
+                    Color moonColor = moonLight.color;
+                    Color sunColor = sunLight.color;
 
-                    if(daycolor.a > 0)
+                    if(moonColor.a > 0)
                     {
-                        daycolor.a -= 0.1f * Time.deltaTime;
-                        moonLight.color = daycolor;
+                        moonColor.a -= 0.1f * Time.deltaTime;
+                        moonLight.color = moonColor;
 
-                        if(daycolor.a <= 0)
+                        if(moonColor.a <= 0)
                         {
-                            daycolor.a = 0;
-                            moonLight.color = daycolor;
+                            moonColor.a = 0;
+                            moonLight.color = moonColor;
                             moonLight.gameObject.SetActive(false);
                         }
                     }
 
-                    if(nightcolor.a >= 0)
+                    if(sunColor.a >= 0)
                     {
                         sunLight.gameObject.SetActive(true);
-                        nightcolor.a += 0.1f * Time.deltaTime;
-                        sunLight.color = nightcolor;
+                        sunColor.a += 0.1f * Time.deltaTime;
+                        sunLight.color = sunColor;
 
-                        if(nightcolor.a > 0.3f)
+                        if(sunColor.a > 0.3f)
                         {
-                            nightcolor.a = 0.3f;
-                            sunLight.color = nightcolor;
+                            sunColor.a = 0.3f;
+                            sunLight.color = sunColor;
                         }
                     }
                 }
@@ -463,31 +463,31 @@ public class BackgroundEffects : MonoBehaviour
                     if(sunmoon.transform.eulerAngles.z > 0) {
                         bDay = false;
                         bNight = true;
-                        Color daycolor = moonLight.color;
-                        Color nightcolor = sunLight.color;
+                        Color moonColor = moonLight.color;
+                        Color sunColor = sunLight.color;
 
-                        if(daycolor.a >= 0)
+                        if(moonColor.a >= 0)
                         {
                             moonLight.gameObject.SetActive(true);
-                            daycolor.a += 0.1f * Time.deltaTime;
-                            moonLight.color = daycolor;
+                            moonColor.a += 0.1f * Time.deltaTime;
+                            moonLight.color = moonColor;
 
-                            if(daycolor.a > 0.3f)
+                            if(moonColor.a > 0.3f)
                             {
-                                daycolor.a = 0.3f;
-                                moonLight.color = daycolor;
+                                moonColor.a = 0.3f;
+                                moonLight.color = moonColor;
                             }
                         }
 
-                        if(nightcolor.a > 0)
+                        if(sunColor.a > 0)
                         {
-                            nightcolor.a -= 0.1f * Time.deltaTime;
-                            sunLight.color = nightcolor;
+                            sunColor.a -= 0.1f * Time.deltaTime;
+                            sunLight.color = sunColor;
 
-                            if(nightcolor.a <= 0)
+                            if(sunColor.a <= 0)
                             {
-                                nightcolor.a = 0;
-                                sunLight.color = nightcolor;
+                                sunColor.a = 0;
+                                sunLight.color = sunColor;
                                 sunLight.gameObject.SetActive(false);
                             }
                         }

@@ -16,8 +16,8 @@ public class BrickCrack : MonoBehaviour {
 	void FixedUpdate () {
         if (GameEngine.bGameStart)
         {
-            int  nalpha = objects.Count;
-            for (int i = 0; i < nalpha; i++)
+            int  nHits = objects.Count;
+            for (int i = 0; i < nHits; i++)
             {
 
                 if (type == 0)
