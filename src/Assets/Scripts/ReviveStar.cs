@@ -33,7 +33,7 @@ public class ReviveStar : MonoBehaviour
             {
                 try
                 {
-                    go_temp.GetComponent<BlackStar>().setType(1);
+                    go_temp.GetComponent<BlackStar>().setType((int)BlackStar.TYPE.REVIVE);
                 }
                 catch
                 {

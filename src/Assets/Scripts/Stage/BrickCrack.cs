@@ -20,11 +20,11 @@ public class BrickCrack : MonoBehaviour {
             for (int i = 0; i < nHits; i++)
             {
 
-                if (type == 0)
+                if (type == (int)BROKEN_BRICK_TYPE.BREAK_NORMAL)
                 {
-                    setType(1);
+                    setType((int)BROKEN_BRICK_TYPE.BREAK_BURNING);
                 }
-                else if (type == 1)
+                else if (type == (int)BROKEN_BRICK_TYPE.BREAK_BURNING)
                 {
                     Destroy(transform.gameObject);
                 }
