@@ -265,7 +265,7 @@ public partial class GameEngine : MonoBehaviour {
 	public void ShareScreenshot()
 	{
 		if (Global.nMode == Global.Mode.Normal) {
-			base.GetComponent<ReplayVideo> ().ShareThumbnail ("Share Your Solution!", "#StellarFox");
+			GetComponent<ReplayVideo> ().ShareThumbnail ("Share Your Solution!", "#StellarFox");
 			Global.FirebaseLog ("ShareReplayThumbnail", null, null);
 		}
 		else if (Global.nMode == Global.Mode.CustomMap_Play) {
@@ -277,7 +277,6 @@ public partial class GameEngine : MonoBehaviour {
 
 	IEnumerator ResultStarAnimation_Reload()
 	{
-		nStars = new List<int>();
 		nStars = Data.pData.GetClearStar(Global.LevelType, Global.selectedChapter - 1, Global.selectedLevel - 1);
 		GetStar();
 		yield return new WaitForSeconds (0.5f);

@@ -813,7 +813,7 @@ public partial class GameEngine : MonoBehaviour
     {
         GameObject popup = Instantiate(Resources.Load("Prefab/UI/" + "RatingPopup")) as GameObject;
         popup.transform.parent = GameObject.Find("UI Container").transform;
-        ((GameObject)GameObject.Find("RatingPopup(Clone)")).transform.localScale = new Vector3(1125f, 1125f, 1125f);
+        GameObject.Find("RatingPopup(Clone)").transform.localScale = new Vector3(1125f, 1125f, 1125f);
 
         yield return null;
     }
