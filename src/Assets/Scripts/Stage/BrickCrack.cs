@@ -16,15 +16,15 @@ public class BrickCrack : MonoBehaviour {
 	void FixedUpdate () {
         if (GameEngine.bGameStart)
         {
-            int  nalpha = objects.Count;
-            for (int i = 0; i < nalpha; i++)
+            int  nHits = objects.Count;
+            for (int i = 0; i < nHits; i++)
             {
 
-                if (type == 0)
+                if (type == (int)BROKEN_BRICK_TYPE.BREAK_NORMAL)
                 {
-                    setType(1);
+                    setType((int)BROKEN_BRICK_TYPE.BREAK_BURNING);
                 }
-                else if (type == 1)
+                else if (type == (int)BROKEN_BRICK_TYPE.BREAK_BURNING)
                 {
                     Destroy(transform.gameObject);
                 }
