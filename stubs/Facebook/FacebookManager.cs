@@ -1,5 +1,5 @@
 // Stand-in for the Facebook integration as the code reaches it: FacebookManager.instance.InvitedToFriend()
-// (PopupManager.2.cs) and Login(). No Facebook SDK type is named anywhere in src/. Plain: an invite is recorded.
+// (PopupManager.OptionsAndShopScene.cs) and Login(). No Facebook SDK type is named anywhere in src/. Plain: an invite is recorded.
 public class FacebookManager
 {
     public static FacebookManager instance = new FacebookManager();

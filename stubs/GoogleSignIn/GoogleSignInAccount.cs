@@ -1,4 +1,4 @@
-// Stand-in for Google Sign-In's account (GoogleSignInAccount), as PopupManager.2.cs reads it: a plain signed-in account.
+// Stand-in for Google Sign-In's account (GoogleSignInAccount), as PopupManager.OptionsAndShopScene.cs reads it: a plain signed-in account.
 // A new account is the fixed local user unless other values are given; asking for server-side access is recorded and
 // answered at once.
 using System;

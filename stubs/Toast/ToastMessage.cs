@@ -1,4 +1,4 @@
-// Stand-in for the Android toast helper ToastMessage (ToastMessage.instance.ShowMessage, PopupManager.2.cs): no toast is
+// Stand-in for the Android toast helper ToastMessage (ToastMessage.instance.ShowMessage, PopupManager.OptionsAndShopScene.cs): no toast is
 // shown; each message is logged and kept in ToastMessage.Shown.
 using System.Collections.Generic;
 

@@ -101,7 +101,7 @@ namespace Assets.Scripts
 
         public Dictionary<string, int> playData = new Dictionary<string, int>();
 
-        //PopupManager.2
+        //PopupManager.OptionsAndShopScene.cs
         public string Profile_Name = string.Empty;
         public long LastPlayTime;
         public long LastStaminaTime;

@@ -1,4 +1,4 @@
-// Settings of the sister project (LionsStar) whose shop scene and login PopupManager.2.cs carries:
+// Settings of the sister project (LionsStar) whose shop scene and login PopupManager.OptionsAndShopScene.cs carries:
 // texts of its "ShopUI" shop (pSettings) and the key of its login server (pSSettings).
 public class Settings
 {

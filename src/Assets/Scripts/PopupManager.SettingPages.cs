@@ -477,7 +477,7 @@ public partial class PopupManager : MonoBehaviour
     }
     #endregion
 
-    #region "ShopUI" shop scene (PopupManager.2.cs)
+    #region "ShopUI" shop scene (PopupManager.OptionsAndShopScene.cs)
     public void DiscountPopup(ShopGoods goodsInfo, UIButton button)
     {
         goodsInfo.Goods_Sale.SetActive(true);
