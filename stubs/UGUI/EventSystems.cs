@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's UnityEngine.EventSystems namespace. MapEditor.cs, Script/Title/PopupManager.cs and
+// Stand-in for Unity UI's UnityEngine.EventSystems namespace. MapEditor.cs, Scripts/PopupManager.cs and
 // Script/Main/GameEngine.cs import it but use none of its types, so only the namespace is given.
 namespace UnityEngine.EventSystems
 {
