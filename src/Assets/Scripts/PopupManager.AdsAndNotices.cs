@@ -54,7 +54,7 @@ public partial class PopupManager : MonoBehaviour {
         }
         else
         {
-            if (Data.pData.GetStamina() >= 5)
+            if (Data.pData.GetStamina() >= Data.staminaMax)
             {
                 Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
                 Info.ShowAD_StaminaAD_Icon.SetActive(false);
@@ -104,7 +104,7 @@ public partial class PopupManager : MonoBehaviour {
         }
         else
         {
-            if (Data.pData.GetStamina() >= 5)
+            if (Data.pData.GetStamina() >= Data.staminaMax)
             {
                 Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
                 Info.ShowAD_StaminaAD_Icon.SetActive(false);

@@ -256,7 +256,7 @@ public partial class PopupManager : MonoBehaviour
             StartCoroutine(CheckAccount(YSH.currentlyLoggedInAccount, Info));
     }
 
-    EventDelegate.Callback VideoClick = delegate { Global.pTP_ADMOB.RewardVideoShow(0); };
+    EventDelegate.Callback VideoClick = delegate { Global.pTP_ADMOB.RewardVideoShow(RewardVideoKinds.gem); };
 
     public void Share(PopupInformation Info)
     {

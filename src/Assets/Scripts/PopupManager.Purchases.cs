@@ -543,7 +543,7 @@ public partial class PopupManager : MonoBehaviour
 
     public void WatchAdtoStamina(GameObject pressed)
     {
-        if (Data.pData.GetStamina() < 5)
+        if (Data.pData.GetStamina() < Data.staminaMax)
         {
             Global.pTP_ADMOB.RewardVideoShow(1);
         }
@@ -604,7 +604,7 @@ public partial class PopupManager : MonoBehaviour
 
         switch (type)
         {
-            case 0:
+            case RewardVideoKinds.gem:
                 Data.UseRewardCap();
                 Data.pData.AddCash(50);
                 Assets.Scripts.Player_IO.Save();
@@ -672,7 +672,7 @@ public partial class PopupManager : MonoBehaviour
                 Global.FirebaseLog("Reward", "Stamina", string.Empty);
                 break;
 
-            case 2:
+            case RewardVideoKinds.hint:
                 bViewStaminaAD = true;
                 GameEngine.engine.bViewHintAD = true;
 

@@ -496,7 +496,7 @@ public partial class PopupManager : MonoBehaviour
         Data.pData.SetLanguage(languageNum + 1);
         Global.Language = languageNum + 1;
 
-        if (Global.Language == 1)
+        if (Global.Language == (int)Global.LanguageType.Korean)
         {
             if (Global.FontKOR == null)
                 Global.FontKOR = Resources.Load("Prefabs/Font/Font_Kor_Sin") as Font;
@@ -573,7 +573,7 @@ public partial class PopupManager : MonoBehaviour
             Global.Fonts[3].glyphs[89].advance = 110;
             Global.Fonts[3].glyphs[90].advance = 110;
         }
-        else if (Global.Language == 2)
+        else if (Global.Language == (int)Global.LanguageType.English)
         {
             if (Global.FontENG == null)
                 Global.FontENG = Resources.Load("Prefabs/Font/Font_Eng_Din") as Font;
@@ -650,7 +650,7 @@ public partial class PopupManager : MonoBehaviour
             Global.Fonts[3].glyphs[89].advance = 45;
             Global.Fonts[3].glyphs[90].advance = 45;
         }
-        else if (Global.Language == 3)
+        else if (Global.Language == (int)Global.LanguageType.Japanese)
         {
             if (Global.FontJPN == null)
                 Global.FontJPN = Resources.Load("Prefabs/Font/Font_Jap_Nel") as Font;

@@ -346,7 +346,7 @@ public partial class PopupManager : MonoBehaviour
 
         EventDelegate.Add(Info.ShopGemGoods[0].transform.FindChild("btn_Buy").GetComponent<UIButton>().onClick, delegate ()
         {
-            Global.pTP_ADMOB.RewardVideoShow(0);
+            Global.pTP_ADMOB.RewardVideoShow(RewardVideoKinds.gem);
         });
 
 
@@ -387,7 +387,7 @@ public partial class PopupManager : MonoBehaviour
             Global.loadedObjects.Add(ShopPopup);
 
         Info.GemEA.text = Data.pData.GetCash().ToString();
-        Info.HintEA.text = Data.pData.GetItemCount(0).ToString();
+        Info.HintEA.text = Data.pData.GetItemCount(Items.Hint).ToString();
         Info.StaminaEA.text = Data.pData.GetStamina().ToString();
         for (int i = 0; i < Info.ShopStrings.Length; i++)
         {
