@@ -232,10 +232,8 @@ public partial class PopupManager : MonoBehaviour
         Info.GoogleAccount.text = Global.GoogleID;
 
         Info.userName.text = Data.pData.Profile_Name;
-        UILongPressButton[] list2 = new UILongPressButton[3];
-        list2 = Info.Setting_btn_Languages;
 
-        foreach (UILongPressButton item in list2)
+        foreach (UILongPressButton item in Info.Setting_btn_Languages)
         {
             item.GetComponentInChildren<UILabel>().text = item.tag;
         }
@@ -1031,7 +1029,7 @@ public partial class PopupManager : MonoBehaviour
         DirectoryInfo dirInfo = new DirectoryInfo(LoadPath + "/save");
         dirInfo.Create();
 
-        if (Data.GetBase64Encode(Data.pData.Nickname).ToString() != RestoreInfo.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value)
+        if (Data.GetBase64Encode(Data.pData.Nickname) != RestoreInfo.Restore_Ctrl_Email_Name.GetComponent<UIInput>().value)
         {
 #if UNITY_EDITOR
             Debug.Log("닉네임이 일치하지 않습니다");
@@ -1098,7 +1096,7 @@ public partial class PopupManager : MonoBehaviour
         DirectoryInfo dirInfo = new DirectoryInfo(LoadPath + "/save");
         dirInfo.Create();
 
-        if (Data.GetBase64Encode(Data.pData.Nickname).ToString() != RestoreInfo.Restore_Ctrl_SMS_Name.GetComponent<UIInput>().value)
+        if (Data.GetBase64Encode(Data.pData.Nickname) != RestoreInfo.Restore_Ctrl_SMS_Name.GetComponent<UIInput>().value)
         {
 #if UNITY_EDITOR
             Debug.Log("닉네임이 일치하지 않습니다");

@@ -417,9 +417,9 @@ public partial class PopupManager : MonoBehaviour
         EventDelegate.Add(Info.ChangeCountry.onClick, () => { Global.pNetwork.CHANGE_PLAYER_DATA(true); ;});//국가 변경하기
         EventDelegate.Add(Info.Setting_btn_SetUserName.onClick, () => { Setting_UserName(Info); });
         EventDelegate.Add(Info.UserName.onSubmit, () => { Global.G_UserName = Info.UserName.value; PlayerPrefs.SetString("UserName", Global.G_UserName); Setting_UserName(Info); });
-        EventDelegate.Add(Info.Setting_btn_Languages[0].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[0], Info, 0); }));
-        EventDelegate.Add(Info.Setting_btn_Languages[1].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[1], Info, 1); }));
-        EventDelegate.Add(Info.Setting_btn_Languages[2].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[2], Info, 2); }));
+        EventDelegate.Add(Info.Setting_btn_Languages[0].onClick, () => { SelectLanguage(Info.Setting_btn_Languages[0], Info, 0); });
+        EventDelegate.Add(Info.Setting_btn_Languages[1].onClick, () => { SelectLanguage(Info.Setting_btn_Languages[1], Info, 1); });
+        EventDelegate.Add(Info.Setting_btn_Languages[2].onClick, () => { SelectLanguage(Info.Setting_btn_Languages[2], Info, 2); });
 
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {

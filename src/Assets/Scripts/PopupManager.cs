@@ -99,7 +99,7 @@ public partial class PopupManager : MonoBehaviour {
         else
             Global.loadedObjects.RemoveAt(Global.loadedObjects.Count - 1);
 
-        pressed.parent.GetComponent<TweenAlpha>().@from = 1;
+        pressed.parent.GetComponent<TweenAlpha>().from = 1;
         pressed.parent.GetComponent<TweenAlpha>().to = 0;
         pressed.parent.GetComponent<TweenAlpha>().duration = 0.2f;
         pressed.parent.GetComponent<TweenAlpha>().ResetToBeginning();
@@ -502,7 +502,7 @@ public partial class PopupManager : MonoBehaviour {
         if(Global.isSFX)
             Global.SFX.PlayOneShot(SoundManager.audioResource[60]);
         
-		GameObject go =Instantiate(Resources.Load<GameObject>("Prefabs/Popups/ChapterReward")) as GameObject;
+		GameObject go =Instantiate(Resources.Load<GameObject>("Prefabs/Popups/ChapterReward"));
 		ChapterRewardPopup popup = go.GetComponent<ChapterRewardPopup>();
 		go.transform.SetParent (UI_Camera);
 		go.transform.localPosition = new Vector3 (0, 0, 0);
@@ -519,7 +519,7 @@ public partial class PopupManager : MonoBehaviour {
         if (Global.isSFX)
             Global.SFX.PlayOneShot(SoundManager.audioResource[60]);
 
-        GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/DailyChallengeReward")) as GameObject;
+        GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/DailyChallengeReward"));
         ChapterRewardPopup popup = go.GetComponent<ChapterRewardPopup>();
         go.transform.SetParent(UI_Camera);
         go.transform.localPosition = new Vector3(0, 0, 0);
