@@ -9,19 +9,19 @@ public partial class PopupManager : MonoBehaviour
     /// <summary>
     /// 설정창 : BGM On/Off
     /// </summary>
-    /// <param name="Image_1"></param>
-    /// <param name="Image_2"></param>
+    /// <param name="sprite"></param>
+    /// <param name="button"></param>
     /// <param name="info"></param>
-    public void BGMOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void BGMOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isBGM)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
 
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[0].color = new Color(1, 1, 1, 0.5f);
             info.SettingStrings_2[4].color = new Color(1, 1, 1, 1);
@@ -32,12 +32,12 @@ public partial class PopupManager : MonoBehaviour
 
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
 
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
 
             info.SettingStrings_2[0].color = new Color(1, 1, 1, 1);
@@ -52,19 +52,19 @@ public partial class PopupManager : MonoBehaviour
     /// <summary>
     /// 설정창 : SFX On/Off
     /// </summary>
-    /// <param name="Image_1"></param>
-    /// <param name="Image_2"></param>
+    /// <param name="sprite"></param>
+    /// <param name="button"></param>
     /// <param name="info"></param>
-    public void SFXOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void SFXOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isSFX)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
 
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[1].color = new Color(1, 1, 1, 0.5f);
             info.SettingStrings_2[5].color = new Color(1, 1, 1, 1);
@@ -73,12 +73,12 @@ public partial class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
 
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[1].color = new Color(1, 1, 1, 1);
             info.SettingStrings_2[5].color = new Color(1, 1, 1, 0.5f);
@@ -89,16 +89,16 @@ public partial class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("SFX", Global.isSFX.ToString());
     }
 
-    public void VideoRecordingOnOff(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void VideoRecordingOnOff(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Global.isRecording)
         {
-            Image_1.spriteName = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
 
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[2].color = new Color(1, 1, 1, 0.5f);
             info.SettingStrings_2[6].color = new Color(1, 1, 1, 1);
@@ -107,12 +107,12 @@ public partial class PopupManager : MonoBehaviour
         }
         else
         {
-            Image_1.spriteName = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
 
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[2].color = new Color(1, 1, 1, 1);
             info.SettingStrings_2[6].color = new Color(1, 1, 1, 0.5f);
@@ -123,16 +123,16 @@ public partial class PopupManager : MonoBehaviour
         PlayerPrefs.SetString("Recording", Global.isRecording.ToString());
     }
 
-    public void Push(UISprite Image_1, UIButton Image_2, PopupInformation info)
+    public void Push(UISprite sprite, UIButton button, PopupInformation info)
     {
         if (Data.bNotify) // On -> Off
         {
-            Image_1.spriteName = "Btn_Setting_Off";
+            sprite.spriteName = "Btn_Setting_Off";
 
-            Image_2.normalSprite = "Btn_Setting_Off";
-            Image_2.hoverSprite = "Btn_Setting_Off";
-            Image_2.pressedSprite = "Btn_Setting_Off";
-            Image_2.disabledSprite = "Btn_Setting_Off";
+            button.normalSprite = "Btn_Setting_Off";
+            button.hoverSprite = "Btn_Setting_Off";
+            button.pressedSprite = "Btn_Setting_Off";
+            button.disabledSprite = "Btn_Setting_Off";
 
             info.SettingStrings_2[3].color = new Color(1, 1, 1, 0.5f);
             info.SettingStrings_2[7].color = new Color(1, 1, 1, 1);
@@ -141,12 +141,12 @@ public partial class PopupManager : MonoBehaviour
         }
         else // Off -> On
         {
-            Image_1.spriteName = "Btn_Setting_On";
+            sprite.spriteName = "Btn_Setting_On";
 
-            Image_2.normalSprite = "Btn_Setting_On";
-            Image_2.hoverSprite = "Btn_Setting_On";
-            Image_2.pressedSprite = "Btn_Setting_On";
-            Image_2.disabledSprite = "Btn_Setting_On";
+            button.normalSprite = "Btn_Setting_On";
+            button.hoverSprite = "Btn_Setting_On";
+            button.pressedSprite = "Btn_Setting_On";
+            button.disabledSprite = "Btn_Setting_On";
 
             info.SettingStrings_2[3].color = new Color(1, 1, 1, 1);
             info.SettingStrings_2[7].color = new Color(1, 1, 1, 0.5f);
