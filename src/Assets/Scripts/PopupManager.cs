@@ -1,403 +1,585 @@
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using SA.Common.Pattern;
-using UnityEngine.Purchasing;		// UnityIAP
-using System.Security.Cryptography;
-using Firebase.Database;
-using Firebase.Storage;
-using Firebase.Analytics;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using System;
 
 public partial class PopupManager : MonoBehaviour {
 
-    public void ADPopup()
+    public static PopupManager popupManager;
+    RequestNetwork checkNetwork;
+
+    public GameObject PreventTouch;
+    UISprite fade;
+
+    Transform UI_Camera;
+
+    GameObject LoadingPanel;
+
+    public static bool bViewStaminaAD;
+
+    bool bBanner;
+    static bool bLoaded;
+
+    public static bool bRestartPopup;
+
+    public static bool bLoginChange;
+    public static bool bLoggedIn;
+    public static bool bFailed;
+
+    bool bGemBest;
+    bool bSolutionBest;
+    bool bStaminaBest;
+    bool bSpecialBest;
+
+    public bool bGem;
+    public bool bSolution;
+    public bool bStamina;
+    public bool bAd;
+
+    public bool bInfinity_One;
+    public bool bInfinity_Perm;
+    public bool bInfinity_Package;
+    int nRemoveAD;
+    public bool bOpenStaminaPopup;
+
+    int chapter_unlock_price;
+
+
+    public UILabel ShareURL;
+
+
+    private void Awake()
     {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/ShowADPopup"));
-        PopupInformation Info = Popup.GetComponent<PopupInformation>();
+        popupManager = this;
 
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
-
-        if (SceneManager.GetActiveScene().name == "GameScene")
-            GameEngine.loadedObjects.Add(Popup);
-        else
-            Global.loadedObjects.Add(Popup);
-
-        Info.ShowAD_Title.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.ShowAD_Description.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.ShowAD_GetGem.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.ShowAD_GetStamina.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.ShowAD_ButtonText_Stamina.bitmapFont = Global.Fonts[Global.Language - 1];
-
-        Info.ShowAD_GetStamina.text = Global.Strings[19][106];
-        Info.ShowAD_Title.text = Global.Strings[7][7];
-        Info.ShowAD_Description.text = Global.Strings[0][57];
-
-		if (Data.pData.IsInfStamina() || Data.pData.IsPermInfStamina())
+        if (!bLoaded)
         {
-            Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][70];
-            Info.ShowAD_StaminaAD_Icon.SetActive(false);
-            Info.ShowAD_ButtonText_Stamina.transform.localPosition = new Vector3(0, 0, 0);
-            Info.ShowAD_StaminaADButton.enabled = false;
-            Info.ShowAD_StaminaADButton.GetComponent<UISprite>().spriteName = "Btn_Gray";
-            Info.ShowAD_StaminaADButton.normalSprite = "Btn_Gray";
-            Info.ShowAD_StaminaADButton.disabledSprite = "Btn_Gray";
-            Info.ShowAD_StaminaADButton.pressedSprite = "Btn_Gray";
-            Info.ShowAD_StaminaADButton.hoverSprite = "Btn_Gray";
-            Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
-        }
-        else if (!Global.pTP_ADMOB.RewardVideoIsLoaded())
-        {
-            Info.ShowAD_ButtonText_Stamina.text = Global.Strings[7][6];
-            Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
-            Global.pTP_ADMOB.RequestRewardAD();
-        }
-        else
-        {
-            if (Data.pData.GetStamina() >= 5)
-            {
-                Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
-                Info.ShowAD_StaminaAD_Icon.SetActive(false);
-                Info.ShowAD_ButtonText_Stamina.transform.localPosition = new Vector3(0, 0, 0);
-                Info.ShowAD_StaminaADButton.enabled = false;
-                Info.ShowAD_StaminaADButton.GetComponent<UISprite>().spriteName = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.normalSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.disabledSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.pressedSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.hoverSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
-            }
-            else
-            {
-                Info.ShowAD_ButtonText_Stamina.text = Global.Strings[7][6];
-                Info.ShowAD_StaminaAD_Icon.SetActive(true);
-                Info.ShowAD_ButtonText_Stamina.transform.localPosition = new Vector3(30.0f, 0, 0);
-                Info.ShowAD_StaminaADButton.enabled = true;
-                Info.ShowAD_StaminaADButton.GetComponent<UISprite>().spriteName = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.normalSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.disabledSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.pressedSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.hoverSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(true);
-            }
+           
+            LoadPopups();
+
+            bLoaded = true;
         }
 
-        Global.FirebaseLog("Popup", "Television");
+        UI_Camera = GameObject.Find("UI_Camera").transform;
+        fade = GameObject.Find("FadeBlack").GetComponent<UISprite>();
+        checkNetwork = GameObject.Find("GameObject").GetComponent<RequestNetwork>();
 
-        EventDelegate.Add(Info.ShowAD_Help.onClick, () => NoticePopup(Info.ShowAD_Help.gameObject)); 
-        EventDelegate.Add(Info.ShowAD_GemADButton.onClick, () => Global.pTP_ADMOB.RewardVideoShow(RewardVideoKinds.gem));
-        EventDelegate.Add(Info.ShowAD_StaminaADButton.onClick, () =>
-        {
-            WatchAdtoStamina(Info.ShowAD_StaminaADButton.gameObject);
-            ShowADPopupRefresh(Info);
-        });
-        EventDelegate.Add(Info.ShowAD_ExitButton.onClick, () => ExitButton(Info.ShowAD_ExitButton.transform));
+        bViewStaminaAD = false;
     }
 
-    public void ShowADPopupRefresh(PopupInformation Info)
+    void Start()
     {
-        if (!Global.pTP_ADMOB.RewardVideoIsLoaded())
-        {
-            Info.ShowAD_ButtonText_Stamina.text = Global.Strings[7][6];
-            Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
-            Global.pTP_ADMOB.RequestRewardAD();
-        }
-        else
-        {
-            if (Data.pData.GetStamina() >= 5)
-            {
-                Info.ShowAD_ButtonText_Stamina.text = Global.Strings[0][59];
-                Info.ShowAD_StaminaAD_Icon.SetActive(false);
-                Info.ShowAD_ButtonText_Stamina.transform.localPosition = new Vector3(0, 0, 0);
-                Info.ShowAD_StaminaADButton.enabled = false;
-                Info.ShowAD_StaminaADButton.GetComponent<UISprite>().spriteName = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.normalSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.disabledSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.pressedSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.hoverSprite = "Btn_Gray";
-                Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(false);
-            }
-            else
-            {
-                Info.ShowAD_ButtonText_Stamina.text = Global.Strings[7][6];
-                Info.ShowAD_StaminaAD_Icon.SetActive(true);
-                Info.ShowAD_ButtonText_Stamina.transform.localPosition = new Vector3(30.0f, 0, 0);
-                Info.ShowAD_StaminaADButton.enabled = true;
-                Info.ShowAD_StaminaADButton.GetComponent<UISprite>().spriteName = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.normalSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.disabledSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.pressedSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.hoverSprite = "Btn_Blue";
-                Info.ShowAD_StaminaADButton.transform.FindChild("img_Alarm").gameObject.SetActive(true);
-            }
-        }
+        RestartSettingPopup();
+
     }
 
-    public void UpdateNoticePopup()
+    void LoadPopups()
     {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/UpdateNoticePopup"));
-
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
-
-        Global.loadedObjects.Add(Popup);
+       
     }
 
-    public void HintAD()
-    {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/HintADPopup"));
-        PopupInformation Info = Popup.GetComponent<PopupInformation>();
+    
 
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
+    public void QuitGame()
+    {
+        Destroy(Global.loadedObjects[0]);
+        Application.Quit();
+    }
+
+    public void ExitButton(Transform pressed)
+    {
+        pressed.GetComponent<ButtonSFX>().OnClick();
+
+        pressed.GetComponent<UIButton>().enabled = false;
 
         if (SceneManager.GetActiveScene().name == "GameScene")
-            GameEngine.loadedObjects.Add(Popup);
+            GameEngine.loadedObjects.RemoveAt(GameEngine.loadedObjects.Count - 1);
         else
-            Global.loadedObjects.Add(Popup);
+            Global.loadedObjects.RemoveAt(Global.loadedObjects.Count - 1);
 
-        Info.HintAD_Title.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.HintAD_Descript.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.HintAD_btn_WatchAd.transform.FindChild("txt_AD").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pressed.parent.GetComponent<TweenAlpha>().from = 1;
+        pressed.parent.GetComponent<TweenAlpha>().to = 0;
+        pressed.parent.GetComponent<TweenAlpha>().duration = 0.2f;
+        pressed.parent.GetComponent<TweenAlpha>().ResetToBeginning();
+        pressed.parent.GetComponent<TweenAlpha>().enabled = true;
 
-        Info.HintAD_Title.text = Global.Strings[0][71];
-        Info.HintAD_Descript.text = Global.Strings[0][72];
-        Info.HintAD_btn_WatchAd.transform.FindChild("txt_AD").GetComponent<UILabel>().text = Global.Strings[0][31];
+        Global.bQuestion = false;
 
-        EventDelegate.Add(Info.HintAD_btn_WatchAd.onClick, () => Global.pTP_ADMOB.RewardVideoShow(RewardVideoKinds.hint));
-        EventDelegate.Add(Info.btn_No.onClick, () => ExitButton(Info.btn_No.transform));
+        Destroy(pressed.parent.gameObject, 0.2f);
+
     }
 
-    public void NoticeUnlockChallenge()
-    {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
-        PopupInformation Info = Popup.GetComponent<PopupInformation>();
-
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
-        Popup.GetComponent<UIPanel>().sortingOrder = 22;
-        Popup.name = "NoticeUnlockChallenge";
-
-        if (SceneManager.GetActiveScene().name == "GameScene")
-            GameEngine.loadedObjects.Add(Popup);
-        else
-            Global.loadedObjects.Add(Popup);
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-		Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
-        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][108];
-
-		EventDelegate.Add(Info.btn_Yes.onClick, () => {
-			ExitButton(Info.btn_Yes.transform);
-			ViewStory(Global.selectedChapter - 1);
-			Info.btn_Yes.enabled = false;
-		});
-    }
-
-    public void NoticeLoginGameCenter()
-    {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
-        PopupInformation Info = Popup.GetComponent<PopupInformation>();
-
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
-
-        if (SceneManager.GetActiveScene().name == "GameScene")
-            GameEngine.loadedObjects.Add(Popup);
-        else
-            Global.loadedObjects.Add(Popup);
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
-        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][109];
-
-        EventDelegate.Add(Info.btn_Yes.onClick, () => ExitButton(Info.btn_Yes.transform));
-    }
-
-    public void NoticeNameLength()
-    {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
-        PopupInformation Info = Popup.GetComponent<PopupInformation>();
-
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
-
-        if (SceneManager.GetActiveScene().name == "GameScene")
-            GameEngine.loadedObjects.Add(Popup);
-        else
-            Global.loadedObjects.Add(Popup);
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
-        Popup.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[19][111];
-
-        EventDelegate.Add(Info.btn_Yes.onClick, () => ExitButton(Info.btn_Yes.transform));
-    }
-
-    public void NoticeRestoreAccount()
-    {
-        GameObject Popup = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/LinkAccountPopup"));
-        PopupInformation Info = Popup.GetComponent<PopupInformation>();
-
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
-
-        if (SceneManager.GetActiveScene().name == "GameScene")
-            GameEngine.loadedObjects.Add(Popup);
-        else
-            Global.loadedObjects.Add(Popup);
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.LinkAccount_txt_Description_1.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.LinkAccount_txt_Description_2.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.LinkAccount_txt_Yes.bitmapFont = Global.Fonts[Global.Language - 1];
-        Info.LinkAccount_txt_No.bitmapFont = Global.Fonts[Global.Language - 1];
-
-        Popup.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
-        Info.LinkAccount_txt_Description_1.text = Global.Strings[0][110];
-        Info.LinkAccount_txt_Description_2.gameObject.SetActive(false);
-        Info.LinkAccount_txt_Yes.text = Global.Strings[0][5];
-        Info.LinkAccount_txt_No.text = Global.Strings[0][6];
-
-        EventDelegate.Add(Info.LinkAccount_btn_Yes.onClick, () => {
-            Global.pNetwork.CHANGE_PLAYER_DATA(true);
-            Global.bCreated = false;
-            MainSound.bCreated = false;
-            PrologueSound.bCreated = false;
-            Global.bLoaded = false;
-            Destroy(GameObject.Find("GameObject"));
-            Destroy(GameObject.Find("PrologueSound"));
-            Destroy(GameObject.Find("MainSound"));
-            SceneManager.LoadScene("PreLoad");
-        });
-        EventDelegate.Add(Info.LinkAccount_btn_No.onClick, () => ExitButton(Info.btn_No.transform));
-    }
-
-    public void CopyURL()
-    {
-        UniClipboard.SetText(ShareURL.text);
-    }
-
-    public void ShareCustomMap(GameObject pressed)
-    {
-        string ShareText = Global.Strings[19][110] + " " + ShareURL.text;
-
-        checkNetwork.CheckNetwork();
-
-        if (Global.bConnectNetwork)
-        {
-            switch (pressed.gameObject.name)
-            {
-                case "btn_ShareFacebook":
-                    SPShareUtility.FacebookShare(ShareText);
-                    break;
-                case "btn_ShareTwitter":
-                    SPShareUtility.TwitterShare(ShareText);
-                    break;
-                case "btn_ShareInstagram":
-                    Singleton<SPInstagram>.Instance.Share((Texture2D)null, ShareText);
-                    break;
-                case "btn_ShareEtc":
-                    SPShareUtility.ShareMedia("Share Your Level!", ShareText);
-                    break;
-            }
-        }
-        else
-            DisconnectNetwork();
-    }
-
-    public void OnChangeName(UIInput input, UILabel name)
-    {
-        name.text = input.value;
-    }
-
-    public void RemoveBannerAD()
+    public void ClosePopup()
     {
         if (SceneManager.GetActiveScene().name == "GameScene")
         {
-            if (GameEngine.loadedObjects[GameEngine.loadedObjects.Count - 1].name == "NoticePopup(Clone)")
-            {
-                TweenAlpha Tween = GameEngine.loadedObjects[GameEngine.loadedObjects.Count - 1].GetComponent<TweenAlpha>();
+            GameEngine.loadedObjects[GameEngine.loadedObjects.Count - 1].SetActive(false);
+            GameEngine.loadedObjects.RemoveAt(GameEngine.loadedObjects.Count - 1);
 
-                Destroy(GameEngine.loadedObjects[GameEngine.loadedObjects.Count - 1].gameObject, 0.2f);
-
-                Tween.from = 1.0f;
-                Tween.to = 0.0f;
-                Tween.duration = 0.2f;
-                Tween.ResetToBeginning();
-                Tween.enabled = true;
-
-                GameEngine.loadedObjects.RemoveAt(GameEngine.loadedObjects.Count - 1);
-            }
         }
         else
         {
-            TweenAlpha Tween = Global.loadedObjects[Global.loadedObjects.Count - 1].GetComponent<TweenAlpha>();
-
-            Destroy(Global.loadedObjects[Global.loadedObjects.Count - 1].gameObject, 0.2f);
-
-            Tween.from = 1.0f;
-            Tween.to = 0.0f;
-            Tween.duration = 0.2f;
-            Tween.ResetToBeginning();
-            Tween.enabled = true;
-
+            Global.loadedObjects[Global.loadedObjects.Count - 1].SetActive(false);
             Global.loadedObjects.RemoveAt(Global.loadedObjects.Count - 1);
         }
 
-        if (GameObject.Find("ShopPopup(Clone)") != null)
-        {
-            if (GameObject.Find("ShopPopup(Clone)").activeInHierarchy)
-            {
-                PopupInformation Info = GameObject.Find("ShopPopup(Clone)").GetComponent<PopupInformation>();
-                
-                SpecialTab(Info);
-            }
-        }
-        else
-            Shop(0);
-
-        Global.FirebaseLog("RemoveBannerAD", "Clicked");
     }
 
-    public void BuySkin(int SkinNum)
+    public void ExitVersionCheck(Transform pressed)
     {
-        if (Global.isSFX)
-            Global.SFX.PlayOneShot(SoundManager.audioResource[(int)AudioKind.TapButton]);
+        Time.timeScale = 1.0f;
+        ExitButton(pressed);
+    }
 
-        GameObject Popup = Instantiate(Resources.Load("Prefabs/Popups/GetSkin")) as GameObject;
-        GetSkinPopup Info = Popup.GetComponent<GetSkinPopup>();
 
-        Popup.transform.SetParent(UI_Camera);
-        Popup.transform.localPosition = new Vector3(0, 0, 0);
-        Popup.transform.localScale = new Vector3(1, 1, 1);
 
-        Global.loadedObjects.Add(Popup);
+    public void ExitPopup()
+    {
+        if (PlayerPrefs.GetInt("exit", 0) > 0)
+        {
+            GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/ExitPopup"));
+            PopupInformation Info = pop.GetComponent<PopupInformation>();
+            pop.transform.SetParent(UI_Camera);
+            pop.transform.localPosition = new Vector3(0, 0, 0);
+            pop.transform.localScale = new Vector3(1, 1, 1);
 
-		Info.txt_Title.bitmapFont = Global.Fonts[Global.Language - 1];
-		Info.txt_Title.text = Global.Strings[0][7];
+            Global.loadedObjects.Add(pop);
 
-		Info.txt_Descript.bitmapFont = Global.Fonts[Global.Language - 1];
-		Info.txt_Descript.text = Global.Strings[18][SkinNum + 1] + " " + Global.Strings[0][96];
+            Info.Exit_Ads.SetActive(false);
+            pop.transform.FindChild("txt_Description").transform.localPosition = new Vector3(0, 65, 0);
 
-        Info.Fox[SkinNum - 1].SetActive(true);
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][8];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][9];
 
-		EventDelegate.Add(Info.btn_Yes.onClick, () => 
+            Info.btn_Yes.gameObject.SetActive(true);
+            EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+            {
+                QuitGame();
+            });
+            EventDelegate.Add(Info.btn_No.onClick, delegate ()
+            {
+                ExitButton(Info.btn_No.transform);
+            });
+        }
+        else
+        {
+            Debug.Log("####################OnReturnButtonClicked");
+
+            using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            {
+                jc.CallStatic("onReturnButtonClicked");
+            }
+        }
+    }
+
+    public void PromotionLink(GameObject pressed)
+    {
+        if (pressed.name == "btn_Promotion_1")
+        {
+            Global.FirebaseLog("Promotion_1", "", "");
+            Application.OpenURL("https://play.google.com/store/apps/details?id=com.examplestudio.promoone");
+        }
+        else if (pressed.name == "btn_Promotion_2")
+        {
+            Global.FirebaseLog("Promotion_2", "", "");
+            Application.OpenURL("https://play.google.com/store/apps/details?id=com.examplestudio.promotwo");
+        }
+    }
+
+	public void CheckPermission()
+	{
+		GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/PermissionNotice"));
+		PopupInformation Info = pop.GetComponent<PopupInformation>();
+		pop.transform.SetParent(UI_Camera);
+		pop.transform.localPosition = new Vector3(0, 0, 0);
+		pop.transform.localScale = new Vector3(1, 1, 1);
+		if (SceneManager.GetActiveScene().name == "GameScene")
+			GameEngine.loadedObjects.Add(pop);
+		else
+			Global.loadedObjects.Add(pop);
+		
+		pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+		pop.transform.FindChild("txt_Description_1").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+		pop.transform.FindChild("txt_Description_2").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+		pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][54];
+		pop.transform.FindChild("txt_Description_1").GetComponent<UILabel>().text = Global.Strings[0][55];
+		pop.transform.FindChild("txt_Description_2").GetComponent<UILabel>().text = Global.Strings[0][56];
+
+		Info.btn_Yes.gameObject.SetActive(true);
+		EventDelegate.Add(Info.btn_Yes.onClick, delegate()
 		{
+            GameObject.Find("PreLoad").GetComponent<StartPreLoad>().CheckAndroidPermissions();
+		});
+		EventDelegate.Add(Info.btn_Yes.onClick, delegate()
+		{
+			ExitButton(Info.btn_No.transform);
+		});
+
+		Global.pTP_ADMOB.HideBanner();
+	}
+
+    public void ThanksToDonation()
+    {
+        if(Global.isSFX)
+            Global.SFX.PlayOneShot(SoundManager.audioResource[60]);
+        
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[19][108];
+        
+        Info.btn_Yes.gameObject.SetActive(true);
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
+            ExitButton(Info.btn_Yes.transform);
+        });
+
+    }
+
+    
+
+
+    public void NoticePopup(GameObject pressed)
+    {
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+
+        if (pressed.gameObject.name == "btn_MapEditor")
+        {
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][10];
+        }
+        else if (pressed.gameObject.name == "btn_WatchAD")
+        {
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][24];
+        }else if(pressed.gameObject.name == "btn_Languae")
+        {
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][26];
+        }else if(pressed.gameObject.name == "btn_NextStage")
+        {
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][39];
+        }else if(pressed.gameObject.name == "btn_Challenge")
+        {
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][58];
+        }else if(pressed.gameObject.name == "btn_Help")
+        {
+            pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][81];
+            pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][82];
+
+        }
+
+        Info.btn_Yes.gameObject.SetActive(true);
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
             ExitButton(Info.btn_Yes.transform);
         });
     }
+
+    public void UpdateSoonPopup()
+    {
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][39];
+
+        Info.btn_Yes.gameObject.SetActive(true);
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
+            ExitButton(Info.btn_Yes.transform);
+        });
+    }
+
+
+
+    public void UpdateChapter()
+    {
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        pop.transform.FindChild("txt_Description").transform.localPosition = new Vector3(0, 180, 0);
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.txt_ViewStory.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.txt_StoryDescription.bitmapFont = Global.Fonts[Global.Language - 1];
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        pop.transform.FindChild("txt_Description").gameObject.SetActive(false);
+
+        Info.txt_StoryDescription.text = Global.Strings[19][68];
+        Info.txt_ViewStory.text = Global.Strings[19][69];
+        Info.Story.SetActive(true);
+        Info.btn_Yes.gameObject.SetActive(true);
+        EventDelegate.Add(Info.btn_ViewStory.onClick, delegate ()
+        {
+            ViewStory(5);
+
+        });
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
+            ExitButton(Info.btn_Yes.transform);
+        });
+    }
+
+
+
+
+
+    
+
+
+    public void LackStaminaPopup()
+    {
+
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/LackStamina"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        
+        Info.LackStamina_Title.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Description_1.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Description_2.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Timer.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Text_Share.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Text_Like.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Text_Shop.bitmapFont = Global.Fonts[Global.Language - 1];
+        Info.LackStamina_Text_AD.bitmapFont = Global.Fonts[Global.Language - 1];
+        
+        Info.LackStamina_btn_ShopInfinity.transform.FindChild("txt_GoShop").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+
+        Info.LackStamina_Title.text = Global.Strings[0][62];
+        Info.LackStamina_Description_1.text = Global.Strings[0][63];
+        Info.LackStamina_Description_2.text = Global.Strings[0][64];
+        Info.LackStamina_Text_Share.text = Global.Strings[0][65];
+        Info.LackStamina_Text_Like.text = Global.Strings[0][66];
+        Info.LackStamina_Text_Shop.text = Global.Strings[0][32];
+        Info.LackStamina_Text_AD.text = Global.Strings[19][16];
+        Info.LackStamina_btn_ShopInfinity.transform.FindChild("txt_GoShop").GetComponent<UILabel>().text = Global.Strings[0][68];
+
+        if (Data.pData.CheckShared())
+        {
+            Info.LackStamina_btn_Share.gameObject.SetActive(false);
+            Info.Lackstamina_Grid.enabled = true;
+        }
+        if (Data.pData.CheckLiked())
+        {
+            Info.LackStamina_btn_Like.gameObject.SetActive(false);
+            Info.Lackstamina_Grid.enabled = true;
+        }
+
+        Global.FirebaseLog("NoStamina", "Popup_Enter", "");
+        EventDelegate.Add(Info.LackStamina_btn_Share.onClick, delegate ()
+        {
+            SPShareUtility.ShareMedia("Share Stellar Fox!", Global.Strings[8][Global.Language]);
+
+            if (!Data.pData.CheckShared())
+                StartCoroutine(ShareReward());
+
+            Info.LackStamina_btn_Share.gameObject.SetActive(false);
+            Info.Lackstamina_Grid.enabled = true;
+
+            Global.FirebaseLog("NoStamina", "Share", "");
+        });
+        EventDelegate.Add(Info.LackStamina_btn_Like.onClick, delegate ()
+        {
+            Facebook(Info);
+            Info.LackStamina_btn_Like.gameObject.SetActive(false);
+            Info.Lackstamina_Grid.enabled = true;
+
+            Global.FirebaseLog("NoStamina", "Like_Facebook", "");
+
+        });
+        EventDelegate.Add(Info.LackStamina_btn_ShopInfinity.onClick, delegate ()
+        {
+            Shop(0);
+            Global.FirebaseLog("NoStamina", "EnterShop_Event", "");
+
+        });
+        EventDelegate.Add(Info.LackStamina_btn_Shop.onClick, delegate ()
+        {
+            Shop(2);
+            Global.FirebaseLog("NoStamina", "EnterShop_Common", "");
+        });
+        EventDelegate.Add(Info.LackStamina_btn_AD.onClick, delegate ()
+        {
+            WatchAdtoStamina(Info.LackStamina_btn_AD.gameObject);
+            Global.FirebaseLog("NoStamina", "ViewStaminaAD", "");
+        });
+        EventDelegate.Add(Info.btn_No.onClick, delegate ()
+        {
+            ExitButton(Info.btn_No.transform);
+        });
+    }
+
+    public void NewVersionNoticePopup()
+    {
+    }
+
+   
+    public void NotLoadedShop()
+    {
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][78];
+
+        Info.btn_Yes.gameObject.SetActive(true);
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
+            ExitButton(Info.btn_Yes.transform);
+        });
+    }
+
+	public void ChapterRewardPopup(int type)
+	{
+        if(Global.isSFX)
+            Global.SFX.PlayOneShot(SoundManager.audioResource[60]);
+        
+		GameObject go =Instantiate(Resources.Load<GameObject>("Prefabs/Popups/ChapterReward"));
+		ChapterRewardPopup popup = go.GetComponent<ChapterRewardPopup>();
+		go.transform.SetParent (UI_Camera);
+		go.transform.localPosition = new Vector3 (0, 0, 0);
+		go.transform.localScale = new Vector3 (1, 1, 1);
+        popup.Type = type;
+		if (SceneManager.GetActiveScene ().name == "GameScene")
+			GameEngine.loadedObjects.Add (go);
+		else
+			Global.loadedObjects.Add (go);
+
+	}
+    public void DailyChapterRewardPopup(int type)
+    {
+        if (Global.isSFX)
+            Global.SFX.PlayOneShot(SoundManager.audioResource[60]);
+
+        GameObject go = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/DailyChallengeReward"));
+        ChapterRewardPopup popup = go.GetComponent<ChapterRewardPopup>();
+        go.transform.SetParent(UI_Camera);
+        go.transform.localPosition = new Vector3(0, 0, 0);
+        go.transform.localScale = new Vector3(1, 1, 1);
+        popup.Type = type;
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(go);
+        else
+            Global.loadedObjects.Add(go);
+
+    }
+    public void DisconnectNetwork()
+    {
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[0][25];
+
+        Info.btn_Yes.gameObject.SetActive(true);
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
+            ExitButton(Info.btn_Yes.transform);
+        });
+    }
+
+    public void ADNotLoaded()
+    {
+        GameObject pop = Instantiate(Resources.Load<GameObject>("Prefabs/Popups/NoticePopup"));
+        PopupInformation Info = pop.GetComponent<PopupInformation>();
+        pop.transform.SetParent(UI_Camera);
+        pop.transform.localPosition = new Vector3(0, 0, 0);
+        pop.transform.localScale = new Vector3(1, 1, 1);
+
+        if (SceneManager.GetActiveScene().name == "GameScene")
+            GameEngine.loadedObjects.Add(pop);
+        else
+            Global.loadedObjects.Add(pop);
+
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().bitmapFont = Global.Fonts[Global.Language - 1];
+        pop.transform.FindChild("txt_PopupTitle").GetComponent<UILabel>().text = Global.Strings[0][7];
+        pop.transform.FindChild("txt_Description").GetComponent<UILabel>().text = Global.Strings[7][11];
+
+        EventDelegate.Add(Info.btn_Yes.onClick, delegate ()
+        {
+            ExitButton(Info.btn_Yes.transform);
+        });
+
+    }
+        
 
 }

@@ -417,9 +417,9 @@ public partial class PopupManager : MonoBehaviour
         EventDelegate.Add(Info.ChangeCountry.onClick, () => { Global.pNetwork.CHANGE_PLAYER_DATA(true); ;});//국가 변경하기
         EventDelegate.Add(Info.Setting_btn_SetUserName.onClick, () => { Setting_UserName(Info); });
         EventDelegate.Add(Info.UserName.onSubmit, () => { Global.G_UserName = Info.UserName.value; PlayerPrefs.SetString("UserName", Global.G_UserName); Setting_UserName(Info); });
-        EventDelegate.Add(Info.Setting_btn_Languages[0].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[0], Info, 0); }));
-        EventDelegate.Add(Info.Setting_btn_Languages[1].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[1], Info, 1); }));
-        EventDelegate.Add(Info.Setting_btn_Languages[2].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[2], Info, 2); }));
+        EventDelegate.Add(Info.Setting_btn_Languages[0].onClick, () => { SelectLanguage(Info.Setting_btn_Languages[0], Info, 0); });
+        EventDelegate.Add(Info.Setting_btn_Languages[1].onClick, () => { SelectLanguage(Info.Setting_btn_Languages[1], Info, 1); });
+        EventDelegate.Add(Info.Setting_btn_Languages[2].onClick, () => { SelectLanguage(Info.Setting_btn_Languages[2], Info, 2); });
 
         if (Application.platform == RuntimePlatform.IPhonePlayer)
         {
@@ -496,7 +496,7 @@ public partial class PopupManager : MonoBehaviour
         Data.pData.SetLanguage(languageNum + 1);
         Global.Language = languageNum + 1;
 
-        if (Global.Language == 1)
+        if (Global.Language == (int)Global.LanguageType.Korean)
         {
             if (Global.FontKOR == null)
                 Global.FontKOR = Resources.Load("Prefabs/Font/Font_Kor_Sin") as Font;
@@ -573,7 +573,7 @@ public partial class PopupManager : MonoBehaviour
             Global.Fonts[3].glyphs[89].advance = 110;
             Global.Fonts[3].glyphs[90].advance = 110;
         }
-        else if (Global.Language == 2)
+        else if (Global.Language == (int)Global.LanguageType.English)
         {
             if (Global.FontENG == null)
                 Global.FontENG = Resources.Load("Prefabs/Font/Font_Eng_Din") as Font;
@@ -650,7 +650,7 @@ public partial class PopupManager : MonoBehaviour
             Global.Fonts[3].glyphs[89].advance = 45;
             Global.Fonts[3].glyphs[90].advance = 45;
         }
-        else if (Global.Language == 3)
+        else if (Global.Language == (int)Global.LanguageType.Japanese)
         {
             if (Global.FontJPN == null)
                 Global.FontJPN = Resources.Load("Prefabs/Font/Font_Jap_Nel") as Font;
