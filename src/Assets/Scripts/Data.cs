@@ -305,8 +305,7 @@ public class Data
     {
         if (Global.bLoaded)
         {
-            long tick;
-            tick = System.DateTime.Now.Ticks;
+            long tick = System.DateTime.Now.Ticks;
 
             long deltaTime = tick - timeSinceLastSave;
 
@@ -339,9 +338,8 @@ public class Data
             bStaminaFull = false;
 
             //update stamina
-            long tick;
-            tick = DateTime.Now.Ticks - pData.GetStaminaUpdateTime();
-            int num = Math.Min((int)(tick / staminaUpdateTime), 5 - pData.GetStamina());
+            long tick = DateTime.Now.Ticks - pData.GetStaminaUpdateTime();
+            int num = Math.Min((int)(tick / staminaUpdateTime), staminaMax - pData.GetStamina());
 
             if (num > 0)
             {
@@ -367,10 +365,7 @@ public class Data
         if (timeSinceLastSave == 0)
             timeSinceLastSave = DateTime.Now.Ticks;
 
-        long nCurrent;
-        nCurrent = DateTime.Now.Ticks - timeSinceLastSave;
-
-        if (nCurrent >= TimeSpan.TicksPerHour * 3) //set 3h
+        if (DateTime.Now.Ticks - timeSinceLastSave >= TimeSpan.TicksPerHour * 3) //set 3h
         {
             SceneManager.LoadScene("Main");
         }
@@ -382,10 +377,7 @@ public class Data
         if (timeSinceLastSave == 0)
             timeSinceLastSave = DateTime.Now.Ticks;
 
-        long nCurrent;
-        nCurrent = DateTime.Now.Ticks - timeSinceLastSave;
-
-        if (nCurrent >= TimeSpan.TicksPerSecond) //set tick seconds
+        if (DateTime.Now.Ticks - timeSinceLastSave >= TimeSpan.TicksPerSecond) //set tick seconds
         {
             if (SceneManager.GetActiveScene().name == "GameScene")
             {
@@ -411,7 +403,7 @@ public class Data
         {
             int remainStamina = staminaMax - stamina - 1;
 
-            long TicksforNextStamina = (long)remainStamina * staminaUpdateTime + staminaCooltime;
+            long TicksforNextStamina = remainStamina * staminaUpdateTime + staminaCooltime;
 
             if (TicksforNextStamina > 0)
             {
@@ -427,19 +419,19 @@ public class Data
 
         if (DateTime.Now.Hour < 18)
         {
-            long time4AM = DateTime.Today.Ticks + 18 * TimeSpan.TicksPerHour;
-            NotificationHelper.SendWithAppIcon(TimeSpan.FromTicks(time4AM - DateTime.Now.Ticks),
+            long time6PM = DateTime.Today.Ticks + 18 * TimeSpan.TicksPerHour;
+            NotificationHelper.SendWithAppIcon(TimeSpan.FromTicks(time6PM - DateTime.Now.Ticks),
                             Global.Strings[0][99], Global.Strings[0][102], new Color(0, 0.6f, 1), NotificationIcon.Star);
         }
         else
         {
             long currentTime = DateTime.Today.Ticks;
 
-            long time4AM = 18 * TimeSpan.TicksPerHour;
+            long time6PM = 18 * TimeSpan.TicksPerHour;
 
-            long nMilSec = TimeSpan.TicksPerDay - (DateTime.Now.Ticks - currentTime) + time4AM;
+            long nTicks = TimeSpan.TicksPerDay - (DateTime.Now.Ticks - currentTime) + time6PM;
 
-            NotificationHelper.SendWithAppIcon(TimeSpan.FromTicks(nMilSec), Global.Strings[0][99], Global.Strings[0][102], new Color(0, 0.6f, 1), NotificationIcon.Star);
+            NotificationHelper.SendWithAppIcon(TimeSpan.FromTicks(nTicks), Global.Strings[0][99], Global.Strings[0][102], new Color(0, 0.6f, 1), NotificationIcon.Star);
         }
 
         //3일동안
