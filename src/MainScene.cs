@@ -798,7 +798,7 @@ public class MainScene : MonoBehaviour
                 {
                     staminas[n].color = new Color(1, 1, 1, 1);
                     staminas[n].transform.FindChild("Glow").gameObject.SetActive(true);
-                    GameObject effect = Instantiate(chargeStaminaEffect) as GameObject;
+                    GameObject effect = Instantiate(chargeStaminaEffect);
                     effect.transform.SetParent(staminas[n].transform);
                     effect.transform.localPosition = new Vector3(-5.5f, -8.5f, 0);
                     effect.transform.localScale = new Vector3(1, 1, 1);

@@ -26,7 +26,7 @@ public class StartPreLoad : MonoBehaviour
 		Global.rNetwork.CheckNetwork ();
 		if(!Global.bConnectNetwork)
 		{
-			GameObject popup = (GameObject)Instantiate (Resources.Load<GameObject> ("Prefabs/Popups/NoticePopup"));
+			GameObject popup = Instantiate (Resources.Load<GameObject> ("Prefabs/Popups/NoticePopup"));
 			PopupInformation popupinfo = popup.GetComponent<PopupInformation> ();
 			popup.transform.parent = UI_Camera;
 			popup.transform.localPosition = new Vector3 (0, 0);
@@ -104,12 +104,11 @@ public class StartPreLoad : MonoBehaviour
 	{
 		if(count % time == 0)
 		{
-			int a;
-			a = count / time;
-			if(a < SoundManager.total)
+			int index = count / time;
+			if(index < SoundManager.total)
 			{
-				StartCoroutine(SoundManager.IterativeAudioLoad(a));
-				if (a == SoundManager.total - 1)
+				StartCoroutine(SoundManager.IterativeAudioLoad(index));
+				if (index == SoundManager.total - 1)
 				{
 					return true;
 				}

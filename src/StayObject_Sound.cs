@@ -9,7 +9,7 @@ public class StayObject_Sound : MonoBehaviour {
 	void OnEnable(){
 		if(!Global.bPreviewMap)
 		{
-			if(Global.nMode == Global.Mode.Story || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play || Global.nMode == Global.Mode.CustomMap_Play)
+			if(Global.nMode == Global.Mode.Story || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
 			{
 				audioSource = GameEngine.audiosource;
 				audioSource.Stop ();
@@ -20,8 +20,7 @@ public class StayObject_Sound : MonoBehaviour {
 	void OnTriggerEnter2D(Collider2D col){
 		if(Global.isSFX && GameEngine.bGameStart)
 		{
-			string[] name;
-			name = col.gameObject.name.Split ('_');
+			string[] name = col.gameObject.name.Split ('_');
 			if (name [0] == "Player(Clone)" || col.gameObject.layer == 8)
 			{
 				audioSource.clip = clip;
@@ -35,8 +34,7 @@ public class StayObject_Sound : MonoBehaviour {
 	void OnCollisionEnter2D(Collision2D col){
 		if(Global.isSFX && GameEngine.bGameStart)
 		{
-		string[] name;
-		name = col.gameObject.name.Split('_');
+		string[] name = col.gameObject.name.Split('_');
 		if(name[0] == "Player(Clone)" || col.gameObject.layer == 8)
 		{
 			audioSource.clip = clip;
@@ -50,8 +48,7 @@ public class StayObject_Sound : MonoBehaviour {
 	void OnCollisionExit2D(Collision2D col){
 		if(Global.isSFX && GameEngine.bGameStart)
 		{
-			string[] name;
-			name = col.gameObject.name.Split ('_');
+			string[] name = col.gameObject.name.Split ('_');
 			if (name [0] == "Player(Clone)" || col.gameObject.layer == 8)
 			{
 				audioSource.loop = false;
@@ -62,8 +59,7 @@ public class StayObject_Sound : MonoBehaviour {
 	void OnTriggerExit2D(Collider2D col){
 		if(Global.isSFX && GameEngine.bGameStart)
 		{
-			string[] name;
-			name = col.gameObject.name.Split ('_');
+			string[] name = col.gameObject.name.Split ('_');
 			if (name [0] == "Player(Clone)" || col.gameObject.layer == 8)
 			{
 				audioSource.loop = false;

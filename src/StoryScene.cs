@@ -80,7 +80,7 @@ public class StoryScene : MonoBehaviour {
 		
 		if(Global.bViewStoryGameScene)
 		{
-			if ((int)Global.LevelType == 0)
+			if (Global.LevelType == 0)
 			{
 				Global.activeLevel.nTerrain = Global.selectedChapter - 1;
 			}

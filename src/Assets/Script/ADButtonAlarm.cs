@@ -24,10 +24,10 @@ public class ADButtonAlarm : MonoBehaviour {
 					else if (Data.GetRewardCap () <= 0)
 						Alarm.SetActive (false);
 				}else if(!Data.pData.IsInfStamina () && !Data.pData.IsPermInfStamina ()){
-					if (Data.GetRewardCap () > 0 || Data.pData.GetStamina () < 5) {
+					if (Data.GetRewardCap () > 0 || Data.pData.GetStamina () < Data.staminaMax) {
 						Alarm.SetActive (true);
 					}
-					else if (Data.GetRewardCap () <= 0 && Data.pData.GetStamina () >= 5)
+					else if (Data.GetRewardCap () <= 0 && Data.pData.GetStamina () >= Data.staminaMax)
 						Alarm.SetActive (false);
 				}
 			}

@@ -23,8 +23,6 @@ public class DailyRewardCheck : MonoBehaviour
         Title.text = Global.Strings[0][92];
         Description.text = Global.Strings[0][93] + " " + Global.Strings[18][2] + " " + Global.Strings[0][94];
 
-        Data.pData.getCurrentRewardCount(Data.nDailyRewardNum);
-
         DailyCheck();
     }
 

@@ -141,9 +141,7 @@ public class ThirdParty_GPS : MonoBehaviour
 	// GPGS 아이디 가져오기
 	public string Get_GPGS_ID()
 	{
-		string ret = ((PlayGamesPlatform)Social.Active).GetUserId();
-
-		return ret;
+		return ((PlayGamesPlatform)Social.Active).GetUserId();
 	}
 
 	// 리더보드 보내기

@@ -25,7 +25,7 @@ public class ShopInformationUpdate : MonoBehaviour
 			gem.text = Data.pData.GetCash ().ToString ();
 		}
 		if (solution != null) {
-			solution.text = Data.pData.GetItemCount (0).ToString ();
+			solution.text = Data.pData.GetItemCount (Items.Hint).ToString ();
 		}
 		if (stamina != null) {
 			if (Data.pData.IsPermInfStamina () || Data.pData.IsInfStamina ()) {
