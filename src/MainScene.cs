@@ -644,7 +644,7 @@ public class MainScene : MonoBehaviour
         Vector3 pos = Camera.main.ScreenToWorldPoint(pressed.transform.position);
         Vector2 res = Camera.main.ScreenToWorldPoint(new Vector2(Screen.width, Screen.height));
         
-        Global.nMode = Global.Mode.Game;
+        Global.nMode = Global.Mode.Normal;
 
         if (pos.x <= -(res.x + 0.1f) || pos.x >= -(res.x - 0.1f))
         {

@@ -9,7 +9,7 @@ public class StayObject_Sound : MonoBehaviour {
 	void OnEnable(){
 		if(!Global.bPreviewMap)
 		{
-			if(Global.nMode == Global.Mode.Story || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
+			if(Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
 			{
 				audioSource = GameEngine.audiosource;
 				audioSource.Stop ();

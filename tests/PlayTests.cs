@@ -395,7 +395,7 @@ namespace StellarFox.Tests
             engine.Exit();
             Assert.True(Engine.RunUntil(() => Engine.ActiveScene != "GameScene", 120));
             Assert.Equal("LevelSelect", Engine.ActiveScene);
-            Assert.Equal(Global.Mode.Game, Global.nMode);
+            Assert.Equal(Global.Mode.Normal, Global.nMode);
             Assert.Equal(1, Time.timeScale);
             Assert.Empty(Engine.Exceptions);
         }

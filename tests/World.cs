@@ -53,7 +53,7 @@ namespace StellarFox.Tests
         /// opens GameScene.</summary>
         protected static void Choose(int chapter, int level, Assets.Scripts.Level_EX layout = null)
         {
-            Global.nMode = Global.Mode.Game;
+            Global.nMode = Global.Mode.Normal;
             Global.LevelType = 0;
             Global.selectedChapter = chapter;
             Global.selectedLevel = level;

@@ -43,7 +43,7 @@ public class Tutorial : MonoBehaviour
 
 	void Start () 
 	{
-		if(Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera)
+		if(Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera)
 		{
 			engine = GameObject.Find("GameEngine").GetComponent<GameEngine>();
 
@@ -91,7 +91,7 @@ public class Tutorial : MonoBehaviour
 	
 	public void StartTutorial()
 	{
-		if(Global.nMode == Global.Mode.Game && Global.LevelType == 0 && GameEngine.bTutorial)
+		if(Global.nMode == Global.Mode.Normal && Global.LevelType == 0 && GameEngine.bTutorial)
 		{
 			if (!bAnimationTuto)
 			{

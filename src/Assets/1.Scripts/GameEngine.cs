@@ -133,9 +133,9 @@ public partial class GameEngine : MonoBehaviour
             {
                 if ((Global.LevelType == 0 && Global.selectedChapter == 1 && Global.selectedLevel < 7) || PopupManager.bViewStaminaAD || Global.nMode == Global.Mode.MapEditor_Play)
                 {
-                    if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera)
+                    if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera)
                     {
-                        Global.nMode = Global.Mode.Game;
+                        Global.nMode = Global.Mode.Normal;
                         SceneManager.LoadScene("LevelSelect");
                     }
                     else if (Global.nMode == Global.Mode.CustomMap_Play)
@@ -166,11 +166,11 @@ public partial class GameEngine : MonoBehaviour
                     Global.pTP_ADMOB.ShowIntervalAD();
                 }
 
-                if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.CustomMap_Play)
+                if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.CustomMap_Play)
                 {
-                    if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera)
+                    if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera)
                     {
-                        Global.nMode = Global.Mode.Game;
+                        Global.nMode = Global.Mode.Normal;
                     }
                     else
                     {
@@ -185,11 +185,11 @@ public partial class GameEngine : MonoBehaviour
                 }
             }
         }
-        else if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.CustomMap_Play)
+        else if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.CustomMap_Play)
         {
-            if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera)
+            if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera)
             {
-                Global.nMode = Global.Mode.Game;
+                Global.nMode = Global.Mode.Normal;
             }
             else
             {
@@ -218,7 +218,7 @@ public partial class GameEngine : MonoBehaviour
 
     IEnumerator ResultStarAnimation()
     {
-        if (Global.nMode == Global.Mode.Game)
+        if (Global.nMode == Global.Mode.Normal)
         {
             yield return new WaitForSeconds(0.6f);
 

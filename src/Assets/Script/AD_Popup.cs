@@ -54,9 +54,9 @@ public class AD_Popup : MonoBehaviour {
 
 	public void Exit(){
 		if (Global.nADNextScene == 0) {
-			if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.CustomMap_Play) {
+			if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.CustomMap_Play) {
 				if(Global.nMode == Global.Mode.CustomMap_Play) Global.nMode = Global.Mode.CustomMap_Play;
-				else if(Global.nMode == Global.Mode.Game) Global.nMode = Global.Mode.Game;
+				else if(Global.nMode == Global.Mode.Normal) Global.nMode = Global.Mode.Normal;
 
 				SceneManager.LoadScene ("LevelSelect");
 			}else{

@@ -6,7 +6,7 @@ public class BGMPlayer : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play) {
+		if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play) {
 			bgm = GameObject.Find ("StageBGM").GetComponent<AudioSource> ();
 
 			switch (gameObject.name) {

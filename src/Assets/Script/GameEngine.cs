@@ -215,7 +215,7 @@ public partial class GameEngine : MonoBehaviour
     {
       fade.color = new Color(0, 0, 0, 0);
 
-      if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
+      if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
         Update_Game();
       else if (Global.nMode == Global.Mode.Game_Camera || Global.nMode == Global.Mode.MapEditor_Play_Camera)
         Update_Camera();

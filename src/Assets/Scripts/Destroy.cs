@@ -31,7 +31,7 @@ public class Destroy : MonoBehaviour
         if (Global.bPreviewMap)
             return;
 
-        if (Global.nMode == Global.Mode.PlayerMode)
+        if (Global.nMode == Global.Mode.Normal)
         {
             audiosource = GameObject.Find("GameEngine").GetComponent<AudioSource>();
         }

@@ -11,7 +11,7 @@ public class EnvironEffect : MonoBehaviour {
 
         if(Global.bResolutionMode != 2)
         {
-            if (Global.nMode == Global.Mode.GameScene || Global.nMode == Global.Mode.CustomMap_Play || Global.nMode == Global.Mode.MapEditor_Play)
+            if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.CustomMap_Play || Global.nMode == Global.Mode.MapEditor_Play)
             {
 
                 if(BackgroundEffects.isWeather)
@@ -25,7 +25,7 @@ public class EnvironEffect : MonoBehaviour {
     private void OnTriggerEnter2D(Collider2D col)
     {
         string[] tag = col.gameObject.name.Split('_');
-        if (Global.nMode == Global.Mode.GameScene || Global.nMode == Global.Mode.CustomMap_Play || Global.nMode == Global.Mode.MapEditor_Play)
+        if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.CustomMap_Play || Global.nMode == Global.Mode.MapEditor_Play)
         {
             if (GameEngine.bGameStart == true)
             {

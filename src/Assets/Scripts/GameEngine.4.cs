@@ -113,7 +113,7 @@ public partial class GameEngine : MonoBehaviour
         HintAD_txt.text = Global.Strings[19][91];
         txt_Loading.text = Global.Strings[0][34];
 
-        if (Global.nMode == Global.Mode.Adventure)
+        if (Global.nMode == Global.Mode.Normal)
         {
             CustomInfo.SetActive(false);
             AdventureInfo.SetActive(true);
@@ -310,7 +310,7 @@ public partial class GameEngine : MonoBehaviour
 
     public void FadeoutTitle(GameObject pressed)
     {
-        if (Global.nMode == Global.Mode.Adventure)
+        if (Global.nMode == Global.Mode.Normal)
         {
             bDraw = false;
             if (bTutorial)
@@ -341,7 +341,7 @@ public partial class GameEngine : MonoBehaviour
 
     void CreateBackground()
     {
-        if (Global.nMode == Global.Mode.Adventure && Global.LevelType == 0)
+        if (Global.nMode == Global.Mode.Normal && Global.LevelType == 0)
         {
             bTutorial = System.Convert.ToBoolean(Global.bIsTutorial[Global.selectedChapter - 1][Global.selectedLevel - 1]);
         }
@@ -605,12 +605,12 @@ public partial class GameEngine : MonoBehaviour
     {
         switch (Global.nMode)
         {
-            case Global.Mode.Game:
+            case Global.Mode.Normal:
                 Global.nMode = Global.Mode.Game_Camera;
                 break;
 
             case Global.Mode.Game_Camera:
-                Global.nMode = Global.Mode.Game;
+                Global.nMode = Global.Mode.Normal;
                 break;
             case Global.Mode.MapEditor_Play:
                 Global.nMode = Global.Mode.MapEditor_Play_Camera;

@@ -388,7 +388,7 @@ public partial class GameEngine : MonoBehaviour
 
 		bTutorial = false;
 
-		if (Global.nMode == Global.Mode.Game_Adventure && Global.LevelType == Global.LevelTypes.Story)
+		if (Global.nMode == Global.Mode.Normal && Global.LevelType == Global.LevelTypes.Story)
 		{
 			var temp = Instantiate(Backgrounds[Global.selectedChapter - 1]);
 			temp.transform.SetParent(GameObject.Find("StageInformation").transform);
@@ -404,7 +404,7 @@ public partial class GameEngine : MonoBehaviour
 
 			temp.GetComponent<TweenAlpha>().enabled = true;
 		}
-		else if (Global.nMode == Global.Mode.Game_Adventure && Global.LevelType == Global.LevelTypes.Challenge)
+		else if (Global.nMode == Global.Mode.Normal && Global.LevelType == Global.LevelTypes.Challenge)
 		{
 			var temp = Instantiate(Backgrounds[Global.selectedChapter - 1]);
 			temp.transform.SetParent(GameObject.Find("StageInformation").transform);
@@ -452,7 +452,7 @@ public partial class GameEngine : MonoBehaviour
 		popupManager = GameObject.Find("PopupManager").GetComponent<PopupManager>();
 
 		Fox_Fire = Instantiate(Resources.Load("Prefabs/Fox_Fire")) as GameObject;
-		if (Global.nMode == Global.Mode.Game_Adventure)
+		if (Global.nMode == Global.Mode.Normal)
 		{
 			if (Global.selectedChapter == 1)
 			{
@@ -544,7 +544,7 @@ public partial class GameEngine : MonoBehaviour
 				totalInk += ink_cnt[idx];
 		}
 
-		if (bTutorial && Global.nMode == Global.Mode.Game_Adventure)
+		if (bTutorial && Global.nMode == Global.Mode.Normal)
 		{
 			if (Global.selectedChapter == 1 && Global.selectedLevel < 7)
 				tutorialManager.buttons[3].gameObject.SetActive(false);
@@ -621,7 +621,7 @@ public partial class GameEngine : MonoBehaviour
 		}
 
 		/// Activate Hint UI (if purchased)
-		if (Global.nMode == Global.Mode.Game_Adventure || Global.nMode == Global.Mode.Game_Camera)
+		if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.Game_Camera)
 		{
 			if (Data.pData.CheckHintPurchace(Global.selectedChapter - 1, Global.selectedLevel - 1, Global.LevelType))
 			{
@@ -775,7 +775,7 @@ public partial class GameEngine : MonoBehaviour
 			CreatorCountry_LoadInformation.spriteName = CurrentCustomMapData.country;
 			CreatorCountry_Home.spriteName = CurrentCustomMapData.country;
 		}
-		else if (Global.nMode == Global.Mode.Game_Adventure)
+		else if (Global.nMode == Global.Mode.Normal)
 		{
 			// Activate original stage info.
 			txt_StageName.gameObject.SetActive(true);
@@ -854,7 +854,7 @@ public partial class GameEngine : MonoBehaviour
 				}
 			}
 		}
-		if (Global.nMode == Global.Mode.Game_Adventure || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
+		if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
 		{
 			try
 			{

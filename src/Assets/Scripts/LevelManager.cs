@@ -200,7 +200,7 @@ public class LevelManager : MonoBehaviour
             audiosource.Play();
         }
 
-        if (Global.nMode == Global.Mode.Game && Global.C_Type == Global.CustomMapLevelSelectType.MyMap)
+        if (Global.nMode == Global.Mode.Normal && Global.C_Type == Global.CustomMapLevelSelectType.MyMap)
         {
             MapEditor_Preview.SetActive(false);
             CustomBackground.gameObject.SetActive(false);
@@ -700,7 +700,7 @@ public class LevelManager : MonoBehaviour
 
     private void CreateLevelButton(int i, float x, float y)
     {
-        if (Global.nMode == Global.Mode.Game)
+        if (Global.nMode == Global.Mode.Normal)
         {
             GameObject level = Instantiate(levelbutton, new Vector3(x, y, -1f), Quaternion.identity);
             LevelButton button = level.GetComponent<LevelButton>();
@@ -1103,7 +1103,7 @@ public class LevelManager : MonoBehaviour
 
     public void Back()
     {
-        if (Global.nMode == Global.Mode.Game || Global.nMode == Global.Mode.CustomMap_Play)
+        if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.CustomMap_Play)
         {
             StartCoroutine(StartBack());
         }
@@ -1118,7 +1118,7 @@ public class LevelManager : MonoBehaviour
 
     private void HighlightLevel()
     {
-        if (Global.nMode == Global.Mode.Game)
+        if (Global.nMode == Global.Mode.Normal)
         {
             if (Global.LevelType == 0)
             {

@@ -12,7 +12,7 @@ public class ReviveStar : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        if (Global.nMode == Global.Mode.Play || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
+        if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.MapEditor_Play || Global.nMode == Global.Mode.CustomMap_Play)
         {
             Trigger cmain = GameEngine.triggerMap.getTriggerbyType(81);
             if (cmain != null)

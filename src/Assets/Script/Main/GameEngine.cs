@@ -144,7 +144,7 @@ public partial class GameEngine : MonoBehaviour
         starUI_2.gameObject.GetComponent<Animator>().enabled = false;
         starUI_3.gameObject.GetComponent<Animator>().enabled = false;
 
-        if (Global.nMode == Global.Mode.Game)
+        if (Global.nMode == Global.Mode.Normal)
         {
             ResultClear.GetComponent<TweenAlpha>().ResetToBeginning();
             ResultClear.GetComponent<TweenAlpha>().enabled = true;
@@ -234,7 +234,7 @@ public partial class GameEngine : MonoBehaviour
         CheckReawrdAD();
 
         // 일반 에디터 모드 스톱 힌트 적용
-        if (Global.nMode == Global.Mode.Game)
+        if (Global.nMode == Global.Mode.Normal)
         {
             if (bHintRetry && !Data.pData.CheckHintPurchace(Global.selectedChapter - 1, Global.selectedLevel - 1, Global.LevelType))
             {
@@ -626,7 +626,7 @@ public partial class GameEngine : MonoBehaviour
         bPause = true;
         switch (Global.nMode)
         {
-            case Global.Mode.Game:
+            case Global.Mode.Normal:
             case Global.Mode.CustomMap_Play:
                 if (!bRetrying)
                 {

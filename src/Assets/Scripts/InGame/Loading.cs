@@ -46,7 +46,7 @@ public class Loading : MonoBehaviour
         title.bitmapFont = Global.Fonts[Global.Language - 1];
         txt_Difficulties.bitmapFont = Global.Fonts[Global.Language - 1];
 
-        if (Global.nMode == Global.Mode.Story)
+        if (Global.nMode == Global.Mode.Normal)
         {
             if (Global.LevelType == 0)
             {
@@ -279,7 +279,7 @@ public class Loading : MonoBehaviour
 		float f;
 		int display;
 
-        if (Global.nMode == Global.Mode.Story || Global.nMode == Global.Mode.CustomMap_Play)
+        if (Global.nMode == Global.Mode.Normal || Global.nMode == Global.Mode.CustomMap_Play)
         {
 
             async = SceneManager.LoadSceneAsync("GameScene");

@@ -263,7 +263,7 @@ public class Player : MonoBehaviour
 
             rg = GetComponent<Rigidbody2D>();
 
-            if (Global.nMode == Global.Mode.Game | Global.nMode == Global.Mode.CustomMap_Play | Global.nMode == Global.Mode.MapEditor_Play)
+            if (Global.nMode == Global.Mode.Normal | Global.nMode == Global.Mode.CustomMap_Play | Global.nMode == Global.Mode.MapEditor_Play)
             {
                 audiosource = GameObject.Find("GameEngine").GetComponent<AudioSource>();
             }
@@ -1019,7 +1019,7 @@ public class Player : MonoBehaviour
     private void EnterGoal(int type)
     {
         //골 닿을 시 골인 (플레이어)
-        if (this.transform.gameObject.layer == 10 && type == 1 && (Global.nMode.Equals(Global.Mode.Game)
+        if (this.transform.gameObject.layer == 10 && type == 1 && (Global.nMode.Equals(Global.Mode.Normal)
             | Global.nMode.Equals(Global.Mode.MapEditor_Play) | Global.nMode.Equals(Global.Mode.CustomMap_Play)))
         {
             //우측 하단 재도전 버튼 삭제
@@ -1283,7 +1283,7 @@ public class Player : MonoBehaviour
     {
         if (this.gameObject.layer == 10)
         {
-            if (Global.nMode.Equals(Global.Mode.Game) | Global.nMode.Equals(Global.Mode.MapEditor_Play) | Global.nMode.Equals(Global.Mode.CustomMap_Play))
+            if (Global.nMode.Equals(Global.Mode.Normal) | Global.nMode.Equals(Global.Mode.MapEditor_Play) | Global.nMode.Equals(Global.Mode.CustomMap_Play))
             {
                 if (!GameEngine.bGameStart)
                 {
