@@ -150,7 +150,7 @@ namespace StellarFox.Tests
             var setting = Popup("SettingPopup");
 
             setting.Setting_btn_SFX.OnClick();
-            setting.Setting_btn_Record.OnClick();       // the sister project's switches (Global.isRecord, Global.isPush)
+            setting.Setting_btn_Record.OnClick();       // the sister project's switches (Global.isRecording, Data.bNotify)
             setting.Setting_btn_Push.OnClick();
             Assert.True(Global.isRecording);
             Assert.Equal("True", PlayerPrefs.GetString("Recording"));
@@ -160,7 +160,7 @@ namespace StellarFox.Tests
 
             setting.Setting_btn_Setting.OnClick();      // the options page wires the game's own push switch
             setting.Setting_btn_Push.OnClick();
-            Assert.True(Global.isPush);
+            Assert.True(Data.bNotify);
             Assert.Equal("Btn_Setting_On", setting.Setting_btn_Push.GetComponent<UISprite>().spriteName);
             setting.Setting_btn_Quality_Low.OnClick();
             Assert.Equal(0, QualitySettings.GetQualityLevel());
@@ -170,7 +170,7 @@ namespace StellarFox.Tests
             Restart();
             Boot();
             Assert.False(Global.isSFX);
-            Assert.True(Global.isRecord);
+            Assert.True(Global.isRecording);
             Assert.True(Data.bNotify);
             Assert.Empty(Engine.Exceptions);
         }

@@ -565,7 +565,7 @@ public partial class PopupManager : MonoBehaviour
             Info.Shop_Special.Special_1Day_Oneself_2.gameObject.SetActive(true);
             Info.Shop_Special.Special_Hidden_2.gameObject.SetActive(false);
         }
-        switch (Global.nLanguage)
+        switch (Global.Language)
         {
             case (int)Global.LanguageType.English:
 
@@ -586,7 +586,7 @@ public partial class PopupManager : MonoBehaviour
 
         Info.Shop_Special.Special_det_04_btnBuyCost.GetComponent<UIButton>().onClick.Add(new EventDelegate(() =>
         {
-            switch (Global.nLanguage)
+            switch (Global.Language)
             {
                 case (int)Global.LanguageType.English:
                     Application.OpenURL(Global.Engilsh_Donation_URL);

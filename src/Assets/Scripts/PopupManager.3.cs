@@ -306,14 +306,14 @@ public partial class PopupManager : MonoBehaviour
 
     public void Setting_UserName(PopupInformation Info)
     {
-        Global.G_UserName = Info.UserName.value;
-        PlayerPrefs.SetString("UserName", Global.G_UserName);
-        Data.pData.Profile_Name = Global.G_UserName;     // shown by Options
+        Global.UserName = Info.UserName.value;
+        PlayerPrefs.SetString("UserName", Global.UserName);
+        Data.pData.Profile_Name = Global.UserName;     // shown by Options
         Player_IO.Save();
-        Global.userData.username = Global.G_UserName;    // the custom maps' creator name
+        Global.userData.username = Global.UserName;    // the custom maps' creator name
         Singleton<DBHelper>.Instance.UpdateUser(Global.userData, Data.pData.GetUUID().ToString());
 
-        Info.userName.text = Global.G_UserName;
+        Info.userName.text = Global.UserName;
         Info.UserName.isSelected = false;
     }
 

@@ -397,14 +397,14 @@ public partial class PopupManager : MonoBehaviour
 
         EventDelegate.Add(Info.Setting_btn_BGM.onClick, () => { Global.isBGM = (Global.isBGM ? false : true); Setting_BGM_SFX(Info); });//옵션 버튼모음 리스너
         EventDelegate.Add(Info.Setting_btn_SFX.onClick, () => { Global.isSFX = (Global.isSFX ? false : true); Setting_BGM_SFX(Info); });
-        EventDelegate.Add(Info.Setting_btn_Record.onClick, () => { Global.isRecord = (Global.isRecord ? false : true); Setting_Record(Info); });
+        EventDelegate.Add(Info.Setting_btn_Record.onClick, () => { Global.isRecording = (Global.isRecording ? false : true); Setting_Record(Info); });
         EventDelegate.Add(Info.Setting_btn_Push.onClick, () =>
         {
-            if (Global.isPush)
+            if (Data.bNotify)
             {
                 GameObject.Find("Push_NotificationPush").GetComponent<Push_NotificationPush>().Check();
             }
-            Global.isPush = (Global.isPush ? false : true);
+            Data.bNotify = (Data.bNotify ? false : true);
             Setting_Push(Info);
         });
         EventDelegate.Add(Info.Setting_btn_Language.onClick, () => { Setting_Language(Info, true); });
@@ -416,7 +416,7 @@ public partial class PopupManager : MonoBehaviour
         EventDelegate.Add(Info.Setting_btn_Quality_Low.onClick, () => { QualitySettings.SetQualityLevel(2, true); Setting_Quality(Info, 0); });
         EventDelegate.Add(Info.ChangeCountry.onClick, () => { Global.pNetwork.CHANGE_PLAYER_DATA(true); ;});//국가 변경하기
         EventDelegate.Add(Info.Setting_btn_SetUserName.onClick, () => { Setting_UserName(Info); });
-        EventDelegate.Add(Info.UserName.onSubmit, () => { Global.G_UserName = Info.UserName.value; PlayerPrefs.SetString("UserName", Global.G_UserName); Setting_UserName(Info); });
+        EventDelegate.Add(Info.UserName.onSubmit, () => { Global.UserName = Info.UserName.value; PlayerPrefs.SetString("UserName", Global.UserName); Setting_UserName(Info); });
         EventDelegate.Add(Info.Setting_btn_Languages[0].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[0], Info, 0); }));
         EventDelegate.Add(Info.Setting_btn_Languages[1].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[1], Info, 1); }));
         EventDelegate.Add(Info.Setting_btn_Languages[2].onClick, new EventDelegate.Callback(() => { SelectLanguage(Info.Setting_btn_Languages[2], Info, 2); }));
