@@ -35,7 +35,7 @@ public class ShopItem
 		this.normalPrice = nPrice;
 		this.salePrice = sPrice;
 		this.saleDiscount = discount;
-		this.saleTime = DateTime.Now.Ticks + (long)time * TimeSpan.TicksPerSecond;
+		this.saleTime = DateTime.Now.Ticks + (long)time * 10000000L;
         this.pid = pid;
 	}
 	public ShopItem(string currency, int type, string name, string img, string img_2, string img_3, string btnImg, bool sale, int ea, int ea_2, int ea_3,int nPrice, int sPrice, float discount, float time, bool sellGem, bool sellSolution, bool sellStamina, bool removeAD, string pid = "")
@@ -54,7 +54,7 @@ public class ShopItem
 		this.normalPrice = nPrice;
 		this.salePrice = sPrice;
 		this.saleDiscount = discount;
-		this.saleTime = DateTime.Now.Ticks + (long)time * TimeSpan.TicksPerSecond;
+		this.saleTime = DateTime.Now.Ticks + (long)time * 10000000L;
 		this.bSpecialGem = sellGem;
 		this.bSpecialSolution = sellSolution;
 		this.bSpecialStamina = sellStamina;
