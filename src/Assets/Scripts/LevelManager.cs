@@ -348,9 +348,7 @@ public class LevelManager : MonoBehaviour
             chapterNum.text = Global.Strings[3][3];
             if (!Data.pData.IsInfStamina())
             {
-                DBHelper instance = Singleton<DBHelper>.Instance;
-                string str = Data.pData.GetUUID().ToString();
-                instance.SearchMap(str, maps =>
+                Singleton<DBHelper>.Instance.SearchMap(Data.pData.GetUUID().ToString(), maps =>
                 {
                     if (maps != null) MyMaps = maps;
                 });
@@ -408,12 +406,12 @@ public class LevelManager : MonoBehaviour
     private List<LevelInfo> getLevelList_Game()
     {
         List<LevelInfo> list = new List<LevelInfo>();
-        string str = null;
+        string path = null;
         if (Global.LevelType == 0)
-            str = "Levels/Chapter" + Global.selectedChapter + "/";
+            path = "Levels/Chapter" + Global.selectedChapter + "/";
         else if (Global.LevelType == 1)
-            str = "Levels/Challenge" + Global.selectedChapter + "/";
-        var array = Resources.LoadAll<TextAsset>(str);
+            path = "Levels/Challenge" + Global.selectedChapter + "/";
+        var array = Resources.LoadAll<TextAsset>(path);
         Array.Sort(array, new TextAssetComparer());
         foreach (TextAsset text in array)
         {
@@ -430,17 +428,17 @@ public class LevelManager : MonoBehaviour
     private List<LevelInfo> getLevelList_Editor()
     {
         List<LevelInfo> list = new List<LevelInfo>();
-        string str;
+        string root;
         if (SystemInfo.deviceType == DeviceType.Desktop)
         {
-            str = Application.dataPath;
+            root = Application.dataPath;
         }
         else
         {
-            str = Application.persistentDataPath;
+            root = Application.persistentDataPath;
         }
 
-        var directoryInfo = new DirectoryInfo(str + "/map");
+        var directoryInfo = new DirectoryInfo(root + "/map");
         FileInfo[] files = directoryInfo.GetFiles();
         Array.Sort(files, new LevelNumberComparer());
         foreach (FileInfo fileInfo in files)
@@ -507,8 +505,7 @@ public class LevelManager : MonoBehaviour
                         if (maps != null)
                         {
                             MapList = maps;
-                            var comparePlayCount = new PlayCountCompare();
-                            MapList.Sort(comparePlayCount);
+                            MapList.Sort(new PlayCountCompare());
                             FillList_Editor(false);
                         }
                     });
@@ -578,15 +575,15 @@ public class LevelManager : MonoBehaviour
 
     private IEnumerator CreateLevelButton_Game()
     {
-        float num = 10f / Global.fSaveCamScale;
-        float num2 = 2.4f * num;
-        float num3 = -14.35f * num;
-        float num4 = -2f;
+        float scale = 10f / Global.fSaveCamScale;
+        float spacing = 2.4f * scale;
+        float firstX = -14.35f * scale;
+        float firstY = -2f;
         for (int i = 0; i < Global.chapterLevelCount[Global.selectedChapter - 1][0]; i++)
         {
             if (i < levellist.Count)
             {
-                CreateLevelButton(i, num3 + (i / 3 * 2 + i % 3) * num2, num4 + (2 - (i + i / 17) % 3) * num2);
+                CreateLevelButton(i, firstX + (i / 3 * 2 + i % 3) * spacing, firstY + (2 - (i + i / 17) % 3) * spacing);
             }
 
             HighlightLevel();
@@ -814,8 +811,8 @@ public class LevelManager : MonoBehaviour
                 case Global.CustomMapLevelSelectType.DailyMap:
                     level.transform.SetParent(Spacer_2, false);
                     button.DailyUI.SetActive(true);
-                    int num1 = Data.pData.GetDailyStar(MapList[i].mapid);
-                    for (int j = 0; j < num1; j++)
+                    int dailyStars = Data.pData.GetDailyStar(MapList[i].mapid);
+                    for (int j = 0; j < dailyStars; j++)
                     {
                         button.Stars[j].spriteName = "Img_Star_CustomLevel";
                     }
@@ -1039,9 +1036,9 @@ public class LevelManager : MonoBehaviour
     }
 
     private void LoadLevel_MapEditor(string filename, CustomLevelButton data, MapData mapdata, UIButton pressed,
-        int num)
+        int index)
     {
-        Global.nSelectedCustomMap = num;
+        Global.nSelectedCustomMap = index;
         for (int i = 0; i < CustomMapButtons.Count; i++)
         {
             CustomMapButtons[i].GetComponent<UISprite>().spriteName = "CustomLevelList_Default";
@@ -1059,7 +1056,7 @@ public class LevelManager : MonoBehaviour
         CurrentMapData = data;
         GameEngine.CurrentCustomMapData = mapdata;
 
-        if ((Level_EX)Level_IO.LoadLevel(mapdata.mapid) == null)
+        if (Level_IO.LoadLevel(mapdata.mapid) == null)
         {
             StartLoading();
             StorageHelper.DownloadMap(mapdata.mapid);
@@ -1187,15 +1184,15 @@ public class LevelManager : MonoBehaviour
             {
                 overStamina.SetActive(false);
                 staminaGrid.localPosition = new Vector3(0f, 0f, 0f);
-                int num1 = Data.staminaMax - Global.currentStamina;
-                for (int i = Data.staminaMax - Data.pData.GetStamina(), j = num1 - 1; j >= i; j--)
+                int dimmedBefore = Data.staminaMax - Global.currentStamina;
+                for (int i = Data.staminaMax - Data.pData.GetStamina(), j = dimmedBefore - 1; j >= i; j--)
                 {
                     staminas[j].color = new Color(1f, 1f, 1f, 1f);
                     staminas[j].transform.FindChild("Glow").gameObject.SetActive(true);
-                    GameObject gameObject = Instantiate(chargeStaminaEffect);
-                    gameObject.transform.SetParent(staminas[j].transform);
-                    gameObject.transform.localPosition = new Vector3(-5.5f, -8.5f, 0f);
-                    gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
+                    GameObject effect = Instantiate(chargeStaminaEffect);
+                    effect.transform.SetParent(staminas[j].transform);
+                    effect.transform.localPosition = new Vector3(-5.5f, -8.5f, 0f);
+                    effect.transform.localScale = new Vector3(1f, 1f, 1f);
                 }
             }
             else if (Data.pData.GetStamina() > Data.staminaMax)
@@ -1461,8 +1458,7 @@ public class LevelManager : MonoBehaviour
                         if (maps != null)
                         {
                             MapList = maps;
-                            var comparePlayCount = new PlayCountCompare();
-                            MapList.Sort(comparePlayCount);
+                            MapList.Sort(new PlayCountCompare());
                             FillList_Editor(false);
                         }
                     });
@@ -1480,8 +1476,7 @@ public class LevelManager : MonoBehaviour
                         if (maps != null)
                         {
                             MapList = maps;
-                            var comparePlayCount = new PlayCountCompare();
-                            MapList.Sort(comparePlayCount);
+                            MapList.Sort(new PlayCountCompare());
                             FillList_Editor(false);
                         }
                     },
