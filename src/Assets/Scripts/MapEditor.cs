@@ -42,7 +42,7 @@ public class MapEditor : MonoBehaviour {
     static bool bPlayerDestroyed = false;
     public static bool bDrag = false; // Is Dragging Mouse Button?
     public static bool bCursorChanged = false;
-    public static int bCursorType = 1;
+    public static int nCursorType = 1;
     public static bool bObjectSelect = false;
     public static bool bBlockSelectUI = false;
 
@@ -302,7 +302,7 @@ public class MapEditor : MonoBehaviour {
         label_gravity.text = Global.activeLevel.fGravity.ToString();
         slider_resistance.value = (Global.activeLevel.fDrag / fresist_incr + resistRange) / (resistRange * 2);
         label_resistance.text = Global.activeLevel.fDrag.ToString();
-        slider_clones.value = (float)Global.activeLevel.nCloneCount / (float)maxClones;
+        slider_clones.value = (float)Global.activeLevel.nCloneCount / maxClones;
         label_clones.text = Global.activeLevel.nCloneCount.ToString();
 
         for(int i = 0; i < 6; i++)
@@ -437,7 +437,7 @@ public class MapEditor : MonoBehaviour {
             bDraw = false;
         }
     }
-    private void WaterZetOnOffImage(int type)
+    private void WaterJetOnOffImage(int type)
     {
         switch (type)
         {
@@ -474,7 +474,7 @@ public class MapEditor : MonoBehaviour {
 
     private void replaceObject(int type)
     {
-        WaterZetOnOffImage(type);
+        WaterJetOnOffImage(type);
 
         int x = (int)selectedObject.transform.position.x;
         int y = (int)selectedObject.transform.position.y;
@@ -499,10 +499,10 @@ public class MapEditor : MonoBehaviour {
         int map_y = -y + 2; //Player is 2 units up in map array ranges 0-22
 
         selected.GetComponent<Destroy>().Remove();
-        int temp = Global.btnSelected;
+        int previousTool = Global.btnSelected;
         Global.btnSelected = type;
         PlaceObject_edit(x, y, map_x, map_y);
-        Global.btnSelected = temp;
+        Global.btnSelected = previousTool;
     }
 
     public void ToggleObject()
@@ -812,7 +812,7 @@ public class MapEditor : MonoBehaviour {
                 NoneHighLightObject(selectedObject, selectedObjectType);
             }
         }
-        WaterZetOnOffImage(type);
+        WaterJetOnOffImage(type);
     }
 
     public void ToggleObjectMode(Transform button)
@@ -919,7 +919,7 @@ public class MapEditor : MonoBehaviour {
         }
         if (bCursorChanged)
         {
-            if (bCursorType != 0)
+            if (nCursorType != 0)
             {
                 ToggleEditObject();
             }
@@ -1071,7 +1071,7 @@ public class MapEditor : MonoBehaviour {
                         {
                             linked = hit.transform.gameObject;
                             count++;
-                            GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity) as GameObject;
+                            GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity);
                             objectbutton.transform.SetParent(objectSelectGrid, false);
                             UISprite sprite = objectbutton.GetComponent<UISprite>();
                             sprite.spriteName = GetObjectImageName(hit.transform.GetComponent<Destroy>().objectType);
@@ -1212,7 +1212,7 @@ public class MapEditor : MonoBehaviour {
                         if(dest_object.bIsObject == true)
                         {
                             count++;
-                            GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity) as GameObject;
+                            GameObject objectbutton = Instantiate(objectButton, Vector3.zero, Quaternion.identity);
                             objectbutton.transform.SetParent(objectSelectGrid, false);
                             UISprite sprite = objectbutton.GetComponent<UISprite>();
                             int type = int.Parse(hit.transform.gameObject.name.Split('_')[1]);
@@ -1529,7 +1529,7 @@ public class MapEditor : MonoBehaviour {
 
     bool CheckLinkable(int type)
     {
-        bool flag = false;
+        bool linkable = false;
         switch(type)
         {
             case 58:
@@ -1550,7 +1550,7 @@ public class MapEditor : MonoBehaviour {
             case 134:
                 if (selectedObjectType == (int)GameEngine.Objects.Orb_Blue ||
                     selectedObjectType == (int)GameEngine.Objects.Orb_Green)
-                    flag = true;
+                    linkable = true;
                 break;
             case 70:
             case 71:
@@ -1561,24 +1561,24 @@ public class MapEditor : MonoBehaviour {
             case 76:
             case 77:
                 if (selectedObjectType == (int)GameEngine.Objects.Magic_Stone)
-                    flag = true;
+                    linkable = true;
                 break;
             case (int)GameEngine.Objects.Warp_Blue:
             case (int)GameEngine.Objects.Warp_Orange:
                 if (selectedObjectType == (int)GameEngine.Objects.Warp_Blue ||
                     selectedObjectType == (int)GameEngine.Objects.Warp_Orange)
-                    flag = true;
+                    linkable = true;
                 break;
             case (int)GameEngine.Objects.Star:
             case 69:
                 if (selectedObjectType == (int)GameEngine.Objects.LightOrb)
-                    flag = true;
+                    linkable = true;
                 break;
             default:
-                flag = false;
+                linkable = false;
                 break;
         }
-        return flag;
+        return linkable;
     }
 
     static int[] link_1 = null_link;
@@ -2908,8 +2908,8 @@ public class MapEditor : MonoBehaviour {
 
             if (startmove)
             {
-                Vector3 pastpos = LevelCam.ScreenToWorldPoint(Input.mousePosition);
-                Campos = LevelCam.GetComponent<Transform>().position + new Vector3((lastpos.x - pastpos.x) / 2, 0);
+                Vector3 currentpos = LevelCam.ScreenToWorldPoint(Input.mousePosition);
+                Campos = LevelCam.GetComponent<Transform>().position + new Vector3((lastpos.x - currentpos.x) / 2, 0);
 
 
                 if (Campos.x < 18)
@@ -2965,8 +2965,7 @@ public class MapEditor : MonoBehaviour {
     public void ChangeGravity()
     {
         int val = (int)(slider_gravity.value * (gravityRange * 2) + 0.5f);
-        float val_f = (val - gravityRange) * fgravity_incr;
-        Global.activeLevel.fGravity = val_f;
+        Global.activeLevel.fGravity = (val - gravityRange) * fgravity_incr;
         label_gravity.text = Global.activeLevel.fGravity.ToString();
     }
     public void ChangeResistance()
@@ -3257,7 +3256,7 @@ public class MapEditor : MonoBehaviour {
             {
                 Vector3[] pos = { new Vector3(link[1] - 4, -(link[2] - 2)), new Vector3(link[4] - 4, -(link[5] - 2)) };
 
-                Transform arrow = (Transform)Instantiate(linkArrow, new Vector3(pos[0].x, pos[0].y), Quaternion.identity);
+                Transform arrow = Instantiate(linkArrow, new Vector3(pos[0].x, pos[0].y), Quaternion.identity);
                 LineRenderer lr = arrow.GetComponent<LineRenderer>();
                 if (linkArrows.Count > 0)
                 {
@@ -3292,7 +3291,7 @@ public class MapEditor : MonoBehaviour {
             {
                 Vector3[] pos = { new Vector3(selectedWarp[0] - 4, -(selectedWarp[1] - 2)), new Vector3(link.x - 4, -(link.y - 2)) };
 
-                Transform arrow = (Transform)Instantiate(linkArrow, new Vector3(pos[0].x, pos[0].y), Quaternion.identity);
+                Transform arrow = Instantiate(linkArrow, new Vector3(pos[0].x, pos[0].y), Quaternion.identity);
                 LineRenderer lr = arrow.GetComponent<LineRenderer>();
                 if (linkArrows.Count > 0)
                 {

@@ -15,12 +15,12 @@ public class MouseBehaviour : MonoBehaviour {
 	}
     
     void OnMouseEnter() {
-        MapEditor.bCursorType = 0;
+        MapEditor.nCursorType = 0;
         MapEditor.bCursorChanged = true;
     }
 
     void OnMouseExit() {
-        MapEditor.bCursorType = 1;
+        MapEditor.nCursorType = 1;
         MapEditor.bCursorChanged = true;
     }
 }
