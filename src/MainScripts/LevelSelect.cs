@@ -21,9 +21,9 @@ public class LevelSelect : MonoBehaviour {
         rectTransform.localPosition = new Vector3(-800, 475, 0);
         rectTransform.localScale = new Vector3(1, 1, 1);
         button.AddComponent<Button>();
-        Button button2 = button.GetComponent<Button>();
-        button2.transition = Selectable.Transition.None;
-        button2.onClick.AddListener(() => { Back(); });
+        Button backButton = button.GetComponent<Button>();
+        backButton.transition = Selectable.Transition.None;
+        backButton.onClick.AddListener(() => { Back(); });
         Image image = button.AddComponent<Image>();
         image.sprite = Resources.Load<Sprite>("back");
         for (int i = 0; i < LevelLoader.GetTotalLevels(); i++)

@@ -7,8 +7,7 @@ public class ScrollSnapping : MonoBehaviour {
 
 	void OnTriggerEnter2D(Collider2D col)
 	{
-		string nameTemp = col.name;
-		switch (nameTemp) {
+		switch (col.name) {
 		case "Chapter_1":
             chapterSelect = 0;
             break;
@@ -58,7 +57,7 @@ public class ScrollSnapping : MonoBehaviour {
 	}
     void OnTriggerExit2D(Collider2D col)
 	{
-        ShirnkChapter(col.gameObject);
+        ShrinkChapter(col.gameObject);
     }
 
     void Increase(GameObject col){
@@ -95,7 +94,7 @@ public class ScrollSnapping : MonoBehaviour {
         }
     }
 
-    void ShirnkChapter(GameObject col){
+    void ShrinkChapter(GameObject col){
 		col.gameObject.transform.FindChild ("SelectParticle").GetComponent<ParticleSystemRenderer> ().enabled = false;	
 		col.gameObject.GetComponent<TweenScale>().from = new Vector3( 1.2f, 1.2f, 1.2f);
 		col.gameObject.GetComponent<TweenScale>().to = new Vector3(1,1,1);

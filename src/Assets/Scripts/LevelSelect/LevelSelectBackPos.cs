@@ -11,7 +11,7 @@ public class LevelSelectBackPos : MonoBehaviour
     {
         calcPos = -0.775f;
         DefaultAspect = 1.7777778f;
-        CompareAspect = (float)Screen.width / (float)Screen.height;
+        CompareAspect = (float)Screen.width / Screen.height;
         pos = ((DefaultAspect - CompareAspect) / 0.11f) * calcPos;
         transform.position = new Vector3(0f, pos, 0f);
 	}
@@ -21,7 +21,7 @@ public class LevelSelectBackPos : MonoBehaviour
     {
         calcPos = -0.775f;
         DefaultAspect = 1.7777778f;
-        CompareAspect = (float)Screen.width / (float)Screen.height;
+        CompareAspect = (float)Screen.width / Screen.height;
         pos = ((DefaultAspect - CompareAspect) / 0.11f) * calcPos;
         transform.position = new Vector3(0f, pos, 0f);
     }
