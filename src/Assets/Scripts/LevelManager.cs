@@ -1313,8 +1313,7 @@ public class LevelManager : MonoBehaviour
 
     private IEnumerator StartLoadStory()
     {
-        Scene loadScene = SceneManager.GetActiveScene();
-        Global.nPreviousScene = loadScene.buildIndex;
+        Global.nPreviousScene = SceneManager.GetActiveScene().buildIndex;
         if (Global.selectedChapter > 1 && Global.LevelType == 0)
         {
             TweenVolume.Begin(audiosource.gameObject, fadeDuration, 0);
